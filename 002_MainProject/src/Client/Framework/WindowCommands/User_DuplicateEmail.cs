@@ -1,0 +1,35 @@
+using System;
+using JalviNor.Forms.Functionality;
+using DorvoTia;
+using JalviNor.Utils;
+
+namespace JalviNor.Framework.WindowCommands
+{
+    [WindowCommandKey(WindowCommand.WM_USER_DUPLICATE_EMAIL)]
+    public class UserDuplicateEmail : WindowCommandBase
+    {
+        public UserDuplicateEmail()
+        {
+        }
+
+        protected override void ExecuteImplementation()
+        {
+            string msg = String.Format(Properties.values.Resources.UserUpdateError_DuplicateEmail, Properties.values.Resources.AppTitle);
+            NotificationForm.NotificationType type = NotificationForm.NotificationType.Error;
+
+            var nf = new NotificationForm(msg, Properties.values.Resources.AppTitle, type);
+            nf.HasResult += nf_HasResult;               // Relaunch after showing
+
+            // Bring the form to front
+            nf.Show();
+            nf.BringToFront();
+            Win32.SetForegroundWindow(Win32.FindWindow(null, nf.Text));
+        }
+
+        void nf_HasResult(object sender, EventArgs e)
+        {
+            // Relaunch again
+            CommandProcessor.Execute(WindowCommand.WM_GET_EMAIL);
+        }
+    }
+}
