@@ -4,7 +4,7 @@ using Microsoft.WindowsCE.Forms;
 namespace JalviNor.Framework.WindowCommands
 {
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
-    class WindowCommandKey : Attribute
+    partial class WindowCommandKey : Attribute
     {
         private WindowCommand key;
 

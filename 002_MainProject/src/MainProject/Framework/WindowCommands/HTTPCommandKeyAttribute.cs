@@ -3,20 +3,7 @@ using System;
 namespace JalviNor.Framework.WindowCommands
 {
 
-    [AttributeUsage(AttributeTargets.Class)]
-    public class WindowCommandKey : Attribute
+    public partial class WindowCommandKey : Attribute
     {
-
-        private WindowCommand _Key;
-
-        public WindowCommandKey(WindowCommand key)
-        {
-            _Key = key;
-        }
-
-        public WindowCommand Key
-        {
-            get { return _Key; }
-        }
     }
 }

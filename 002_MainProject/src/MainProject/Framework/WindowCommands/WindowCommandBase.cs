@@ -14,6 +14,7 @@ using DorvoTia.Framework.Commands;
 using JalviNor.Framework.Payment;
 using JalviNor.Utils.Marshalling;
 using JalviNor.Watchers;
+using Message = Microsoft.WindowsCE.Forms.Message;
 
 namespace JalviNor.Framework.WindowCommands
 {

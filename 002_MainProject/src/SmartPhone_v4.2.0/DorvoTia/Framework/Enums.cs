@@ -121,6 +121,7 @@ namespace JalviNor.Framework.WindowCommands
         WM_LAUNCH_HOPPER = 0x8139,
         WM_GRACE_TIMEOUT = 0x8140,
         WM_SMS_RECEIVED = 0x8141,
-        WM_CLIENT_MIGRATION = 0x8142
+        WM_CLIENT_MIGRATION = 0x8142,
+        WM_COMMAND__SelroLor = WM_TIMED_EVENT
     }
 }

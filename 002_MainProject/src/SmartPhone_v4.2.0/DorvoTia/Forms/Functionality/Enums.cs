@@ -16,7 +16,10 @@ namespace JalviNor.Forms.Functionality
         Activated,
         AsyncActivated,
         Unknown,
-        Expired
+        Expired,
+        NotActivated,
+        Server,
+        UnManaged
     }
 
     public enum Severity

@@ -1,0 +1,28 @@
+using System;
+using JalviNor.Forms.Functionality;
+using JalviNor.Forms.SelroLor_Main;
+using JalviNor.Utils;
+
+namespace JalviNor.Framework.UIController
+{
+    /// <summary>
+    /// Decides what the user sees: activation while the phone is not activated, else the main screen
+    /// </summary>
+    public class UIControllerBase
+    {
+        private const string Tag = "UIControllerBase ";
+
+        public static void Show()
+        {
+            DoShow();
+        }
+
+        public static void DoShow()
+        {
+            Logger.Log(Tag, "DoShow state ", Utility.GetState());
+            if (!WsForm.HasType(typeof(MainScreen)))
+                new MainScreen().Show();
+            WsForm.ShowLastScreen();
+        }
+    }
+}

@@ -1,0 +1,91 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using JalviNor.Framework;
+using JalviNor.Framework.UIController;
+using JalviNor.Framework.WindowCommands;
+using JalviNor.Forms.Functionality;
+using JalviNor.Utils;
+using DorvoTia.Properties.values;
+
+namespace JalviNor
+{
+    /// <summary>
+    /// The running program: owns the command window and the message loop
+    /// </summary>
+    public class Main1
+    {
+        private const string Tag = "Main1 ";
+
+        private static CommandProcessor _CommandProcessor;
+
+        public static bool IsSIMNotReady = false;
+        public static bool IsHopper = false;
+
+        /// <summary>
+        /// Last answer of the update check and the address of the update
+        /// </summary>
+        public static string UpdateResponse = "";
+        public static string UpdateUrl = "";
+
+        public static void Main(string[] args)
+        {
+            Logger.Log(Tag, "EXEC: Main1 entry");
+            _CommandProcessor = new CommandProcessor();
+
+            ShowSplashScreen();
+            Application.Run();
+            Logger.Log(Tag, "EXEC: Main1 exit");
+        }
+
+        /// <summary>
+        /// Shows the product logo for a moment, then launches
+        /// </summary>
+        public static void ShowSplashScreen()
+        {
+            Form splash = new Form();
+            splash.Text = Resources.AppTitle;
+            splash.BackColor = Color.White;
+            splash.ClientSize = new Size(240, 294);
+            splash.BackgroundImage = Utility.GetProductLogo(splash.Width, splash.Height);
+            splash.BackgroundImageLayout = ImageLayout.Center;
+
+            Timer timer = new Timer();
+            timer.Interval = 1500;
+            timer.Tick += delegate
+            {
+                timer.Stop();
+                splash.Close();
+                Launch();
+            };
+            splash.Show();
+            timer.Start();
+        }
+
+        /// <summary>
+        /// Launches the user interface, checking the SIM first
+        /// </summary>
+        public static void Launch()
+        {
+            if (Phone.IsSIMNotReady(true, Resources.SIMError_General))
+            {
+                Logger.Log(Tag, "Launch: SIM not ready");
+                IsSIMNotReady = true;
+                return;
+            }
+            _LaunchMain();
+        }
+
+        public static void _LaunchMain()
+        {
+            UIControllerBase.Show();
+        }
+
+        public static void Shutdown()
+        {
+            Logger.Log(Tag, "EXEC: Shutdown");
+            WsForm.CloseAll();
+            Application.Exit();
+        }
+    }
+}

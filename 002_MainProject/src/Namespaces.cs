@@ -1,0 +1,19 @@
+// Namespaces that the files import but that hold no type of their own.
+
+namespace SelroLor { }
+namespace DorvoTia.Utils { }
+namespace JalviNor.ApplicationContainer { }
+namespace JalviNor.Command { }
+namespace JalviNor.Commands { }
+namespace JalviNor.Devices { }
+namespace JalviNor.ErrorMessage { }
+namespace JalviNor.Forms.Service { }
+namespace JalviNor.Framework.CStructures { }
+namespace JalviNor.Framework.DebugLogger { }
+namespace JalviNor.Framework.Encryption.Cryptography { }
+namespace JalviNor.Utils.Marshalling { }
+namespace JalviNor.Utils.RegistryWatcher { }
+namespace JalviNor.Utils.RequestProcessing { }
+namespace JalviNor.Framework.Commands { }
+namespace DorvoTia.Framework.Commands { }
+namespace JalviNor.Utils.Cryptography { }

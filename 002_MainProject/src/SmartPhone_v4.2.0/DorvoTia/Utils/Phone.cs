@@ -1,0 +1,43 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+using JalviNor.Framework;
+
+namespace JalviNor.Utils
+{
+    /// <summary>
+    /// The phone's identity and SIM. The device keeps them in its files imei.txt and imsi.txt (no imsi: no SIM).
+    /// </summary>
+    public class Phone
+    {
+        private const string Tag = "Phone ";
+
+        private static string Read(string name)
+        {
+            string path = Path.Combine(FileSystem.Device, name);
+            return File.Exists(path) ? File.ReadAllText(path).Trim() : "";
+        }
+
+        public static string Imei
+        {
+            get { return Read("imei.txt"); }
+        }
+
+        public static string Imsi
+        {
+            get { return Read("imsi.txt"); }
+        }
+
+        /// <summary>
+        /// True when there is no usable SIM; tells the user so when asked to
+        /// </summary>
+        public static bool IsSIMNotReady(bool showMessage, string message)
+        {
+            bool notReady = Imsi == "";
+            Logger.Log(Tag, "IsSIMNotReady ", notReady);
+            if (notReady && showMessage)
+                MessageBox.Show(message, DorvoTia.Properties.values.Resources.AppTitle);
+            return notReady;
+        }
+    }
+}

@@ -1,0 +1,93 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+namespace JalviNor.Tests
+{
+    /// <summary>
+    /// Test helper: one fresh device folder for this test run, and the running program (Main1.Main) on its own UI thread.
+    /// </summary>
+    public static class Phone
+    {
+        public static readonly string Device = Path.Combine(Path.GetTempPath(), "jalvinor-test-" + Process.GetCurrentProcess().Id);
+        public static readonly string Bin = Path.GetDirectoryName(typeof(Phone).Assembly.Location);
+        static Thread ui;
+        static Control invoker;
+
+        static Phone()
+        {
+            Directory.CreateDirectory(Device);
+            File.WriteAllText(Path.Combine(Device, "imei.txt"), "350000000000001");
+            File.WriteAllText(Path.Combine(Device, "imsi.txt"), "234150000000001");
+            Environment.SetEnvironmentVariable("JALVINOR_DEVICE", Device);
+        }
+
+        /// <summary>Starts Main1.Main once, as Program.Main does, and waits for its command window.</summary>
+        public static void Start()
+        {
+            if (ui != null)
+                return;
+            var ready = new ManualResetEvent(false);
+            ui = new Thread(() =>
+            {
+                invoker = new Control();
+                IntPtr unused = invoker.Handle;
+                ready.Set();
+                JalviNor.Main1.Main(new string[0]);
+            });
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.IsBackground = true;
+            ui.Start();
+            ready.WaitOne();
+            Until(() => JalviNor.Utils.Win32.FindWindow(null, "SelroLorCommand") != IntPtr.Zero);
+        }
+
+        /// <summary>Ends the program as its Shutdown does, so that the test run can exit.</summary>
+        public static void Stop()
+        {
+            if (ui == null)
+                return;
+            Ui(() => { Main1.Shutdown(); return 0; });
+            ui.Join(10000);
+            ui = null;
+        }
+
+        /// <summary>Runs f on the program's UI thread.</summary>
+        public static T Ui<T>(Func<T> f)
+        {
+            return (T)invoker.Invoke(f);
+        }
+
+        public static T Form<T>() where T : Form
+        {
+            return Ui(() => Application.OpenForms.OfType<T>().LastOrDefault(f => f.Visible));
+        }
+
+        /// <summary>Waits up to 20 s for a condition.</summary>
+        public static void Until(Func<bool> condition)
+        {
+            var sw = Stopwatch.StartNew();
+            while (!condition())
+            {
+                if (sw.Elapsed > TimeSpan.FromSeconds(20))
+                    throw new TimeoutException("condition not met");
+                Thread.Sleep(50);
+            }
+        }
+    }
+
+    /// <summary>The tests share one running program, stopped when they are done.</summary>
+    [CollectionDefinition("Phone")]
+    public class PhoneCollection : ICollectionFixture<PhoneCollection.Running>
+    {
+        public class Running : IDisposable
+        {
+            public Running() { Phone.Start(); }
+            public void Dispose() { Phone.Stop(); }
+        }
+    }
+}
