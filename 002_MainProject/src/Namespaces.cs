@@ -1,7 +1,6 @@
 // Namespaces that the files import but that hold no type of their own.
 
 namespace SelroLor { }
-namespace DorvoTia.Utils { }
 namespace JalviNor.ApplicationContainer { }
 namespace JalviNor.Command { }
 namespace JalviNor.Commands { }
@@ -17,3 +16,5 @@ namespace JalviNor.Utils.RequestProcessing { }
 namespace JalviNor.Framework.Commands { }
 namespace DorvoTia.Framework.Commands { }
 namespace JalviNor.Utils.Cryptography { }
+namespace JalviNor.Framework.Activation { }
+namespace Microsoft.WindowsMobile.Forms { }

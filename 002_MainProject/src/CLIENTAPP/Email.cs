@@ -2,7 +2,7 @@ using System;
 using JalviNor.Forms.Common;
 using DorvoTia.Properties.values;
 using JalviNor.Utils;
-using DorvoTia.Properties;
+using values = DorvoTia.Properties.values;
 using System.Text.RegularExpressions;
 using JalviNor.Forms.Functionality;
 

@@ -1,5 +1,5 @@
 using JalviNor.Forms.Functionality;
-using DorvoTia;
+using Properties = DorvoTia.Properties;
 using JalviNor.Utils;
 
 namespace JalviNor.Framework.WindowCommands

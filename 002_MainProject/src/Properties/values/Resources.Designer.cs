@@ -22,6 +22,7 @@ namespace DorvoTia.Properties.values {
         internal static string AppTitle { get { return ResourceManager.GetString("AppTitle", resourceCulture); } }
         internal static string Back { get { return ResourceManager.GetString("Back", resourceCulture); } }
         internal static string Help { get { return ResourceManager.GetString("Help", resourceCulture); } }
+        internal static string Help_Text { get { return ResourceManager.GetString("Help_Text", resourceCulture); } }
         internal static string Options { get { return ResourceManager.GetString("Options", resourceCulture); } }
         internal static string Select { get { return ResourceManager.GetString("Select", resourceCulture); } }
         internal static string Unselect { get { return ResourceManager.GetString("Unselect", resourceCulture); } }
@@ -197,6 +198,16 @@ namespace DorvoTia.Properties.values {
         internal static string PhoneNumberManager_Confirm { get { return ResourceManager.GetString("PhoneNumberManager_Confirm", resourceCulture); } }
         internal static string PhoneNumberManager_NotInternational { get { return ResourceManager.GetString("PhoneNumberManager_NotInternational", resourceCulture); } }
         internal static string PhoneNumberManager_prefix_error_msg { get { return ResourceManager.GetString("PhoneNumberManager_prefix_error_msg", resourceCulture); } }
+        internal static string PINManager_InvalidPIN { get { return ResourceManager.GetString("PINManager_InvalidPIN", resourceCulture); } }
+        internal static string PINManager_UninstallPrompt { get { return ResourceManager.GetString("PINManager_UninstallPrompt", resourceCulture); } }
+        internal static string MainScreen_Settings { get { return ResourceManager.GetString("MainScreen_Settings", resourceCulture); } }
+        internal static string SecuritySettingsScreen_Title { get { return ResourceManager.GetString("SecuritySettingsScreen_Title", resourceCulture); } }
+        internal static string MediaUploadSettingsScreen_Title { get { return ResourceManager.GetString("MediaUploadSettingsScreen_Title", resourceCulture); } }
+        internal static string MediaUploadSettingsScreen_AutoUpload { get { return ResourceManager.GetString("MediaUploadSettingsScreen_AutoUpload", resourceCulture); } }
+        internal static string MediaUploadSettingsScreen_OnOff { get { return ResourceManager.GetString("MediaUploadSettingsScreen_OnOff", resourceCulture); } }
+        internal static string MediaUploadSettingsScreen_Prompt { get { return ResourceManager.GetString("MediaUploadSettingsScreen_Prompt", resourceCulture); } }
+        internal static string AboutScreen_Title { get { return ResourceManager.GetString("AboutScreen_Title", resourceCulture); } }
+        internal static string AboutScreen_Version { get { return ResourceManager.GetString("AboutScreen_Version", resourceCulture); } }
         internal static string SIMError_General { get { return ResourceManager.GetString("SIMError_General", resourceCulture); } }
         internal static string SIMError_VerifySelfNumber { get { return ResourceManager.GetString("SIMError_VerifySelfNumber", resourceCulture); } }
         internal static string UserUpdate_ServerPINUpdate { get { return ResourceManager.GetString("UserUpdate_ServerPINUpdate", resourceCulture); } }

@@ -1,6 +1,6 @@
 using System;
 using JalviNor.Forms.Functionality;
-using DorvoTia;
+using Properties = DorvoTia.Properties;
 using JalviNor.Utils;
 
 namespace JalviNor.Framework.WindowCommands

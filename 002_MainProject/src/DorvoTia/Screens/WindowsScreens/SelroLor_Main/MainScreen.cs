@@ -33,6 +33,10 @@ namespace JalviNor.Forms.SelroLor_Main
             _MenuItemSelect.Click += new EventHandler(_Select_Click);
             _MenuItemOptions.MenuItems.Add(_MenuItemSelect);
 
+            MenuItem _MenuItemSettings = new MenuItem();
+            _MenuItemSettings.Text = Resources.MainScreen_Settings;
+            _MenuItemSettings.Click += delegate { ShowScreen(new MainSettingsScreen()); };
+            _MenuItemOptions.MenuItems.Add(_MenuItemSettings);
 
             Closing += new System.ComponentModel.CancelEventHandler(MainScreen_Closing);
         }

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using JalviNor.Forms.Functionality;
+using DorvoTia.Properties.values;
 
 namespace JalviNor.Forms.Common
 {
@@ -54,6 +55,22 @@ namespace JalviNor.Forms.Common
         #endregion
 
         #region Methods
+        /// <summary>
+        /// The soft keys of a settings list: Back closes the screen, Select activates the selected item
+        /// </summary>
+        protected void AddBackSelectMenu()
+        {
+            MenuItem back = new MenuItem();
+            back.Text = Resources.Back;
+            back.Click += delegate { Close(); };
+            _MainMenu.MenuItems.Add(back);
+
+            MenuItem select = new MenuItem();
+            select.Text = Resources.Select;
+            select.Click += delegate { _ListView.ItemSelect(); };
+            _MainMenu.MenuItems.Add(select);
+        }
+
         private static ImageList CreateBlankIcons()
         {
             ImageList imageList = new ImageList();

@@ -1,5 +1,7 @@
 using System;
 using System.Drawing;
+using System.Reflection;
+using System.Windows.Forms;
 using JalviNor.Framework;
 using JalviNor.Utils;
 using DorvoTia.Properties.values;
@@ -29,6 +31,88 @@ namespace JalviNor.Forms.Functionality
         {
             Logger.Log(Tag, "SetState ", state);
             Store.Set("DEVICESTATE", state);
+        }
+
+        /// <summary>
+        /// Marks the SIM in the phone as the owner's: IsSafeSIM holds for it from now on.
+        /// False when there is no SIM to mark.
+        /// </summary>
+        public static bool MarkSafeSIM()
+        {
+            string imsi = Phone.Imsi;
+            Logger.Log(Tag, "MarkSafeSIM ", imsi);
+            if (imsi == "")
+                return false;
+            Store.Set("SAFEIMSI", imsi);
+            return true;
+        }
+
+        public static bool IsSafeSIM()
+        {
+            string imsi = Phone.Imsi;
+            return imsi != "" && imsi == Store.GetS("SAFEIMSI");
+        }
+
+        /// <summary>
+        /// Tells the uninstaller whether the program is tidying up for it
+        /// </summary>
+        public static void SetUninstallState(bool uninstalling)
+        {
+            Logger.Log(Tag, "SetUninstallState ", uninstalling);
+            RegistryKey key = Registry.LocalMachine.CreateSubKey("SOFTWARE\\selrolor");
+            key.SetValue("Uninstalling", uninstalling ? 1 : 0);
+            key.Close();
+        }
+
+        public static string GetAppVersion()
+        {
+            return Assembly.GetExecutingAssembly().GetName().Version.ToString();
+        }
+
+        /// <summary>
+        /// The server's address, as the backup URL names it: scheme, host and port
+        /// </summary>
+        public static string GetBaseURL()
+        {
+            Uri url = new Uri(Store.GetS("BACKUPURL"));
+            return url.GetLeftPart(UriPartial.Authority) + "/";
+        }
+
+        /// <summary>
+        /// The server's address as the user types it: host and port
+        /// </summary>
+        public static string GetShortBaseURL()
+        {
+            return new Uri(Store.GetS("BACKUPURL")).Authority;
+        }
+        #endregion
+
+        #region Input
+        public enum InputMode
+        {
+            Text,
+            Numbers
+        }
+
+        /// <summary>
+        /// Keys type letters or digits into the box. The phone's keypad switches its mode;
+        /// a full keyboard types both, so there is nothing to switch.
+        /// </summary>
+        public static void SetInputMode(Control control, InputMode mode)
+        {
+            Logger.Log(Tag, "SetInputMode ", mode);
+        }
+
+        /// <summary>
+        /// Tells the user where the product's help is
+        /// </summary>
+        public static void ShowHelp()
+        {
+            NotificationForm nf = new NotificationForm(string.Format(Resources.Help_Text, Resources.AppTitle, GetShortBaseURL()),
+                Resources.Help, NotificationForm.NotificationType.Info);
+            nf.Show();
+            nf.BringToFront();
+            Win32.SetForegroundWindow(Win32.FindWindow(null, nf.Text));
         }
         #endregion
 

@@ -6,7 +6,7 @@ using JalviNor.Forms.Common;
 using JalviNor.Framework;
 using JalviNor.Framework.Commands;
 using JalviNor.Utils;
-using DorvoTia.Properties;
+using values = DorvoTia.Properties.values;
 using DorvoTia.Utils;
 
 namespace JalviNor.Forms.Functionality
