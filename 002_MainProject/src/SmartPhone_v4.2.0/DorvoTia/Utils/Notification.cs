@@ -14,6 +14,7 @@ namespace JalviNor.Utils
     {
         private const string Tag = "Notification ";
 
+        private Label _LabelTitle;
         private Label _LabelText;
         private Label _LabelTime;
 
@@ -32,10 +33,14 @@ namespace JalviNor.Utils
 
         private Notification(string title, string text, DateTime time)
         {
+            _LabelTitle = new Label();
+            _LabelTitle.Font = new Font("Microsoft Sans Serif", 9F, FontStyle.Bold);
+            _LabelTitle.Text = title;
+            _LabelTitle.Bounds = new Rectangle(6, 4, 228, 18);
             _LabelText = new Label();
             _LabelText.Font = new Font("Microsoft Sans Serif", 9F, FontStyle.Regular);
             _LabelText.Text = text;
-            _LabelText.Bounds = new Rectangle(6, 6, 228, 90);
+            _LabelText.Bounds = new Rectangle(6, 24, 228, 72);
             _LabelTime = new Label();
             _LabelTime.Font = new Font("Microsoft Sans Serif", 7F, FontStyle.Regular);
             _LabelTime.ForeColor = Color.Gray;
@@ -57,6 +62,7 @@ namespace JalviNor.Utils
             Location = new Point(0, 26);
             ClientSize = new Size(240, 116);
             TopMost = true;
+            Controls.Add(_LabelTitle);
             Controls.Add(_LabelText);
             Controls.Add(_LabelTime);
         }
