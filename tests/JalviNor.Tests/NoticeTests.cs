@@ -77,13 +77,17 @@ namespace JalviNor.Tests
         }
 
         [Fact]
-        public void ProgressFromAThreadShowsUpdatesAndCloses()
+        public void ProgressFromAThreadShowsUpdatesAndOutlivesALaunch()
         {
             CommandProcessor.Execute(WC.WM_PROGRESSSHOW);
             ProgressScreen screen = Shown<ProgressScreen>(f => true);
             Progress.Update(new ProgressInfo { Operation = Operation.Backup, CurrentCount = 3, CurrentTotal = 10, FileName = "a.vcf" });
             Phone.Until(() => Phone.Ui(() => screen.Controls["_LabelCurrent"].Text) == "3 / 10");
             Assert.Equal("a.vcf", Phone.Ui(() => screen.Controls["_LabelFile"].Text));
+            NotificationForm above = Notice(WC.WM_UPDATE_UP_TO_DATE, "latest version");
+            CommandProcessor.Execute(WC.WM_LAUNCH_NO_PIN);   // closes only what is above the progress
+            Phone.Until(() => Phone.Ui(() => above.IsDisposed));
+            Assert.True(Phone.Ui(() => screen.Visible));
             Progress.Close();
             Phone.Until(() => Phone.Ui(() => screen.IsDisposed));
         }
