@@ -2,12 +2,15 @@
  * Windows, messages, named mutexes/events, the foreground window and timed
  * app launches are emulated with files and unix sockets kept in
  * $JALVINOR_DEVICE/.coredll/ (default /tmp/jalvinor-device/.coredll/).
+ * Thread message queues are per process; the shell's file change notices
+ * (SHChangeNotifyRegister) watch the device folder with inotify.
  * Strings arrive as UTF-8, C# bool as int, handles are returned as intptr_t. */
 #define _GNU_SOURCE
 #include <dirent.h>
 #include <errno.h>
 #include <fcntl.h>
 #include <limits.h>
+#include <poll.h>
 #include <pthread.h>
 #include <signal.h>
 #include <stdint.h>
@@ -15,6 +18,7 @@
 #include <stdlib.h>
 #include <string.h>
 #include <sys/file.h>
+#include <sys/inotify.h>
 #include <sys/mman.h>
 #include <sys/socket.h>
 #include <sys/stat.h>
@@ -476,7 +480,14 @@ int CloseHandle(intptr_t h)
 /* ---------- power, keyboard, input panel: nothing to do on Linux ---------- */
 
 int PowerPolicyNotify(int msg, int flags) { (void)msg; (void)flags; return 1; }
-void SystemIdleTimerReset(void) { }
+/* The idle timer: .coredll/idle is touched at each reset (its time = the last activity). */
+void SystemIdleTimerReset(void)
+{
+    char p[PATH_MAX];
+    path_of(p, "", "idle");
+    int fd = open(p, O_WRONLY | O_CREAT | O_CLOEXEC, 0666);
+    if (fd >= 0) { futimens(fd, NULL); close(fd); }
+}
 void keybd_event(unsigned char vk, unsigned char scan, int flags, int extra)
 {
     (void)vk; (void)scan; (void)flags; (void)extra;
@@ -592,5 +603,264 @@ int CeRunAppAtTime(const char *app, const unsigned short *st)
         _exit(0);
     }
     waitpid(c, NULL, 0);
+    return 1;
+}
+
+/* ---------- thread messages: a queue per thread id, within this process ----------
+ * The id of a thread is what the app's Win32.GetCurrentThread gave it (WsSetThreadId), else its tid. */
+
+#define WM_QUIT 0x0012
+#define MAXQ 16
+#define QLEN 64
+struct tmsg { intptr_t hwnd; int message, wParam, lParam, time, x, y; };
+static struct { int tid, head, count; struct tmsg q[QLEN]; } g_tq[MAXQ];
+static pthread_cond_t g_tcond = PTHREAD_COND_INITIALIZER;
+static __thread int t_id;
+
+void WsSetThreadId(int id) { t_id = id; }
+int GetCurrentThreadId(void) { return t_id ? t_id : (int)gettid(); }
+
+static int tq_slot(int tid) /* with g_lock held; makes the queue if need be */
+{
+    int empty = -1;
+    for (int i = 0; i < MAXQ; i++) {
+        if (g_tq[i].tid == tid) return i;
+        if (!g_tq[i].tid && empty < 0) empty = i;
+    }
+    if (empty >= 0) { g_tq[empty].tid = tid; g_tq[empty].head = g_tq[empty].count = 0; }
+    return empty;
+}
+
+int PostThreadMessage(int tid, int msg, int wParam, int lParam)
+{
+    int ok = 0;
+    pthread_mutex_lock(&g_lock);
+    int i = tq_slot(tid);
+    if (i >= 0 && g_tq[i].count < QLEN) {
+        struct tmsg *m = &g_tq[i].q[(g_tq[i].head + g_tq[i].count++) % QLEN];
+        memset(m, 0, sizeof *m);
+        m->message = msg; m->wParam = wParam; m->lParam = lParam; m->time = (int)time(NULL);
+        pthread_cond_broadcast(&g_tcond);
+        ok = 1;
+    }
+    pthread_mutex_unlock(&g_lock);
+    return ok;
+}
+
+/* Waits for the next message of the calling thread; 0 when it is WM_QUIT. */
+int GetMessage(struct tmsg *out, intptr_t hwnd, int min, int max)
+{
+    (void)hwnd; (void)min; (void)max;
+    pthread_mutex_lock(&g_lock);
+    int i = tq_slot(GetCurrentThreadId());
+    while (i >= 0 && g_tq[i].count == 0) pthread_cond_wait(&g_tcond, &g_lock);
+    if (i >= 0) {
+        *out = g_tq[i].q[g_tq[i].head];
+        g_tq[i].head = (g_tq[i].head + 1) % QLEN;
+        g_tq[i].count--;
+    }
+    pthread_mutex_unlock(&g_lock);
+    return i >= 0 && out->message != WM_QUIT;
+}
+
+/* The threads have no windows: nothing to translate or dispatch to. */
+int TranslateMessage(struct tmsg *m) { (void)m; return 0; }
+intptr_t DispatchMessage(struct tmsg *m) { (void)m; return 0; }
+
+/* ---------- special folders of the device ---------- */
+
+int SHGetSpecialFolderPath(intptr_t hwnd, char *buf, int csidl, int create)
+{
+    const char *dev = getenv("JALVINOR_DEVICE"), *name;
+    (void)hwnd;
+    if (!dev || !*dev) dev = "/tmp/jalvinor-device";
+    switch (csidl) {
+    case 0x24: name = "Windows"; break;       /* CSIDL_WINDOWS */
+    case 0x26: name = "Program Files"; break; /* CSIDL_PROGRAM_FILES */
+    default: return 0;
+    }
+    snprintf(buf, 260, "%s/%s", dev, name); /* MAX_PATH */
+    if (create) mkdir_p(buf);
+    return 1;
+}
+
+/* ---------- SHChangeNotifyRegister: files created, renamed or deleted under the device ----------
+ * An inotify thread per registered window watches the device folder (without its hidden
+ * folders) and posts WM_FILECHANGEINFO with a FILECHANGENOTIFY from LocalAlloc,
+ * freed by SHChangeNotifyFree. Paths are UTF-16, "/" separated. */
+
+#define WM_FILECHANGEINFO 0x8101
+#define SHCNE_RENAMEITEM 0x1
+#define SHCNE_CREATE 0x2
+#define SHCNE_DELETE 0x4
+#define MAXWD 1024
+#define MAXPENDING 32
+
+struct filechangenotify {
+    uint32_t dwRefCount, cbSize;
+    int32_t wEventId;
+    uint32_t uFlags, dwItem1, dwItem2, dwAttributes, ftLow, ftHigh, nFileSize;
+};
+
+struct shcn {
+    intptr_t hwnd;
+    int fd, mask, nwd;
+    volatile int stop;
+    pthread_t th;
+    int wd[MAXWD];
+    char *dir[MAXWD];
+    char pending[MAXPENDING][PATH_MAX]; /* created, not yet closed after writing */
+};
+static struct shcn *g_shcn[MAXWIN];
+
+/* UTF-8 to UTF-16 (with surrogates) into out; returns the units written, with the 0. */
+static int utf16(uint16_t *out, const char *s)
+{
+    const unsigned char *u = (const unsigned char *)s;
+    int n = 0;
+    while (*u) {
+        unsigned c = *u++;
+        int more = c >= 0xF0 ? 3 : c >= 0xE0 ? 2 : c >= 0xC0 ? 1 : 0;
+        if (more) c &= 0x3F >> more;
+        while (more-- && (*u & 0xC0) == 0x80) c = (c << 6) | (*u++ & 0x3F);
+        if (c >= 0x10000) { c -= 0x10000; out[n++] = 0xD800 | (c >> 10); c = 0xDC00 | (c & 0x3FF); }
+        out[n++] = (uint16_t)c;
+    }
+    out[n++] = 0;
+    return n;
+}
+
+static void shcn_post(struct shcn *w, int event, const char *p1, const char *p2)
+{
+    struct stat st;
+    if (!(w->mask & event)) return;
+    size_t need = sizeof(struct filechangenotify) + 2 * (strlen(p1) + strlen(p2) + 2) * sizeof(uint16_t);
+    struct filechangenotify *f = (void *)LocalAlloc(0, (int)need);
+    if (!f) return;
+    uint16_t *s1 = (uint16_t *)(f + 1), *s2 = s1 + utf16(s1, p1);
+    utf16(s2, p2);
+    f->dwRefCount = 1;
+    f->cbSize = sizeof *f - sizeof f->dwRefCount;
+    f->wEventId = event;
+    f->uFlags = 1; /* SHCNF_PATH */
+    f->dwItem1 = (uint32_t)(uintptr_t)s1;
+    f->dwItem2 = *p2 ? (uint32_t)(uintptr_t)s2 : 0;
+    if (stat(*p2 ? p2 : p1, &st) == 0) {
+        uint64_t ft = ((uint64_t)st.st_mtime + 11644473600ULL) * 10000000ULL; /* FILETIME */
+        f->ftLow = (uint32_t)ft; f->ftHigh = (uint32_t)(ft >> 32);
+        f->nFileSize = (uint32_t)st.st_size;
+    }
+    if (!PostMessage(w->hwnd, WM_FILECHANGEINFO, 0, (int)(intptr_t)f)) LocalFree((intptr_t)f);
+}
+
+static void shcn_add_tree(struct shcn *w, const char *dir)
+{
+    struct dirent *e;
+    if (w->nwd >= MAXWD) return;
+    int wd = inotify_add_watch(w->fd, dir, IN_CREATE | IN_CLOSE_WRITE | IN_DELETE | IN_MOVED_FROM | IN_MOVED_TO | IN_ONLYDIR);
+    if (wd < 0) return;
+    w->wd[w->nwd] = wd;
+    w->dir[w->nwd++] = strdup(dir);
+    DIR *d = opendir(dir);
+    if (!d) return;
+    while ((e = readdir(d))) {
+        char sub[PATH_MAX];
+        if (e->d_name[0] == '.' || e->d_type != DT_DIR) continue; /* hidden: .coredll and the like */
+        snprintf(sub, sizeof sub, "%s/%s", dir, e->d_name);
+        shcn_add_tree(w, sub);
+    }
+    closedir(d);
+}
+
+static int shcn_pending(struct shcn *w, const char *path, int add) /* add, or take: 1 if it was there */
+{
+    int empty = -1;
+    for (int i = 0; i < MAXPENDING; i++) {
+        if (!strcmp(w->pending[i], path)) { if (!add) w->pending[i][0] = 0; return 1; }
+        if (!w->pending[i][0] && empty < 0) empty = i;
+    }
+    if (add && empty >= 0) strcpy(w->pending[empty], path);
+    return 0;
+}
+
+static void *shcn_thread(void *arg)
+{
+    struct shcn *w = arg;
+    char buf[16384] __attribute__((aligned(8)));
+    while (!w->stop) {
+        struct pollfd pfd = { w->fd, POLLIN, 0 };
+        if (poll(&pfd, 1, 300) <= 0) continue;
+        ssize_t n = read(w->fd, buf, sizeof buf);
+        char from[PATH_MAX] = "";
+        uint32_t cookie = 0;
+        for (char *q = buf; n > 0 && q < buf + n; ) {
+            struct inotify_event *e = (struct inotify_event *)q;
+            char path[PATH_MAX];
+            const char *dir = NULL;
+            q += sizeof *e + e->len;
+            for (int i = 0; i < w->nwd; i++) if (w->wd[i] == e->wd) dir = w->dir[i];
+            if (!dir || !e->len || e->name[0] == '.') continue;
+            snprintf(path, sizeof path, "%s/%s", dir, e->name);
+            if (e->mask & IN_ISDIR) {
+                if (e->mask & (IN_CREATE | IN_MOVED_TO)) shcn_add_tree(w, path);
+                continue;
+            }
+            if ((e->mask & IN_MOVED_TO) && from[0] && e->cookie == cookie) {
+                shcn_post(w, SHCNE_RENAMEITEM, from, path);
+                from[0] = 0;
+                continue;
+            }
+            if (from[0]) { shcn_post(w, SHCNE_DELETE, from, ""); from[0] = 0; } /* moved out */
+            if (e->mask & IN_MOVED_FROM) { strcpy(from, path); cookie = e->cookie; }
+            else if (e->mask & IN_CREATE) shcn_pending(w, path, 1);
+            else if (e->mask & IN_CLOSE_WRITE) { if (shcn_pending(w, path, 0)) shcn_post(w, SHCNE_CREATE, path, ""); }
+            else if (e->mask & IN_MOVED_TO) shcn_post(w, SHCNE_CREATE, path, "");
+            else if (e->mask & IN_DELETE) shcn_post(w, SHCNE_DELETE, path, "");
+        }
+        if (from[0]) shcn_post(w, SHCNE_DELETE, from, "");
+    }
+    close(w->fd);
+    for (int i = 0; i < w->nwd; i++) free(w->dir[i]);
+    free(w);
+    return NULL;
+}
+
+/* entry: SHCHANGENOTIFYENTRY { DWORD dwEventMask; LPTSTR pszWatchDir; BOOL fRecursive; } */
+struct shchangenotifyentry { int mask; const uint16_t *dir; int recursive; };
+
+int SHChangeNotifyRegister(intptr_t hwnd, const struct shchangenotifyentry *entry)
+{
+    const char *dev = getenv("JALVINOR_DEVICE");
+    if (!dev || !*dev) dev = "/tmp/jalvinor-device";
+    struct shcn *w = calloc(1, sizeof *w);
+    if (!w) return 0;
+    w->hwnd = hwnd;
+    w->mask = entry->mask;
+    w->fd = inotify_init1(IN_CLOEXEC);
+    pthread_mutex_lock(&g_lock);
+    int i;
+    for (i = 0; i < MAXWIN && g_shcn[i]; i++) ;
+    if (i < MAXWIN && w->fd >= 0) g_shcn[i] = w;
+    pthread_mutex_unlock(&g_lock);
+    if (i == MAXWIN || w->fd < 0) { if (w->fd >= 0) close(w->fd); free(w); return 0; }
+    shcn_add_tree(w, dev); /* the whole device: pszWatchDir NULL */
+    pthread_create(&w->th, NULL, shcn_thread, w);
+    pthread_detach(w->th);
+    return 1;
+}
+
+int SHChangeNotifyDeregister(intptr_t hwnd)
+{
+    int found = 0;
+    pthread_mutex_lock(&g_lock);
+    for (int i = 0; i < MAXWIN; i++)
+        if (g_shcn[i] && g_shcn[i]->hwnd == hwnd) { g_shcn[i]->stop = 1; g_shcn[i] = NULL; found = 1; }
+    pthread_mutex_unlock(&g_lock);
+    return found; /* the thread frees itself */
+}
+
+int SHChangeNotifyFree(intptr_t notify)
+{
+    LocalFree(notify);
     return 1;
 }

@@ -1,6 +1,7 @@
 // Stand-in for the phone's background service "WSService": it owns a message window
 // titled "WSService" (the app finds it with FindWindow), starts the app JalviNor1.exe
 // from its own folder, and runs until it gets WM_CLOSE or is killed.
+// Starting first on the phone, it also lays out what a fresh phone has (LayOutDevice).
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -29,6 +30,7 @@ static class Program
     [STAThread]
     static void Main(string[] args)
     {
+        LayOutDevice();
         using (var window = new ServiceWindow())
         {
             SetWindowText(window.Hwnd, "WSService");
@@ -48,6 +50,26 @@ static class Program
                 Console.Error.WriteLine("wsservice: cannot start JalviNor1.exe: " + e.Message);
             }
             Application.Run(); // no form: keeps the message window alive
+        }
+    }
+
+    /// <summary>
+    /// A fresh phone has its picture folder and its power timeouts (seconds) in the registry:
+    /// Mono's registry kept in the device folder, as JalviNor.Utils.Registry reads it.
+    /// </summary>
+    static void LayOutDevice()
+    {
+        string device = Environment.GetEnvironmentVariable("JALVINOR_DEVICE") ?? "/tmp/jalvinor-device";
+        Directory.CreateDirectory(Path.Combine(device, "My Documents", "My Pictures"));
+        Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(device, "registry"));
+        using (var power = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SYSTEM\CurrentControlSet\Control\Power"))
+        {
+            if (power.GetValue("BattPowerOff") == null)
+            {
+                power.SetValue("BattPowerOff", 180);
+                power.SetValue("ExtPowerOff", 300);
+                power.SetValue("ScreenPowerOff", 60);
+            }
         }
     }
 

@@ -24,6 +24,11 @@ namespace JalviNor.Tests
             File.WriteAllText(Path.Combine(Device, "imei.txt"), "350000000000001");
             File.WriteAllText(Path.Combine(Device, "imsi.txt"), "234150000000001");
             Environment.SetEnvironmentVariable("JALVINOR_DEVICE", Device);
+            // what the service lays out on a fresh phone: the picture folder and the power timeouts
+            Directory.CreateDirectory(Path.Combine(Device, "My Documents", "My Pictures"));
+            var power = JalviNor.Utils.Registry.LocalMachine.CreateSubKey(@"SYSTEM\CurrentControlSet\Control\Power");
+            power.SetValue("BattPowerOff", 180);
+            power.Close();
         }
 
         /// <summary>Starts Main1.Main once, as Program.Main does, and waits for its command window.</summary>
@@ -54,6 +59,18 @@ namespace JalviNor.Tests
             Ui(() => { Main1.Shutdown(); return 0; });
             ui.Join(10000);
             ui = null;
+            CancelTimers(Device);
+        }
+
+        /// <summary>Cancels the pending timed starts of the program (CeRunAppAtTime) in a device, so that none outlives the tests.</summary>
+        public static void CancelTimers(string device)
+        {
+            string runat = Path.Combine(device, ".coredll", "runat");
+            foreach (string file in Directory.Exists(runat) ? Directory.GetFiles(runat) : new string[0])
+            {
+                try { Process.GetProcessById(int.Parse(File.ReadAllText(file).Split(' ')[0])).Kill(); } catch (Exception) { }
+                File.Delete(file);
+            }
         }
 
         /// <summary>Runs f on the program's UI thread.</summary>

@@ -30,23 +30,42 @@ namespace JalviNor.Tests
             Phone.Until(() => Log().Length > from && Log().Substring(from).Contains(text));
         }
 
-        [Fact]
-        public void ServiceStartsProgramAndSecondStartsReachIt()
+        /// <summary>The service in its own device; it starts the program.</summary>
+        static Process StartService()
         {
             Directory.CreateDirectory(device);
             File.WriteAllText(Path.Combine(device, "imsi.txt"), "234150000000001");
-            Process service = Mono("wsservice.exe", "1");
+            return Mono("wsservice.exe", "1");
+        }
+
+        /// <summary>Ends the service, the program and the program's pending timed start.</summary>
+        static void StopService(Process service)
+        {
+            foreach (string win in Directory.GetFiles(Path.Combine(device, ".coredll", "win")).Where(f => !f.EndsWith(".sock")))
+            {
+                try { Process.GetProcessById(int.Parse(File.ReadLines(win).First())).Kill(); } catch (Exception) { }
+                File.Delete(win); // the next start must not find the window of a dying instance
+            }
+            service.WaitForExit(10000);
+            Phone.CancelTimers(device);
+        }
+
+        /// <summary>A window of the instance, in the device the service and program share.</summary>
+        static IntPtr Find(string title)
+        {
+            string old = Environment.GetEnvironmentVariable("JALVINOR_DEVICE");
+            Environment.SetEnvironmentVariable("JALVINOR_DEVICE", device);
+            try { return Win32.FindWindow(null, title); }
+            finally { Environment.SetEnvironmentVariable("JALVINOR_DEVICE", old); }
+        }
+
+        [Fact]
+        public void ServiceStartsProgramAndSecondStartsReachIt()
+        {
+            Process service = StartService();
             try
             {
-                // the instance's command window, in the device the service and program share
-                Func<string, IntPtr> find = title =>
-                {
-                    string old = Environment.GetEnvironmentVariable("JALVINOR_DEVICE");
-                    Environment.SetEnvironmentVariable("JALVINOR_DEVICE", device);
-                    try { return Win32.FindWindow(null, title); }
-                    finally { Environment.SetEnvironmentVariable("JALVINOR_DEVICE", old); }
-                };
-                Phone.Until(() => find("SelroLorCommand") != IntPtr.Zero);
+                Phone.Until(() => Find("SelroLorCommand") != IntPtr.Zero);
 
                 int mark = Log().Length;
                 Process second = Mono("JalviNor1.exe", "npn");
@@ -60,9 +79,36 @@ namespace JalviNor.Tests
             }
             finally
             {
-                foreach (string win in Directory.GetFiles(Path.Combine(device, ".coredll", "win")).Where(f => !f.EndsWith(".sock")))
-                    try { Process.GetProcessById(int.Parse(File.ReadLines(win).First())).Kill(); } catch (Exception) { }
-                service.WaitForExit(10000);
+                StopService(service);
+            }
+        }
+
+        /// <summary>
+        /// The timed watchers: the started program keeps the phone awake and schedules its timer; the timed start
+        /// (AppRunAtTime, as CeRunAppAtTime runs it) has the program run the timer, end the start's wait and reschedule.
+        /// </summary>
+        [Fact]
+        public void TimedStartRunsTimerAndReschedules()
+        {
+            Process service = StartService();
+            try
+            {
+                string runat = Path.Combine(device, ".coredll", "runat", "JalviNor.exe");
+                string idle = Path.Combine(device, ".coredll", "idle");
+                Phone.Until(() => Find("SelroLorCommand") != IntPtr.Zero && File.Exists(runat) && File.Exists(idle));
+                DateTime reset = File.GetLastWriteTimeUtc(idle);
+                Phone.Until(() => File.GetLastWriteTimeUtc(idle) > reset);
+                string scheduled = File.ReadAllText(runat);
+
+                int mark = Log().Length;
+                Process timed = Mono("JalviNor1.exe", "AppRunAtTime");
+                Assert.True(timed.WaitForExit(60000)); // not the 120 s it waits for WsHeartbeatEvent at most
+                LogSays(mark, "TIMER: Notify other process");
+                Assert.NotEqual(scheduled, File.ReadAllText(runat));
+            }
+            finally
+            {
+                StopService(service);
             }
         }
     }

@@ -6,6 +6,7 @@ using JalviNor.Framework.UIController;
 using JalviNor.Framework.WindowCommands;
 using JalviNor.Forms.Functionality;
 using JalviNor.Utils;
+using JalviNor.Watchers;
 using DorvoTia.Properties.values;
 
 namespace JalviNor
@@ -32,6 +33,7 @@ namespace JalviNor
         {
             Logger.Log(Tag, "EXEC: Main1 entry");
             _CommandProcessor = new CommandProcessor();
+            StartWatchers();
 
             ShowSplashScreen();
             Application.Run();
@@ -85,7 +87,29 @@ namespace JalviNor
         {
             Logger.Log(Tag, "EXEC: Shutdown");
             WsForm.CloseAll();
+            StopWatchers();
             Application.Exit();
         }
+
+        #region Watchers
+        /// <summary>
+        /// Starts the watchers of the phone's data; the timed ones start with the timer command
+        /// </summary>
+        private static void StartWatchers()
+        {
+            FileWatcher.Start();
+            POOMWatcher.Start();
+            SMSWatcher.Start();
+            CommandProcessor.Execute(WindowCommand.WM_TIMED_EVENT);
+        }
+
+        private static void StopWatchers()
+        {
+            FileWatcher.Stop();
+            POOMWatcher.Stop();
+            SMSWatcher.Stop();
+            SleepPreventWatcher.Stop();
+        }
+        #endregion
     }
 }

@@ -48,6 +48,18 @@ namespace JalviNor.Utils
             public ushort MilliSecond;
         }
 
+        [StructLayout(LayoutKind.Sequential)]
+        public struct MSG
+        {
+            public IntPtr hwnd;
+            public int message;
+            public int wParam;
+            public int lParam;
+            public int time;
+            public int ptX;
+            public int ptY;
+        }
+
         public class Event
         {
             [DllImport("coredll.dll", SetLastError = true)]
@@ -84,6 +96,50 @@ namespace JalviNor.Utils
         [DllImport("coredll.dll")]
         public static extern void SystemIdleTimerReset();
 
+        #region Thread messages
+        [DllImport("coredll.dll")]
+        public static extern bool GetMessage(out MSG lpMsg, IntPtr hWnd, int wMsgFilterMin, int wMsgFilterMax);
+
+        [DllImport("coredll.dll")]
+        public static extern bool TranslateMessage(ref MSG lpMsg);
+
+        [DllImport("coredll.dll")]
+        public static extern int DispatchMessage(ref MSG lpMsg);
+
+        [DllImport("coredll.dll")]
+        public static extern bool PostThreadMessage(int idThread, int Msg, int wParam, int lParam);
+
+        [DllImport("coredll.dll")]
+        private static extern void WsSetThreadId(int id);
+        #endregion
+
+        #region Strings and times
+        public static IntPtr SysAllocString(string s)
+        {
+            return Marshal.StringToBSTR(s);
+        }
+
+        /// <summary>
+        /// Characters in a BSTR: its byte count is kept just before it
+        /// </summary>
+        public static int SysStringLen(IntPtr bstr)
+        {
+            return bstr == IntPtr.Zero ? 0 : Marshal.ReadInt32(bstr, -4) / 2;
+        }
+
+        public static void SysFreeString(IntPtr bstr)
+        {
+            Marshal.FreeBSTR(bstr);
+        }
+
+        public static SYSTEMTIME ConvertToSystemTime(DateTime time)
+        {
+            return new SYSTEMTIME { Year = (ushort)time.Year, Month = (ushort)time.Month, DayOfWeek = (ushort)time.DayOfWeek,
+                Day = (ushort)time.Day, Hour = (ushort)time.Hour, Minute = (ushort)time.Minute,
+                Second = (ushort)time.Second, MilliSecond = (ushort)time.Millisecond };
+        }
+        #endregion
+
         #region Threads
         private static Hashtable _Threads = new Hashtable();
 
@@ -96,6 +152,7 @@ namespace JalviNor.Utils
             {
                 _Threads[Thread.CurrentThread.ManagedThreadId] = Thread.CurrentThread;
             }
+            WsSetThreadId(Thread.CurrentThread.ManagedThreadId); // the id coredll's thread messages go by
             return Thread.CurrentThread.ManagedThreadId;
         }
 

@@ -50,12 +50,13 @@ namespace JalviNor.Watchers
                 // NOTE: Extract the File changed notify 
                 FileSystem.FILECHANGENOTIFY fcn = (FileSystem.FILECHANGENOTIFY)Marshal.PtrToStructure(m.LParam, typeof(FileSystem.FILECHANGENOTIFY));
 
-                // NOTE: Free the memory allocated
-                FileSystem.SHChangeNotifyFree(m.LParam);
-
-
                 string filename = Marshal.PtrToStringUni((IntPtr)fcn.dwItem1) + "";
                 string newfilename = Marshal.PtrToStringUni((IntPtr)fcn.dwItem2) + "";
+
+                // NOTE: Free the memory allocated (the names above point into it)
+                FileSystem.SHChangeNotifyFree(m.LParam);
+
+                string name = filename, newname = newfilename; // opened by their own names: this file system minds case
 
                 filename = filename.ToLower();
                 newfilename = newfilename.ToLower();
@@ -87,10 +88,10 @@ namespace JalviNor.Watchers
                             
                             if (!File.Exists(Path.Combine(path, filenme + "_0")))
                             {
-                                FileInfo file = new FileInfo(filename);
+                                FileInfo file = new FileInfo(name);
                                 Utility.IncrementCount(DataTypes.Photos);
                                 Utility.IncrementSize(DataTypes.Photos, file.Length);
-                                WriteMetaData(filename, path, filenme);
+                                WriteMetaData(name, path, filenme);
                             }
                         }
                         else if (Regex.Match(filename, mediaPattern, regOp).Success)
@@ -98,10 +99,10 @@ namespace JalviNor.Watchers
                             path = FileSystem.SelroLorBackup + "Video\\";
                             if (!File.Exists(Path.Combine(path, filenme + "_0")))
                             {
-                                FileInfo file = new FileInfo(filename);
+                                FileInfo file = new FileInfo(name);
                                 Utility.IncrementCount(DataTypes.Videos);
                                 Utility.IncrementSize(DataTypes.Videos, file.Length);
-                                WriteMetaData(filename, path, filenme);
+                                WriteMetaData(name, path, filenme);
                             }
                         }
                     }
@@ -116,7 +117,7 @@ namespace JalviNor.Watchers
 
                         string filenme = SHA.GetSHA1Hash(newfilename);
 
-                        FileInfo newFile = new FileInfo(newfilename);
+                        FileInfo newFile = new FileInfo(newname);
 
                         if (path.Length > 0)
                         {
@@ -153,7 +154,7 @@ namespace JalviNor.Watchers
                             {
                                 Utility.IncrementCount(DataTypes.Photos);
                                 Utility.IncrementSize(DataTypes.Photos, newFile.Length);
-                                WriteMetaData(newfilename, path, filenme);
+                                WriteMetaData(newname, path, filenme);
                             }
                         }
                         else if (Regex.Match(newfilename, mediaPattern, regOp).Success)
@@ -163,7 +164,7 @@ namespace JalviNor.Watchers
                             {
                                 Utility.IncrementCount(DataTypes.Videos);
                                 Utility.IncrementSize(DataTypes.Videos, newFile.Length);
-                                WriteMetaData(newfilename, path, filenme);
+                                WriteMetaData(newname, path, filenme);
                             }
                         }
                     }

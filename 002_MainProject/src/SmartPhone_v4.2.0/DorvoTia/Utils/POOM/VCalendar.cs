@@ -1,3 +1,4 @@
+using System.Text;
 using JalviNor.Utils.POOM;
 
 namespace JalviNor.Utils.POOM
@@ -19,5 +20,25 @@ namespace JalviNor.Utils.POOM
         public Win32.SYSTEMTIME PatternStartDate;
         public int RecurrenceType;
         public Win32.SYSTEMTIME StartTime;
+    }
+
+    /// <summary>
+    /// An appointment as vCalendar 1.0 text, as the backup keeps it
+    /// </summary>
+    class vCalendar
+    {
+        private const string TimeFormat = "yyyyMMdd'T'HHmmss";
+
+        public static string GetVCal(Calendar appt)
+        {
+            StringBuilder sb = new StringBuilder("BEGIN:VCALENDAR\r\nVERSION:1.0\r\nBEGIN:VEVENT\r\n");
+            VCard.Append(sb, "SUMMARY", appt.Subject);
+            VCard.Append(sb, "LOCATION", appt.Location);
+            VCard.Append(sb, "DTSTART", appt.Start.ToString(TimeFormat));
+            VCard.Append(sb, "DTEND", appt.End.ToString(TimeFormat));
+            VCard.Append(sb, "DESCRIPTION", appt.Body);
+            sb.Append("END:VEVENT\r\nEND:VCALENDAR\r\n");
+            return sb.ToString();
+        }
     }
 }

@@ -1,0 +1,46 @@
+using System;
+using System.Globalization;
+using System.Runtime.InteropServices;
+using JalviNor.Utils.POOM;
+
+namespace JalviNor.Utils.SMS
+{
+    /// <summary>
+    /// An SMS of the phone's message store (wscore.dll)
+    /// </summary>
+    class SMSMessage
+    {
+        [DllImport("wscore.dll")]
+        private static extern IntPtr SmsOpen(byte[] entryId, int cb);
+
+        [DllImport("wscore.dll")]
+        private static extern void CloseItem(IntPtr pItem);
+
+        public string From = "";
+        public string To = "";
+        public string Body = "";
+        public DateTime Time;
+        public FolderType Folder = FolderType.Invalid;
+
+        /// <summary>
+        /// The message of that entry id; its Folder is Invalid when it is gone
+        /// </summary>
+        public static SMSMessage Get(ref byte[] entryId)
+        {
+            IntPtr item = SmsOpen(entryId, entryId.Length);
+            if (item == IntPtr.Zero)
+                return null;
+
+            SMSMessage msg = new SMSMessage();
+            msg.From = POOMApp.GetProperty(item, "From");
+            msg.To = POOMApp.GetProperty(item, "To");
+            msg.Body = POOMApp.GetProperty(item, "Body");
+            DateTime.TryParse(POOMApp.GetProperty(item, "Time"), CultureInfo.InvariantCulture, DateTimeStyles.None, out msg.Time);
+            string folder = POOMApp.GetProperty(item, "Folder");
+            if (folder.Length > 0 && Enum.IsDefined(typeof(FolderType), folder))
+                msg.Folder = (FolderType)Enum.Parse(typeof(FolderType), folder);
+            CloseItem(item);
+            return msg;
+        }
+    }
+}
