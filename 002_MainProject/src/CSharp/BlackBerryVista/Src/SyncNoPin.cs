@@ -99,7 +99,7 @@ namespace JalviNor.Framework.Activation.SyncNoPin
             if (er == 0)
             {
                 ulong ms = Store.GetUL("TRIAL_MILLISECONDS");
-                string licType = Framework.Payment.PaymentBase.GetLicenseType();
+                string licType = Framework.Payment.PaymentBase.GetLicenseType().ToString();
                 DeviceState state = Utility.GetState();
                 string msg = String.Format(DorvoTia.Properties.values.Resources.AsyncActivation_Success, DorvoTia.Properties.values.Resources.AppTitle);
                 if (state == DeviceState.Server)

@@ -143,7 +143,7 @@ namespace JalviNor.Framework.Activation.SyncTelco
             #region Success case
             if (err_count == 0)
             {
-                int licenseType = PaymentBase.GetLicenseType();                
+                int licenseType = (int)PaymentBase.GetLicenseType();                
                 DeviceState state = Utility.GetState();
                 string msg = string.Format(DorvoTia.Properties.values.Resources.AsyncActivation_Success, DorvoTia.Properties.values.Resources.AppTitle);
                 if (state == DeviceState.Activated)

@@ -116,6 +116,24 @@ namespace JalviNor.Forms.Functionality
         }
         #endregion
 
+        #region Operator
+        /// <summary>
+        /// True on the ValdeNixes operator's build, whose subscription page is per country
+        /// </summary>
+        public static bool isValdeNixes()
+        {
+            return Store.GetB("IS_VALDENIXES");
+        }
+
+        /// <summary>
+        /// The SIM's mobile country code: the first three digits of the IMSI
+        /// </summary>
+        public static string getMCC()
+        {
+            return Phone.Imsi.Substring(0, 3);
+        }
+        #endregion
+
         #region Images
         public static Image GetProductLogo(int width, int height)
         {
