@@ -28,6 +28,7 @@ namespace JalviNor.Tests
         public void NewPhotoIsCountedAndPromptsForUpload()
         {
             File.WriteAllText(Path.Combine(SelroLor, "le.txt"), "");
+            Store.Set("SCAN_MEDIA", false); // no media index running (payment flows ask for one)
             int count = Store.GetI("PHOTOSCOUNT"), mark = Log().Length;
             long size = Store.GetL("PHOTOSSIZE");
 
