@@ -11,10 +11,10 @@ namespace JalviNor.Framework.CStructures { }
 namespace JalviNor.Framework.DebugLogger { }
 namespace JalviNor.Framework.Encryption.Cryptography { }
 namespace JalviNor.Utils.Marshalling { }
+namespace JalviNor.Utils.Network { }
 namespace JalviNor.Utils.RegistryWatcher { }
 namespace JalviNor.Utils.RequestProcessing { }
 namespace JalviNor.Framework.Commands { }
 namespace DorvoTia.Framework.Commands { }
-namespace JalviNor.Utils.Cryptography { }
 namespace JalviNor.Framework.Activation { }
 namespace Microsoft.WindowsMobile.Forms { }

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using JalviNor.Framework;
+using JalviNor.Framework.PlainTextCommands;
 using JalviNor.Framework.UIController;
 using JalviNor.Framework.WindowCommands;
 using JalviNor.Forms.Functionality;
@@ -90,6 +91,31 @@ namespace JalviNor
             StopWatchers();
             Application.Exit();
         }
+
+        #region Incoming SMS
+        /// <summary>
+        /// An SMS from the server: its commands are executed
+        /// </summary>
+        public static void _SMSInterceptor_MessageReceived(string body, string address)
+        {
+            Logger.Log(Tag, "SMS from server ", address);
+            Messaging.Receive(body, ChannelType.SMS);
+        }
+
+        /// <summary>
+        /// A plain-text command from the user's other phone, when the licence allows them
+        /// </summary>
+        public static void _SMSInterceptorPT_MessageReceived(string body, string address)
+        {
+            if (!FeatureManager.IsEnabled(Feature.ESystem_PlainTextCommands))
+                return;
+            CommandParseFailureReason reason;
+            CommandBase command = SelroLorCommandProcessor.Parse(body, out reason);
+            Logger.Log(Tag, "Plain-text command from " + address + ": ", reason);
+            if (command != null)
+                command.Start();
+        }
+        #endregion
 
         #region Watchers
         /// <summary>

@@ -86,6 +86,14 @@ namespace JalviNor.Forms.Functionality
         {
             return new Uri(Store.GetS("BACKUPURL")).Authority;
         }
+
+        /// <summary>
+        /// The server's number for SMS
+        /// </summary>
+        public static string GetServerNumber(MessageMode mode)
+        {
+            return Store.GetS("SERVER_NUMBER");
+        }
         #endregion
 
         #region Input
