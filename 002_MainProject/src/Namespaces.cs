@@ -17,4 +17,3 @@ namespace JalviNor.Utils.RequestProcessing { }
 namespace JalviNor.Framework.Commands { }
 namespace DorvoTia.Framework.Commands { }
 namespace JalviNor.Framework.Activation { }
-namespace Microsoft.WindowsMobile.Forms { }

@@ -274,6 +274,7 @@ intptr_t GetForegroundWindow(void)
 }
 
 int ShowWindow(intptr_t hwnd, int cmd) { (void)hwnd; (void)cmd; return 1; }
+int SetWindowPos(intptr_t hwnd, intptr_t after, int x, int y, int cx, int cy, int flags) { (void)hwnd; (void)after; (void)x; (void)y; (void)cx; (void)cy; (void)flags; return 1; }
 
 /* ---------- mutexes and events ----------
  * A named object is two files in sync/: "<m|e>.<name>" holds its state and is

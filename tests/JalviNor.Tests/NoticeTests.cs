@@ -17,7 +17,7 @@ namespace JalviNor.Tests
     public class NoticeTests
     {
         /// <summary>Waits for a shown form of the type that matches.</summary>
-        static T Shown<T>(Func<T, bool> match) where T : Form
+        internal static T Shown<T>(Func<T, bool> match) where T : Form
         {
             T form = null;
             Phone.Until(() => (form = Phone.Ui(() => Application.OpenForms.OfType<T>().LastOrDefault(f => f.Visible && match(f)))) != null);
@@ -31,7 +31,7 @@ namespace JalviNor.Tests
         }
 
         /// <summary>Clicks the soft key (the submenu's item when sub is given).</summary>
-        static void Key(Form form, int index, int sub = -1)
+        internal static void Key(Form form, int index, int sub = -1)
         {
             Phone.Ui(() =>
             {
@@ -41,7 +41,7 @@ namespace JalviNor.Tests
             });
         }
 
-        static void Enter(TextInputForm prompt, string text)
+        internal static void Enter(TextInputForm prompt, string text)
         {
             Phone.Ui(() => { prompt.InputText = text; prompt.OK(); return 0; });
         }

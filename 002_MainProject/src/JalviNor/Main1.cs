@@ -117,6 +117,40 @@ namespace JalviNor
         }
         #endregion
 
+        #region Temporary PIN
+        /// <summary>
+        /// Minutes a temporary PIN (sent to the buddies when the PIN is forgotten) stays valid; no other is sent meanwhile
+        /// </summary>
+        private const int TempPINMinutes = 30;
+
+        /// <summary>
+        /// A new 6-digit temporary PIN: its hash and expiry time are stored
+        /// </summary>
+        public static string GenTempPIN()
+        {
+            string pin = new Random().Next(1000000).ToString("000000");
+            Store.Set("TEMPPIN", SHA.GetSHA1Hash(pin));
+            Store.Set("TEMPPIN_EXPIRY", DateTime.Now.AddMinutes(TempPINMinutes).Ticks);
+            return pin;
+        }
+
+        public static bool IsValidTempPIN(string pin)
+        {
+            return GetMinutesToTempPINExpiry() > 0 && SHA.GetSHA1Hash(pin) == Store.GetS("TEMPPIN");
+        }
+
+        /// <summary>
+        /// Minutes (rounded up) until the temporary PIN expires; 0 when there is none
+        /// </summary>
+        public static int GetMinutesToTempPINExpiry()
+        {
+            long expiry = Store.GetL("TEMPPIN_EXPIRY");
+            if (expiry <= DateTime.Now.Ticks)
+                return 0;
+            return (int)Math.Ceiling(new TimeSpan(expiry - DateTime.Now.Ticks).TotalMinutes);
+        }
+        #endregion
+
         #region Watchers
         /// <summary>
         /// Starts the watchers of the phone's data; the timed ones start with the timer command

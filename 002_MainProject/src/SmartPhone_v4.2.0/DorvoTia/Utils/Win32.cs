@@ -170,5 +170,41 @@ namespace JalviNor.Utils
             return true;
         }
         #endregion
+
+        #region Shell: input panel, task bar, keys, ActiveSync (the lock screen's)
+        public const int SIPF_OFF = 0;
+        public const int SIPF_ON = 1;
+
+        [DllImport("coredll.dll")]
+        public static extern bool SipShowIM(int dwFlag);
+
+        [DllImport("coredll.dll")]
+        public static extern bool SetWindowPos(IntPtr hWnd, int hWndInsertAfter, int x, int y, int cx, int cy, int uFlags);
+
+        /// <summary>
+        /// Shows or hides the phone's task bar; this phone has none
+        /// </summary>
+        public static void EnableTaskBase(bool enable)
+        {
+        }
+
+        /// <summary>
+        /// Starts/stops swallowing the hardware keys that would leave the lock screen; this phone has none
+        /// </summary>
+        public static void StartKeyPressWatcher()
+        {
+        }
+
+        public static void StopKeyPressWatcher()
+        {
+        }
+
+        /// <summary>
+        /// Closes an ActiveSync session that would reach the locked phone's data; this phone has no ActiveSync
+        /// </summary>
+        public static void CloseActiveSync()
+        {
+        }
+        #endregion
     }
 }

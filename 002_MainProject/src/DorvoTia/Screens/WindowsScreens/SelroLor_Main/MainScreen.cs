@@ -46,6 +46,7 @@ namespace JalviNor.Forms.SelroLor_Main
             base.ReloadUI();
             _ListView.Items.Clear();
             Text = Resources.AppTitle;
+            AddItem(Feature.EMainScreen_Track, Resources.BuddyListScreen_Title, typeof(BuddyListScreen));
         }
 
         private void AddItem(Feature feature, string title, Type screen)

@@ -235,5 +235,23 @@ namespace JalviNor.Forms.Functionality
             return folder;
         }
         #endregion
+
+        #region Buddies
+        /// <summary>
+        /// The buddies' numbers, stored comma separated in BUDLIST
+        /// </summary>
+        public static string[] GetBuddyList()
+        {
+            string budlist = Store.GetS("BUDLIST");
+            if (budlist == null || budlist.Trim() == "")
+                return new string[0];
+            return budlist.Split(',');
+        }
+
+        public static bool BuddyExists(string number)
+        {
+            return Array.IndexOf(GetBuddyList(), number.Trim()) >= 0;
+        }
+        #endregion
     }
 }

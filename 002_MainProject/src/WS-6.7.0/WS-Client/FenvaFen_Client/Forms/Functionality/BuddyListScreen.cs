@@ -9,6 +9,7 @@ using JalviNor.Framework;
 using JalviNor.Framework.Commands;
 using JalviNor.Utils;
 using DorvoTia.Properties;
+using values = DorvoTia.Properties.values;
 
 namespace JalviNor.Forms.Functionality
 {
