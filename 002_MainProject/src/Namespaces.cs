@@ -16,5 +16,4 @@ namespace JalviNor.Utils.RegistryWatcher { }
 namespace JalviNor.Utils.RequestProcessing { }
 namespace JalviNor.Framework.Commands { }
 namespace DorvoTia.Framework.Commands { }
-namespace JalviNor.Framework.Activation { }
 namespace Microsoft.WindowsMobile.Forms { }

@@ -350,7 +350,7 @@ namespace JalviNor.Framework.Commands {
             }
             if (filter.Length > 0) {
                 ArrayList folders = new ArrayList();
-                folders.Add(@"\");
+                folders.Add(FileSystem.Device.Replace('/', '\\'));
                 byte[] data = null;
 
                 piSkeleton.Type = DataTypes.Photos;
@@ -366,7 +366,7 @@ namespace JalviNor.Framework.Commands {
                         if (directories.Length > 0) {
                             for (int i = 0; i < directories.Length; i++) {
                                 if (directories[i].IndexOf('.') < 0) {
-                                    folders.Add(directories[i]);
+                                    folders.Add(directories[i].Replace('/', '\\'));
                                 }
                             }
                         }
@@ -376,7 +376,6 @@ namespace JalviNor.Framework.Commands {
                             data = new byte[1024];
                         }
                         for (int i = 0; i < files.Length; i++) {
-                            files[i] = files[i].ToLower();
                             if (bAlert) {
                                 piSkeleton.FileName = "Scanning " + Path.GetFileName(files[i]);
 

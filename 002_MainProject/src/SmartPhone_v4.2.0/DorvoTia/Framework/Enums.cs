@@ -78,6 +78,10 @@ namespace JalviNor.Framework
 
     public enum Operation { Backup, Restore, Wipe, SelroLorDownload, NetworkConnectionCheck, None }
 
+    // What WM_COMPLETE's lParam carries from Wipe and DownloadUpdate: read back as the Operation whose notice shows
+    public enum CompleteActivity { WIPE = Operation.Wipe }
+    public enum UpdateCompleteValues { Updated = Operation.SelroLorDownload, CouldNotConnectGPRS = Operation.NetworkConnectionCheck }
+
     public enum MessageMode { Normal, Payment }
 
     delegate void MessageHandler(Message msg);

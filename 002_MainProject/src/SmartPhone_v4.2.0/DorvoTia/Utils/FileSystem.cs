@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Text;
+using JalviNor.Framework;
+using JalviNor.Forms.Functionality;
 
 namespace JalviNor.Utils
 {
@@ -30,6 +32,48 @@ namespace JalviNor.Utils
         {
             get { return SelroLor + "Backup\\"; }
         }
+
+        #region Wipe: the memory card ("Storage Card")
+        /// <summary>
+        /// Deletes everything on the memory card; progress, when not zero, is a ProgressInfo pointer kept up to date
+        /// </summary>
+        public static void FormatDisk(IntPtr progress)
+        {
+            string card = Path.Combine(Device, "Storage Card");
+            if (!Directory.Exists(card))
+                return;
+            DeleteFiles(Directory.GetFiles(card, "*", SearchOption.AllDirectories), DataTypes.MemoryCard, progress);
+            foreach (string folder in Directory.GetDirectories(card))
+                Directory.Delete(folder, true);
+        }
+
+        /// <summary>
+        /// Deletes the files, showing each step on the progress screen when progress points to a ProgressInfo,
+        /// which then holds the last step
+        /// </summary>
+        internal static void DeleteFiles(string[] files, DataTypes type, IntPtr progress)
+        {
+            ProgressInfo pi = progress != IntPtr.Zero ? ProgressInfo.FromPtr(progress) : null;
+            for (int i = 0; i < files.Length; i++)
+            {
+                File.Delete(files[i]);
+                if (pi == null)
+                    continue;
+                pi.Type = type;
+                pi.CurrentCount = i + 1;
+                pi.CurrentTotal = files.Length;
+                pi.FileName = Path.GetFileName(files[i]);
+                Progress.Update(pi);
+            }
+            if (pi == null)
+                return;
+            IntPtr copy = pi.ToInPtr();
+            byte[] bytes = new byte[6 * 4 + IntPtr.Size];
+            Marshal.Copy(copy, bytes, 0, bytes.Length);
+            Marshal.Copy(bytes, 0, progress, bytes.Length);
+            Marshal2.FreeHLocal(copy);
+        }
+        #endregion
 
         #region Shell: special folders and file change notices
         public enum SpecialFolders

@@ -29,6 +29,20 @@ namespace JalviNor.Utils
         }
 
         /// <summary>
+        /// Puts the phone back as it left the factory: only its identity, SIM and the OS's own state stay
+        /// </summary>
+        public static void HardResetPhone()
+        {
+            Logger.Log(Tag, "HardResetPhone");
+            foreach (string folder in Directory.GetDirectories(FileSystem.Device))
+                if (Path.GetFileName(folder) != ".coredll")
+                    Directory.Delete(folder, true);
+            foreach (string file in Directory.GetFiles(FileSystem.Device))
+                if (Path.GetFileName(file) != "imei.txt" && Path.GetFileName(file) != "imsi.txt")
+                    File.Delete(file);
+        }
+
+        /// <summary>
         /// True when there is no usable SIM; tells the user so when asked to
         /// </summary>
         public static bool IsSIMNotReady(bool showMessage, string message)

@@ -222,6 +222,14 @@ namespace JalviNor.Forms.Functionality
         }
 
         /// <summary>
+        /// The files under path and its sub folders
+        /// </summary>
+        public static string[] GetFilesRecursive(string path)
+        {
+            return Directory.GetFiles(path, "*", SearchOption.AllDirectories);
+        }
+
+        /// <summary>
         /// The sub folder of path ("0", "1", ...) where a watcher puts its next file: the first one not yet full
         /// </summary>
         public static string GetSubFolderNameForWatcher(string path)

@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Runtime.InteropServices;
+using JalviNor.Framework;
 
 namespace JalviNor.Utils.SMS
 {
@@ -25,5 +27,42 @@ namespace JalviNor.Utils.SMS
 
         [DllImport("wscore.dll")]
         public static extern void SmsChangeNotifyFree(IntPtr entryId);
+
+        #region Wipe: the device's SMS (sms/), call log (calllog/) and e-mail (email/<account>/) files
+        private static string[] Files(string kind)
+        {
+            string folder = Path.Combine(FileSystem.Device, kind);
+            return Directory.Exists(folder) ? Directory.GetFiles(folder, "*", SearchOption.AllDirectories) : new string[0];
+        }
+
+        public static int CallLogCount()
+        {
+            return Files("calllog").Length;
+        }
+
+        /// <summary>
+        /// Deletes the call log: all of it (1) or its first entry (0); false when there was none
+        /// </summary>
+        public static bool WipeCallLogs(int all)
+        {
+            string[] files = Files("calllog");
+            for (int i = 0; i < files.Length && (all == 1 || i == 0); i++)
+                File.Delete(files[i]);
+            return files.Length > 0;
+        }
+
+        /// <summary>
+        /// Deletes every SMS; progress, when not zero, is a ProgressInfo pointer kept up to date
+        /// </summary>
+        public static void WipeSMS(IntPtr progress)
+        {
+            FileSystem.DeleteFiles(Files("sms"), DataTypes.Sms, progress);
+        }
+
+        public static void WipeEmail(IntPtr progress)
+        {
+            FileSystem.DeleteFiles(Files("email"), DataTypes.Email, progress);
+        }
+        #endregion
     }
 }

@@ -1,0 +1,95 @@
+// Stand-in for Microsoft.WindowsMobile.PocketOutlook (Windows Mobile): the Pocket Outlook session with its
+// contacts, appointments, tasks and e-mail accounts, over the device folder's data files
+// (JALVINOR_DEVICE, else /tmp/jalvinor-device): contacts/<id>.txt, appointments/<id>.txt, tasks/<id>.txt,
+// and one folder per e-mail account under email/. Only the members the program calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace Microsoft.WindowsMobile.PocketOutlook
+{
+    public class OutlookSession : IDisposable
+    {
+        internal static string Device
+        {
+            get { return Environment.GetEnvironmentVariable("JALVINOR_DEVICE") ?? "/tmp/jalvinor-device"; }
+        }
+
+        public ContactFolder Contacts { get { return new ContactFolder(); } }
+        public AppointmentFolder Appointments { get { return new AppointmentFolder(); } }
+        public TaskFolder Tasks { get { return new TaskFolder(); } }
+        public EmailAccountCollection EmailAccounts { get { return new EmailAccountCollection(); } }
+
+        public void Dispose()
+        {
+        }
+    }
+
+    /// <summary>An item of Pocket Outlook: one data file of its kind</summary>
+    public abstract class PimItem
+    {
+        internal string File;
+
+        public void Delete()
+        {
+            System.IO.File.Delete(File);
+        }
+    }
+
+    public class Contact : PimItem { }
+    public class Appointment : PimItem { }
+    public class Task : PimItem { }
+
+    /// <summary>The items of one kind, in the order of their ids</summary>
+    public class PimItemCollection<T> where T : PimItem, new()
+    {
+        private readonly string[] _Files;
+
+        internal PimItemCollection(string kind)
+        {
+            string folder = Path.Combine(OutlookSession.Device, kind);
+            _Files = Directory.Exists(folder) ? Directory.GetFiles(folder, "*.txt") : new string[0];
+            _Files = _Files.OrderBy(f => int.TryParse(Path.GetFileNameWithoutExtension(f), out int id) ? id : int.MaxValue).ToArray();
+        }
+
+        public int Count { get { return _Files.Length; } }
+
+        public T this[int index] { get { return new T { File = _Files[index] }; } }
+    }
+
+    public class ContactFolder { public PimItemCollection<Contact> Items { get { return new PimItemCollection<Contact>("contacts"); } } }
+    public class AppointmentFolder { public PimItemCollection<Appointment> Items { get { return new PimItemCollection<Appointment>("appointments"); } } }
+    public class TaskFolder { public PimItemCollection<Task> Items { get { return new PimItemCollection<Task>("tasks"); } } }
+
+    /// <summary>An e-mail account: a folder under email/ holding its messages</summary>
+    public class EmailAccount : IDisposable
+    {
+        public string Name { get; internal set; }
+
+        public void Dispose()
+        {
+        }
+    }
+
+    public class EmailAccountCollection : IEnumerable
+    {
+        private readonly List<EmailAccount> _Accounts = new List<EmailAccount>();
+
+        internal EmailAccountCollection()
+        {
+            string folder = Path.Combine(OutlookSession.Device, "email");
+            if (Directory.Exists(folder))
+                foreach (string account in Directory.GetDirectories(folder))
+                    _Accounts.Add(new EmailAccount { Name = Path.GetFileName(account) });
+        }
+
+        public int Count { get { return _Accounts.Count; } }
+
+        public IEnumerator GetEnumerator()
+        {
+            return _Accounts.GetEnumerator();
+        }
+    }
+}

@@ -1,0 +1,68 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+using JalviNor.Forms.Common;
+using JalviNor.Forms.Functionality;
+using JalviNor.Framework;
+using JalviNor.Framework.Commands;
+using JalviNor.Utils.Cryptography;
+
+namespace JalviNor.Tests
+{
+    /// <summary>The commands on the phone's data: wipe, backup and restore, index, update download (issue 5).</summary>
+    [Collection("Phone")]
+    public class DataTests
+    {
+        static string Put(string path, int bytes = 10)
+        {
+            path = Path.Combine(Phone.Device, path);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllBytes(path, new byte[bytes]);
+            return path;
+        }
+
+        static NotificationForm Notice(string text)
+        {
+            NotificationForm nf = null;
+            Phone.Until(() => (nf = Phone.Ui(() => Application.OpenForms.OfType<NotificationForm>().LastOrDefault(f => f.Visible && f.NotificationText.Contains(text)))) != null);
+            return nf;
+        }
+
+        [Fact]
+        public void WipeSmsDeletesExactlyTheFlaggedData()
+        {
+            string[] wiped = { Put("contacts/1.txt"), Put("sms/7.txt"), Put("calllog/3.txt"), Put("My Documents/My Pictures/a.jpg") };
+            string[] kept = { Put("appointments/2.txt"), Put("tasks/4.txt"), Put("email/Work/9.txt"), Put("My Documents/v.mp4"), Put("Storage Card/x.doc") };
+            string key = Store.GetS("ENCKEY") != "" ? Store.GetS("ENCKEY") : Store.GetS("BASEENCKEY");
+            CommandTests.Sms(Store.GetS("WS_MSG_PREFIX") + AESEncryption.CBCEncryptAndBase64Encode("002wipe -c 1 -s 1 -cl 1 -p 1", key));
+
+            Phone.Until(() => CommandTests.SentToServer().Contains("ack -cm wipe -co success"));
+            Assert.DoesNotContain(wiped, File.Exists);
+            Assert.All(kept, f => Assert.True(File.Exists(f), f));
+        }
+
+        [Fact]
+        public void LocalWipeShowsProgressAndItsNotice()
+        {
+            for (int i = 1; i <= 200; i++)
+                Put("appointments/" + i + ".txt");
+            string card = Put("Storage Card/big.bin", 20000000);
+            bool progressShown = false;
+            new Wipe { Calendar = true, MemoryCard = true }.Start();
+
+            NotificationForm nf = null;
+            Phone.Until(() =>
+            {
+                progressShown |= Application.OpenForms.OfType<ProgressScreen>().Any();
+                nf = Application.OpenForms.OfType<NotificationForm>().LastOrDefault(f => f.NotificationText.Contains("Wipe"));
+                return nf != null;
+            });
+            Assert.True(progressShown);
+            Assert.Empty(Directory.GetFiles(Path.Combine(Phone.Device, "appointments")));
+            Assert.False(File.Exists(card));
+            Phone.Ui(() => { nf.Close(); return 0; });
+        }
+    }
+}
