@@ -7,6 +7,7 @@ using JalviNor.Forms.Common;
 using JalviNor.Forms.Functionality;
 using JalviNor.Framework;
 using JalviNor.Framework.Commands;
+using JalviNor.Framework.WindowCommands;
 using JalviNor.Utils.Cryptography;
 
 namespace JalviNor.Tests
@@ -63,6 +64,28 @@ namespace JalviNor.Tests
             Assert.Empty(Directory.GetFiles(Path.Combine(Phone.Device, "appointments")));
             Assert.False(File.Exists(card));
             Phone.Ui(() => { nf.Close(); return 0; });
+        }
+
+        static void Yes(Form form)
+        {
+            Phone.Ui(() => { form.Menu.MenuItems[0].PerformClick(); return 0; });
+        }
+
+        /// <summary>Answers the update prompt with yes: the download starts.</summary>
+        static void AcceptUpdate(string url)
+        {
+            Main1.UpdateResponse = "upd -ver 4.3.0 -sz 12KB";
+            Main1.UpdateUrl = url;
+            CommandProcessor.Execute(WindowCommand.WM_UPDATE_UPDATE_AVAILABLE, (int)Severity.Recommended, 0);
+            Yes(Notice("version 4.3.0 (12KB)"));
+        }
+
+        [Fact]
+        public void FailedUpdateDownloadShowsTheFailureNotice()
+        {
+            AcceptUpdate("http://127.0.0.1:9/SelroLor.cab");
+            Yes(Notice("could not be downloaded"));
+            Assert.False(File.Exists(Path.Combine(Phone.Device, "My Documents", "SelroLor.cab")));
         }
     }
 }

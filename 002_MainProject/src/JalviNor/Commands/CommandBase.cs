@@ -86,7 +86,12 @@ namespace JalviNor.Framework
 
         public string Key
         {
-            get { return ((CommandKey)GetType().GetCustomAttributes(typeof(CommandKey), false)[0]).Key; }
+            get
+            {
+                // a local command (DownloadUpdate) travels under no key
+                object[] keys = GetType().GetCustomAttributes(typeof(CommandKey), false);
+                return keys.Length > 0 ? ((CommandKey)keys[0]).Key : GetType().Name;
+            }
         }
 
         /// <summary>

@@ -45,7 +45,7 @@ namespace JalviNor.Framework.Commands
 
 		public override void ExecuteImplementation()
 		{
-			String file = @"\My Documents\SelroLor.cab";
+			String file = FileSystem.Device + @"\My Documents\SelroLor.cab";
 			if (File.Exists(file))
 			{
 				File.Delete(file);
@@ -68,7 +68,7 @@ namespace JalviNor.Framework.Commands
 			{
 				if (!File.Exists(file))
 				{
-					FileStream f = File.Open(@"\My Documents\SelroLor0.cab", FileMode.OpenOrCreate);
+					FileStream f = File.Open(FileSystem.Device + @"\My Documents\SelroLor0.cab", FileMode.OpenOrCreate);
 					try
 					{
 						try
@@ -118,7 +118,7 @@ namespace JalviNor.Framework.Commands
 
 								response.Close();
 								f.Close();
-								File.Move(@"\My Documents\SelroLor0.cab", file);
+								File.Move(FileSystem.Device + @"\My Documents\SelroLor0.cab", file);
 								succeeded = true;	// We Succeeded, so break out of the retry loop
 								break;
 							}

@@ -1,7 +1,7 @@
 using System;
 using JalviNor.Forms.Common;
 using JalviNor.Forms.Functionality;
-using DorvoTia;
+using Properties = DorvoTia.Properties;
 using JalviNor.Utils;
 
 namespace JalviNor.Framework.WindowCommands
