@@ -14,6 +14,5 @@ namespace JalviNor.Utils.Marshalling { }
 namespace JalviNor.Utils.Network { }
 namespace JalviNor.Utils.RegistryWatcher { }
 namespace JalviNor.Utils.RequestProcessing { }
-namespace JalviNor.Framework.Commands { }
 namespace DorvoTia.Framework.Commands { }
 namespace Microsoft.WindowsMobile.Forms { }

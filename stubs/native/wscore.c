@@ -1,6 +1,7 @@
 /* Stand-in for the product's native wscore.dll (WsCore.dll), so that JalviNor runs on Linux under Mono.
  * Strings arrive as UTF-8; strings handed back are BSTRs (UTF-16 with their length before them). */
 #define _GNU_SOURCE
+#include <dirent.h>
 #include <iconv.h>
 #include <limits.h>
 #include <poll.h>
@@ -210,6 +211,97 @@ void Get_Contact_Birthday(struct item *it, unsigned short *st)
     if (sscanf(item_get(it, "Birthday"), "%d-%d-%d", &y, &m, &d) != 3) { y = 4501; m = d = 1; }
     memset(st, 0, 8 * sizeof *st);
     st[0] = (unsigned short)y; st[1] = (unsigned short)m; st[3] = (unsigned short)d;
+}
+
+/* ---------- new contacts (a restore): each setter keeps the value, SaveContact writes the file ---------- */
+
+struct item *CreateContact(void *app)
+{
+    char p[PATH_MAX];
+    int id = 0;
+    (void)app;
+    data_path(p, "contacts", NULL);
+    DIR *d = opendir(p);
+    for (struct dirent *e; d && (e = readdir(d));)
+        if (atoi(e->d_name) > id) id = atoi(e->d_name);
+    if (d) closedir(d);
+    struct item *it = calloc(1, sizeof *it);
+    it->id = id + 1;
+    it->body = "";
+    return it;
+}
+
+/* Values set are kept until the item is closed (they are few and the item short-lived). */
+static void item_set(struct item *it, const char *key, char *val)
+{
+    if (!strcasecmp(key, "Body")) { it->body = val; return; }
+    for (int i = 0; i < it->n; i++)
+        if (!strcasecmp(it->key[i], key)) { it->val[i] = val; return; }
+    if (it->n < MAXPROP) { it->key[it->n] = key; it->val[it->n++] = val; }
+}
+
+/* a BSTR (UTF-16, its byte count before it) as new UTF-8 */
+static char *from_bstr(const uint16_t *b)
+{
+    size_t in = b ? ((const uint32_t *)b)[-1] : 0, left = in * 2 + 1;
+    char *out = calloc(1, left), *src = (char *)b, *dst = out;
+    iconv_t cd = iconv_open("UTF-8", "UTF-16LE");
+    if (cd != (iconv_t)-1) { iconv(cd, &src, &in, &dst, &left); iconv_close(cd); }
+    return out;
+}
+
+void SaveContact(struct item *it)
+{
+    char p[PATH_MAX], name[16];
+    snprintf(name, sizeof name, "%d", it->id);
+    data_path(p, "contacts", name);
+    FILE *f = fopen(p, "w");
+    if (!f) return;
+    for (int i = 0; i < it->n; i++)
+        if (*it->val[i]) fprintf(f, "%s: %s\n", it->key[i], it->val[i]);
+    fprintf(f, "\n%s", it->body);
+    fclose(f);
+}
+
+#define CONTACT_SET(fn, key) \
+    void Set_Contact_##fn(struct item *it, const uint16_t *b) { item_set(it, key, from_bstr(b)); }
+CONTACT_SET(FirstName, "FirstName")
+CONTACT_SET(MiddleName, "MiddleName")
+CONTACT_SET(LastName, "LastName")
+CONTACT_SET(Suffix, "Suffix")
+CONTACT_SET(JobTitle, "JobTitle")
+CONTACT_SET(Body, "Body")
+CONTACT_SET(WebPage, "WebPage")
+CONTACT_SET(Email1, "Email1Address")
+CONTACT_SET(Email2, "Email2Address")
+CONTACT_SET(Email3, "Email3Address")
+CONTACT_SET(CompanyName, "CompanyName")
+CONTACT_SET(Department, "Department")
+CONTACT_SET(BusinessAddressStreet, "BusinessAddressStreet")
+CONTACT_SET(BusinessAddressCity, "BusinessAddressCity")
+CONTACT_SET(BusinessAddressState, "BusinessAddressState")
+CONTACT_SET(BusinessAddressPostalCode, "BusinessAddressPostalCode")
+CONTACT_SET(BusinessAddressCountry, "BusinessAddressCountry")
+CONTACT_SET(HomeAddressStreet, "HomeAddressStreet")
+CONTACT_SET(HomeAddressCity, "HomeAddressCity")
+CONTACT_SET(HomeAddressState, "HomeAddressState")
+CONTACT_SET(HomeAddressPostalCode, "HomeAddressPostalCode")
+CONTACT_SET(HomeAddressCountry, "HomeAddressCountry")
+CONTACT_SET(Business2TelephoneNumber, "Business2TelephoneNumber")
+CONTACT_SET(BusinessFaxNumber, "BusinessFaxNumber")
+CONTACT_SET(BusinessTelephoneNumber, "BusinessTelephoneNumber")
+CONTACT_SET(CarTelephoneNumber, "CarTelephoneNumber")
+CONTACT_SET(Home2TelephoneNumber, "Home2TelephoneNumber")
+CONTACT_SET(HomeFaxNumber, "HomeFaxNumber")
+CONTACT_SET(HomeTelephoneNumber, "HomeTelephoneNumber")
+CONTACT_SET(MobileTelephoneNumber, "MobileTelephoneNumber")
+CONTACT_SET(PagerNumber, "PagerNumber")
+
+void Set_Contact_Birthday(struct item *it, const unsigned short *st)
+{
+    char *v = calloc(1, 16);
+    if (st[0] != 4501) snprintf(v, 16, "%04d-%02d-%02d", st[0], st[1], st[3]);
+    item_set(it, "Birthday", v);
 }
 
 struct item *GetAppointment(void *app, int id)

@@ -66,6 +66,25 @@ namespace JalviNor.Tests
             Phone.Ui(() => { nf.Close(); return 0; });
         }
 
+        [Fact]
+        public void IndexCountsTheCopiesAndTheMediaSizes()
+        {
+            string copies = JalviNor.Utils.FileSystem.SelroLorBackup;
+            Put(copies + "SMS/0/AB-CD", 30);
+            File.WriteAllText(Put(copies + "Photo/0/f00_0"), "<File>\n<Size>4321</Size>\n</File>\n");
+            WaitScreen ws = Phone.Ui(() => { var w = new WaitScreen(WaitScreen.WaitMode.None); w.Show(); return w; });
+            Store.Set("SCAN_DATA", true);
+            new Index { ws = ws }.Start();
+
+            Yes(Notice("indexed"));
+            Assert.False(Store.GetB("SCAN_DATA"));
+            long[] sms = Directory.GetFiles(copies + "SMS", "*", SearchOption.AllDirectories).Select(f => new FileInfo(f).Length).ToArray();
+            Assert.Equal(sms.Length, Store.GetI("SMSCOUNT"));
+            Assert.Equal(sms.Sum(), Store.GetL("SMSSIZE"));
+            Assert.Equal(Directory.GetFiles(copies + "Photo", "*", SearchOption.AllDirectories).Length, Store.GetI("PHOTOSCOUNT"));
+            Assert.True(Store.GetL("PHOTOSSIZE") >= 4321);
+        }
+
         static void Yes(Form form)
         {
             Phone.Ui(() => { form.Menu.MenuItems[0].PerformClick(); return 0; });

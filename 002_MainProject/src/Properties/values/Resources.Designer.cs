@@ -155,6 +155,7 @@ namespace DorvoTia.Properties.values {
         internal static string MediaUploadScreen_Settings { get { return ResourceManager.GetString("MediaUploadScreen_Settings", resourceCulture); } }
         internal static string MediaUploadScreen_Open { get { return ResourceManager.GetString("MediaUploadScreen_Open", resourceCulture); } }
         internal static string MediaUploadScreen_DescriptionFormat { get { return ResourceManager.GetString("MediaUploadScreen_DescriptionFormat", resourceCulture); } }
+        internal static string PhotoPromptScreen_Prompt { get { return ResourceManager.GetString("PhotoPromptScreen_Prompt", resourceCulture); } }
         internal static string PhotoScreen_Title { get { return ResourceManager.GetString("PhotoScreen_Title", resourceCulture); } }
         internal static string PhotoScreen_TitlePhotos { get { return ResourceManager.GetString("PhotoScreen_TitlePhotos", resourceCulture); } }
         internal static string PhotoScreen_TitleVideos { get { return ResourceManager.GetString("PhotoScreen_TitleVideos", resourceCulture); } }

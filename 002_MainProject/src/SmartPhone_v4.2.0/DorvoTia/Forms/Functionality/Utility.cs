@@ -190,6 +190,18 @@ namespace JalviNor.Forms.Functionality
             }
         }
 
+        /// <summary>
+        /// Sets the count and size of a data type (an index)
+        /// </summary>
+        public static void SetCount(DataTypes type, int count, long size)
+        {
+            lock (_CountSync)
+            {
+                Store.Set(CountKey(type) + "COUNT", count);
+                Store.Set(CountKey(type) + "SIZE", size);
+            }
+        }
+
         public static void IncrementCount(DataTypes type)
         {
             AddCount(type, 1, 0);
