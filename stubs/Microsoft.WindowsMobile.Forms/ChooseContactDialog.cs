@@ -1,7 +1,5 @@
 // Stand-in for Microsoft.WindowsMobile.Forms.ChooseContactDialog of Windows Mobile: lists the contacts of the
-// device folder ($JALVINOR_DEVICE, else /tmp/jalvinor-device; contacts/<id>.txt) and hands back the one chosen.
-using System;
-using System.IO;
+// device folder (Pocket Outlook's contacts) and hands back the one chosen.
 using System.Windows.Forms;
 using Microsoft.WindowsMobile.PocketOutlook;
 
@@ -19,11 +17,9 @@ namespace Microsoft.WindowsMobile.Forms
             Text = "Choose Contact";
             _List.Dock = DockStyle.Fill;
             Controls.Add(_List);
-            string device = Environment.GetEnvironmentVariable("JALVINOR_DEVICE");
-            string folder = Path.Combine(string.IsNullOrEmpty(device) ? "/tmp/jalvinor-device" : device, "contacts");
-            if (Directory.Exists(folder))
-                foreach (string file in Directory.GetFiles(folder, "*.txt"))
-                    _List.Items.Add(new Contact(file));
+            PimItemCollection<Contact> contacts = new OutlookSession().Contacts.Items;
+            for (int i = 0; i < contacts.Count; i++)
+                _List.Items.Add(contacts[i]);
             Menu = new MainMenu();
             Menu.MenuItems.Add("Select", delegate { Choose(DialogResult.OK); });
             Menu.MenuItems.Add("Cancel", delegate { Choose(DialogResult.Cancel); });

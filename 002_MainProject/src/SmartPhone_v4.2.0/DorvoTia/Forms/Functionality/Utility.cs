@@ -190,6 +190,18 @@ namespace JalviNor.Forms.Functionality
             }
         }
 
+        /// <summary>
+        /// Sets the count and size of a data type (an index)
+        /// </summary>
+        public static void SetCount(DataTypes type, int count, long size)
+        {
+            lock (_CountSync)
+            {
+                Store.Set(CountKey(type) + "COUNT", count);
+                Store.Set(CountKey(type) + "SIZE", size);
+            }
+        }
+
         public static void IncrementCount(DataTypes type)
         {
             AddCount(type, 1, 0);
@@ -219,6 +231,14 @@ namespace JalviNor.Forms.Functionality
                 return "";
             string[] found = Directory.GetFiles(path, name, SearchOption.AllDirectories);
             return found.Length > 0 ? found[0] : "";
+        }
+
+        /// <summary>
+        /// The files under path and its sub folders
+        /// </summary>
+        public static string[] GetFilesRecursive(string path)
+        {
+            return Directory.GetFiles(path, "*", SearchOption.AllDirectories);
         }
 
         /// <summary>
