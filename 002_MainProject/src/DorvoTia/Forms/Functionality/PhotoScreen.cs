@@ -358,6 +358,36 @@ namespace JalviNor.Forms.Functionality
             return (string[])arrRes.ToArray(typeof(string));
         }
 
+        /// <summary>
+        /// Gets the new (not yet uploaded) image names: the photos the file watcher keeps a copy of
+        /// </summary>
+        private string[] GetNewImageNames()
+        {
+            return GetNewNames("Photo");
+        }
+
+        private string[] GetNewVideoNames()
+        {
+            return GetNewNames("Video");
+        }
+
+        /// <summary>
+        /// The files of a kind ("Photo", "Video") whose watcher's copies are in the backup folder
+        /// </summary>
+        internal static string[] GetNewNames(string kind)
+        {
+            ArrayList arrRes = new ArrayList();
+            if (Directory.Exists(FileSystem.SelroLorBackup + kind))
+                foreach (string meta in Utility.GetFilesRecursive(FileSystem.SelroLorBackup + kind))
+                {
+                    string txt = File.ReadAllText(meta);
+                    string path = Path.Combine(Regex.Match(txt, "<Path>(.*?)</Path>").Groups[1].Value, Regex.Match(txt, "<Name>(.*?)</Name>").Groups[1].Value);
+                    if (File.Exists(path))
+                        arrRes.Add(path);
+                }
+            return (string[])arrRes.ToArray(typeof(string));
+        }
+
         public override void ItemRefresh()
         {
             Logger.Log("EXEC: PhotoScreen ItemRefresh() entered");

@@ -28,6 +28,11 @@ namespace JalviNor.Forms.Functionality
         private MenuItem _MenuItemHelp;
         #endregion
         private static int videocount = 0;
+
+        private string[] GetNewVideoNames()
+        {
+            return PhotoScreen.GetNewNames("Video");
+        }
         /// <summary>
         /// Get the string showing summary information of Photos to be displayed in the main screen
         /// </summary>

@@ -47,6 +47,8 @@ namespace JalviNor.Forms.SelroLor_Main
             _ListView.Items.Clear();
             Text = Resources.AppTitle;
             AddItem(Feature.EMainScreen_Track, Resources.BuddyListScreen_Title, typeof(BuddyListScreen));
+            AddItem(Feature.EMainScreen_BackupData, Resources.DataTypesScreen_Title, typeof(DataTypesScreen));
+            AddItem(Feature.EMainScreen_UploadMedia, Resources.MediaUploadScreen_Title, typeof(MediaUploadScreen));
         }
 
         private void AddItem(Feature feature, string title, Type screen)

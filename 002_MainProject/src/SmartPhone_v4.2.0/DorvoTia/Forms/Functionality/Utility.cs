@@ -273,5 +273,18 @@ namespace JalviNor.Forms.Functionality
             return Array.IndexOf(GetBuddyList(), number.Trim()) >= 0;
         }
         #endregion
+
+        #region Operations
+        /// <summary>
+        /// A backup, restore or index is running: the screens start no other
+        /// </summary>
+        public static bool IsOperationInProgress()
+        {
+            foreach (Form form in Application.OpenForms)
+                if (form is JalviNor.Forms.Common.ProgressScreen && form.Visible)
+                    return true;
+            return JalviNor.Framework.Commands.Index.IsIndexing || JalviNor.Framework.Commands.MediaIndex.IsIndexing;
+        }
+        #endregion
     }
 }
