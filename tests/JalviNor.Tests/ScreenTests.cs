@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.Windows.Forms;
 using Xunit;
 using JalviNor.Forms;
@@ -14,7 +16,7 @@ using static JalviNor.Tests.NoticeTests;
 
 namespace JalviNor.Tests
 {
-    /// <summary>The buddy list and lock screens (job 14).</summary>
+    /// <summary>The buddy list, lock, data and photo screens (job 14).</summary>
     [Collection("Phone")]
     public class ScreenTests
     {
@@ -38,7 +40,7 @@ namespace JalviNor.Tests
         {
             Store.Set("BUDLIST", "");
             CommandProcessor.Execute(WindowCommand.WM_LAUNCH_NOCHECKS);
-            Key(Shown<MainScreen>(f => true), 1, 0);
+            Open(Shown<MainScreen>(f => true), 0);
             BuddyListScreen buddies = Shown<BuddyListScreen>(f => true);
             Key(buddies, 1, 1);
             Enter(Shown<TextInputForm>(f => f.InputText == "+44"), "+447900123456");
@@ -76,6 +78,59 @@ namespace JalviNor.Tests
             type(temp);
             Phone.Until(() => !Phone.Ui(() => lockScreen.Visible));
             Assert.True(lockScreen._TempPINUsed);
+        }
+
+        /// <summary>Options, Select on the list's item.</summary>
+        static void Open(Form screen, int index)
+        {
+            Phone.Ui(() => screen.Controls.OfType<WsListView>().First().SelectedIndex = index);
+            Key(screen, 1, 0);
+        }
+
+        static string[] Items(Form screen, Func<WsListItem, string> field)
+        {
+            return Phone.Ui(() => screen.Controls.OfType<WsListView>().First().Items.Cast<WsListItem>().Select(field).ToArray());
+        }
+
+        [Fact]
+        public void DataScreenFromTheMainScreenOpensBackupSettingsAndFindsNoDataToBackUp()
+        {
+            CommandProcessor.Execute(WindowCommand.WM_LAUNCH_NOCHECKS);
+            Open(Shown<MainScreen>(f => true), 1);
+            DataTypesScreen data = Shown<DataTypesScreen>(f => true);
+            Assert.Equal("Contacts", Items(data, i => i.title)[0]);
+
+            Key(data, 1, 3);
+            BackupSettingsScreen settings = Shown<BackupSettingsScreen>(f => true);
+            Phone.Ui(() => { settings.Close(); return 0; });
+            Key(data, 1, 0);
+            Key(data, 1, 1);
+            Key(Shown<NotificationForm>(f => f.NotificationText.Contains("contain no data")), 0);
+            Phone.Ui(() => { data.Close(); return 0; });
+        }
+
+        [Fact]
+        public void PhotoScreenListsTheNewPhotoAsksForASelectionAndRemovesItFromTheList()
+        {
+            // a photo the file watcher has taken in (its copy in the backup folder), as it does for a new one
+            string photo = Path.Combine(Phone.Device, "My Documents", "My Pictures", "Screen.png");
+            using (var picture = new Bitmap(8, 8))
+                picture.Save(photo, ImageFormat.Png);
+            JalviNor.Watchers.FileWatcher.WriteMetaData(photo, JalviNor.Utils.FileSystem.SelroLorBackup + "Photo", SHA.GetSHA1Hash(photo.ToLower()));
+            // as the media upload screen opens it when photos are licensed
+            PhotoScreen photos = Phone.Ui(() => { var p = new PhotoScreen(PhotoScreen.Mode.Photos); p.Show(); p.ImageRefresh(); p.TestSelection(); return p; });
+            int index = Array.FindIndex(Items(photos, i => i.itemData), d => d.EndsWith("Screen.png"));
+            Assert.True(index >= 0);
+
+            Key(photos, 1, 3);
+            Key(Shown<NotificationForm>(f => f.NotificationText == "No files selected."), 0);
+            Open(photos, index);
+            Key(photos, 1, Phone.Ui(() => photos.Menu.MenuItems[1].MenuItems.Cast<MenuItem>().ToList().FindIndex(m => m.Text == "Remove from list")));
+            int count = Store.GetI("PHOTOSCOUNT");
+            Key(Shown<NotificationForm>(f => f.NotificationText.Contains("Remove the selected")), 0);
+            Assert.Equal(count - 1, Store.GetI("PHOTOSCOUNT"));
+            Assert.DoesNotContain(Items(photos, i => i.itemData), d => d.EndsWith("Screen.png"));
+            Phone.Ui(() => { photos.Close(); return 0; });
         }
     }
 }
