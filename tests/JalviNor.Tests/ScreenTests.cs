@@ -132,5 +132,27 @@ namespace JalviNor.Tests
             Assert.DoesNotContain(Items(photos, i => i.itemData), d => d.EndsWith("Screen.png"));
             Phone.Ui(() => { photos.Close(); return 0; });
         }
+
+        [Fact]
+        public void MediaUploadFromTheMainScreenOffersTheUnlicensedPhotosAsPremium()
+        {
+            CommandProcessor.Execute(WindowCommand.WM_LAUNCH_NOCHECKS);
+            Open(Shown<MainScreen>(f => true), 2);
+            MediaUploadScreen media = Shown<MediaUploadScreen>(f => true);
+            Assert.Equal("Photos", Items(media, i => i.title)[0]);
+            Open(media, 0);
+            Key(Shown<NotificationForm>(f => f.NotificationText.Contains("premium feature")), 1);
+            Phone.Ui(() => { media.Close(); return 0; });
+        }
+
+        [Fact]
+        public void OwnNumberConfirmedIsVerifiedBySmsToItself()
+        {
+            PhoneNumberManager manager = Phone.Ui(() => { var m = new PhoneNumberManager(); m.GetPhoneNumber(); return m; });
+            Enter(Shown<TextInputForm>(f => f.InputText == "+44"), "+447700900123");
+            Key(Shown<NotificationForm>(f => f.NotificationText.Contains("+447700900123 your correct")), 0);
+            Phone.Until(() => SmsTo("+447700900123").Contains("verify -n +447700900123"));
+            Assert.Equal("+447700900123", manager.PhoneNumber);
+        }
     }
 }
