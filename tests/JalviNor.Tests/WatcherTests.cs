@@ -36,7 +36,8 @@ namespace JalviNor.Tests
 
             Phone.Until(() => Store.GetI("PHOTOSCOUNT") == count + 1 && Log().Substring(mark).Contains("get WM_PHOTOPROMPT"));
             Assert.Equal(size + 1234, Store.GetL("PHOTOSSIZE"));
-            Assert.Contains("<Name>Beach.JPG</Name>", File.ReadAllText(Copy("Photo", "*_0")));
+            Assert.Contains(Directory.GetFiles(Path.Combine(SelroLor, "Backup", "Photo"), "*_0", SearchOption.AllDirectories),
+                f => File.ReadAllText(f).Contains("<Name>Beach.JPG</Name>"));
         }
 
         /// <summary>A phone item written, then deleted: its watcher writes and counts its copy, then deletes and uncounts it.</summary>
