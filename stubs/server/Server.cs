@@ -21,8 +21,19 @@ static partial class Server
     /// <summary>What the server answers to a command, by its first word; null: nothing.</summary>
     static readonly Dictionary<string, Func<string, string>> Handlers = new Dictionary<string, Func<string, string>>
     {
-        { "hb", text => "hb" },
+        { "hb", text => Pushed("hb") },
     };
+
+    /// <summary>What the web site left for the phone in push-&lt;kind&gt;.txt (e.g. new heartbeat settings), once.</summary>
+    static string Pushed(string kind)
+    {
+        string file = Path.Combine(Folder, "push-" + kind + ".txt");
+        if (!File.Exists(file))
+            return null;
+        string text = File.ReadAllText(file).Trim();
+        File.Delete(file);
+        return text;
+    }
 
     static int Main(string[] args)
     {

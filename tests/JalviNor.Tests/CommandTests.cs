@@ -35,8 +35,8 @@ namespace JalviNor.Tests
         {
             string prefix = Store.GetS("WS_MSG_PREFIX");
             return Directory.GetFiles(Path.Combine(Phone.Device, "sms"), "out*.txt")
-                .Select(f => File.ReadAllText(f).Split(new[] { "\n\n" }, 2, StringSplitOptions.None)[1])
-                .Where(b => b.StartsWith(prefix))
+                .Select(f => File.ReadAllText(f).Split(new[] { "\n\n" }, 2, StringSplitOptions.None))
+                .Where(m => m.Length == 2 && m[1].StartsWith(prefix)).Select(m => m[1])
                 .Select(b => AESEncryption.Base64DecodeAndCBCDecrypt(b.Substring(prefix.Length + 4), Key).Substring(3))
                 .ToArray();
         }
@@ -59,9 +59,54 @@ namespace JalviNor.Tests
             Assert.Null(SelroLorCommandProcessor.Parse("ws: 123456", out reason));
             Assert.Equal(CommandParseFailureReason.IncorrectFormat, reason);
 
-            int acks = SentToServer().Count(t => t == "ack -cm expire -co success");
-            Sms("ws: 123456 expire");
-            Phone.Until(() => SentToServer().Count(t => t == "ack -cm expire -co success") == acks + 1);
+            int acks = SentToServer().Count(t => t == "ack -cm uu -co success");
+            Sms("ws: 123456 uu");
+            Phone.Until(() => SentToServer().Count(t => t == "ack -cm uu -co success") == acks + 1);
+        }
+
+        static void FromServer(string text)
+        {
+            Sms(Store.GetS("WS_MSG_PREFIX") + AESEncryption.CBCEncryptAndBase64Encode("002" + text, Key));
+        }
+
+        [Fact]
+        public void HeartbeatGoesToServerAndTakesItsSettings()
+        {
+            Server.Start();
+            File.WriteAllText(Path.Combine(Server.Folder, "push-hb.txt"), "hb -hbi 2");
+            JalviNor.Watchers.HeartbeatWatcher.Stop();
+            JalviNor.Watchers.HeartbeatWatcher.Start();
+            Phone.Until(() => Store.GetI("HB_INTERVAL") == 2 * 15 * 60 * 1000 && Store.GetS("LASTHBRESPONSE") != "");
+            Assert.Contains("hb -l ", Server.Received());
+            JalviNor.Watchers.HeartbeatWatcher.Stop();
+        }
+
+        [Fact]
+        public void UnlockSmsEndsTheLock()
+        {
+            Phone.Ui(() => { PhoneLock.Lock(); return 0; });
+            Phone.Until(() => Phone.Form<JalviNor.Forms.LockScreen>() != null);
+            FromServer("ulk");
+            Phone.Until(() => Phone.Form<JalviNor.Forms.LockScreen>() == null && !Store.GetB("LOCKED"));
+        }
+
+        [Fact]
+        public void ExpireSmsExpiresTheLicence()
+        {
+            var state = JalviNor.Forms.Functionality.Utility.GetState();
+            Phone.Ui(() => { JalviNor.Forms.Functionality.Utility.SetState(JalviNor.Forms.Functionality.DeviceState.Activated); return 0; });
+            FromServer("expire");
+            Phone.Until(() => JalviNor.Forms.Functionality.Utility.GetState() == JalviNor.Forms.Functionality.DeviceState.Expired);
+            Phone.Ui(() => { JalviNor.Forms.Functionality.Utility.SetState(state); return 0; });
+        }
+
+        [Fact]
+        public void LocationSmsSetsFrequenciesAndAcksWithTheList()
+        {
+            Store.Set("LOCATION_LIST", "");
+            FromServer("l -sf 7 -lf 3");
+            Phone.Until(() => Store.GetI("LOCATION_SENDING_FREQ") == 7 && Store.GetI("LOCATION_RECORDING_FREQ") == 3);
+            Phone.Until(() => SentToServer().Any(t => t.StartsWith("ack -cm l -co success -li")));
         }
     }
 }

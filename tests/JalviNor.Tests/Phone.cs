@@ -104,7 +104,42 @@ namespace JalviNor.Tests
         public class Running : IDisposable
         {
             public Running() { Phone.Start(); }
-            public void Dispose() { Phone.Stop(); }
+            public void Dispose() { Phone.Stop(); Server.Stop(); }
+        }
+    }
+
+    /// <summary>The server stand-in for this test run, started once when a test needs it.</summary>
+    public static class Server
+    {
+        public static readonly string Folder = Phone.Device + "-server";
+        static Process server;
+
+        public static void Start()
+        {
+            if (server != null)
+                return;
+            var psi = new ProcessStartInfo("mono", "server.exe") { UseShellExecute = false, WorkingDirectory = Phone.Bin };
+            psi.EnvironmentVariables["JALVINOR_SERVER"] = Folder;
+            server = Process.Start(psi);
+            Phone.Until(() =>
+            {
+                try { new System.Net.Sockets.TcpClient("127.0.0.1", 8631).Close(); return true; }
+                catch (Exception) { return false; }
+            });
+        }
+
+        public static void Stop()
+        {
+            if (server != null && !server.HasExited)
+                server.Kill();
+            server = null;
+        }
+
+        /// <summary>The command texts the server received.</summary>
+        public static string Received()
+        {
+            string file = Path.Combine(Folder, "received.txt");
+            return File.Exists(file) ? File.ReadAllText(file) : "";
         }
     }
 }

@@ -40,7 +40,7 @@ namespace JalviNor.Tests
         {
             Store.Set("BUDLIST", "");
             CommandProcessor.Execute(WindowCommand.WM_LAUNCH_NOCHECKS);
-            Open(Shown<MainScreen>(f => true), 0);
+            Open(Shown<MainScreen>(f => true), 1);
             BuddyListScreen buddies = Shown<BuddyListScreen>(f => true);
             Key(buddies, 1, 1);
             Enter(Shown<TextInputForm>(f => f.InputText == "+44"), "+447900123456");
@@ -96,7 +96,7 @@ namespace JalviNor.Tests
         public void DataScreenFromTheMainScreenOpensBackupSettingsAndFindsNoDataToBackUp()
         {
             CommandProcessor.Execute(WindowCommand.WM_LAUNCH_NOCHECKS);
-            Open(Shown<MainScreen>(f => true), 1);
+            Open(Shown<MainScreen>(f => true), 2);
             DataTypesScreen data = Shown<DataTypesScreen>(f => true);
             Assert.Equal("Contacts", Items(data, i => i.title)[0]);
 
@@ -137,7 +137,7 @@ namespace JalviNor.Tests
         public void MediaUploadFromTheMainScreenOffersTheUnlicensedPhotosAsPremium()
         {
             CommandProcessor.Execute(WindowCommand.WM_LAUNCH_NOCHECKS);
-            Open(Shown<MainScreen>(f => true), 2);
+            Open(Shown<MainScreen>(f => true), 3);
             MediaUploadScreen media = Shown<MediaUploadScreen>(f => true);
             Assert.Equal("Photos", Items(media, i => i.title)[0]);
             Open(media, 0);

@@ -36,6 +36,11 @@ namespace JalviNor
             _CommandProcessor = new CommandProcessor();
             StartWatchers();
 
+            if (Store.GetB("LOCKED") || (Store.GetB("LOCKONSIMCHANGE") && Utility.GetState() != DeviceState.NotActivated && !Utility.IsSafeSIM()))
+                PhoneLock.Lock();
+            if (Utility.GetState() != DeviceState.NotActivated)
+                HeartbeatWatcher.Start();
+
             ShowSplashScreen();
             Application.Run();
             Logger.Log(Tag, "EXEC: Main1 exit");
@@ -89,6 +94,8 @@ namespace JalviNor
             Logger.Log(Tag, "EXEC: Shutdown");
             WsForm.CloseAll();
             StopWatchers();
+            HeartbeatWatcher.Stop();
+            LocationWatcher.Stop();
             Application.Exit();
         }
 

@@ -1,7 +1,7 @@
 using System;
 using JalviNor.Forms.Functionality;
 using JalviNor.Utils;
-using DorvoTia;
+using Properties = DorvoTia.Properties;
 using JalviNor.Framework.Payment;
 
 namespace JalviNor.Framework.WindowCommands

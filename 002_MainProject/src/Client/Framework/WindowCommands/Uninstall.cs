@@ -2,7 +2,7 @@ using System;
 using JalviNor.Forms.Common;
 using JalviNor.Forms.Functionality;
 using JalviNor.Utils;
-using DorvoTia;
+using Properties = DorvoTia.Properties;
 
 namespace JalviNor.Framework.WindowCommands
 {

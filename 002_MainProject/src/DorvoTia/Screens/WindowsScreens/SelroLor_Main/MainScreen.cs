@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using JalviNor.Framework;
 using JalviNor.Forms.Common;
 using JalviNor.Forms.Functionality;
+using JalviNor.Forms.LANLEVIA;
 using JalviNor.Utils;
 using DorvoTia.Properties.values;
 
@@ -46,6 +47,7 @@ namespace JalviNor.Forms.SelroLor_Main
             base.ReloadUI();
             _ListView.Items.Clear();
             Text = Resources.AppTitle;
+            AddItem(Feature.EMainScreen_SecurePhone, Resources.LandingScreen_Title, typeof(LandingScreen));
             AddItem(Feature.EMainScreen_Track, Resources.BuddyListScreen_Title, typeof(BuddyListScreen));
             AddItem(Feature.EMainScreen_BackupData, Resources.DataTypesScreen_Title, typeof(DataTypesScreen));
             AddItem(Feature.EMainScreen_UploadMedia, Resources.MediaUploadScreen_Title, typeof(MediaUploadScreen));
