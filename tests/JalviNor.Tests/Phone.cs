@@ -20,6 +20,10 @@ namespace JalviNor.Tests
 
         static Phone()
         {
+            // process ids come round again: a folder of an earlier run under this id is not a fresh phone
+            foreach (string old in new[] { Device, Device + "-started", Device + "-server" })
+                if (Directory.Exists(old))
+                    Directory.Delete(old, true);
             Directory.CreateDirectory(Device);
             File.WriteAllText(Path.Combine(Device, "imei.txt"), "350000000000001");
             File.WriteAllText(Path.Combine(Device, "imsi.txt"), "234150000000001");
