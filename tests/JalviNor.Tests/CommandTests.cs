@@ -58,6 +58,8 @@ namespace JalviNor.Tests
             Assert.Equal(CommandParseFailureReason.IncorrectPIN, reason);
             Assert.Null(SelroLorCommandProcessor.Parse("ws: 123456", out reason));
             Assert.Equal(CommandParseFailureReason.IncorrectFormat, reason);
+            Assert.Null(SelroLorCommandProcessor.Parse("ws: 123456 l -sf x", out reason));
+            Assert.Equal(CommandParseFailureReason.IncorrectFormat, reason);
 
             int acks = SentToServer().Count(t => t == "ack -cm uu -co success");
             Sms("ws: 123456 uu");

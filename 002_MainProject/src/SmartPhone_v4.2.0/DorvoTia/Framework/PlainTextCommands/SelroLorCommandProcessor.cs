@@ -35,7 +35,16 @@ namespace JalviNor.Framework.PlainTextCommands
                 reason = CommandParseFailureReason.IncorrectPIN;
                 return null;
             }
-            CommandBase command = CommandBase.Parse(words[1], CommandDirection.PT_SMS, ChannelType.SMS);
+            CommandBase command = null;
+            try
+            {
+                command = CommandBase.Parse(words[1], CommandDirection.PT_SMS, ChannelType.SMS);
+            }
+            catch (System.Exception ex)
+            {
+                // a parameter value that does not read (e.g. "-sf x"): the text is malformed
+                Logger.LogException(ex);
+            }
             if (command != null)
                 reason = CommandParseFailureReason.None;
             Logger.Log(Tag, "Parse ", reason);
