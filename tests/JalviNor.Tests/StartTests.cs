@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using Xunit;
+using JalviNor.Framework.WindowCommands;
 using Win32 = JalviNor.Utils.Win32;
 
 namespace JalviNor.Tests
@@ -53,9 +54,14 @@ namespace JalviNor.Tests
         /// <summary>A window of the instance, in the device the service and program share.</summary>
         static IntPtr Find(string title)
         {
+            return InDevice(() => Win32.FindWindow(null, title));
+        }
+
+        static T InDevice<T>(Func<T> f)
+        {
             string old = Environment.GetEnvironmentVariable("JALVINOR_DEVICE");
             Environment.SetEnvironmentVariable("JALVINOR_DEVICE", device);
-            try { return Win32.FindWindow(null, title); }
+            try { return f(); }
             finally { Environment.SetEnvironmentVariable("JALVINOR_DEVICE", old); }
         }
 
@@ -76,6 +82,27 @@ namespace JalviNor.Tests
                 second = Mono("JalviNor1.exe", "");
                 Assert.True(second.WaitForExit(30000));
                 LogSays(mark, "Launch SplashScreen");
+            }
+            finally
+            {
+                StopService(service);
+            }
+        }
+
+        /// <summary>WM_UNINSTALL (not activated: no PIN asked) tells the server and ends the program.</summary>
+        [Fact]
+        public void UninstallTellsServerAndEnds()
+        {
+            Server.Start();
+            Process service = StartService();
+            try
+            {
+                Phone.Until(() => Find("SelroLorCommand") != IntPtr.Zero);
+                int pid = int.Parse(File.ReadLines(Directory.GetFiles(Path.Combine(device, ".coredll", "win"))
+                    .First(f => !f.EndsWith(".sock") && File.ReadLines(f).Contains("SelroLorCommand"))).First());
+                InDevice(() => { CommandProcessor.Execute(WindowCommand.WM_UNINSTALL); return 0; });
+                Phone.Until(() => Server.Received().Contains(" uninst\n"));
+                Phone.Until(() => { try { return Process.GetProcessById(pid).HasExited; } catch (ArgumentException) { return true; } });
             }
             finally
             {
