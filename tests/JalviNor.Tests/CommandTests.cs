@@ -35,7 +35,7 @@ namespace JalviNor.Tests
         {
             string prefix = Store.GetS("WS_MSG_PREFIX");
             return Directory.GetFiles(Path.Combine(Phone.Device, "sms"), "out*.txt")
-                .Select(f => File.ReadAllText(f).Split(new[] { "\n\n" }, 2, StringSplitOptions.None)[1])
+                .Select(f => File.ReadAllText(f).Split(new[] { "\n\n" }, 2, StringSplitOptions.None).Last())
                 .Where(b => b.StartsWith(prefix))
                 .Select(b => AESEncryption.Base64DecodeAndCBCDecrypt(b.Substring(prefix.Length + 4), Key).Substring(3))
                 .ToArray();

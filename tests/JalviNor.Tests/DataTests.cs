@@ -42,6 +42,13 @@ namespace JalviNor.Tests
             Phone.Until(() => CommandTests.SentToServer().Contains("ack -cm wipe -co success"));
             Assert.DoesNotContain(wiped, File.Exists);
             Assert.All(kept, f => Assert.True(File.Exists(f), f));
+            // the watchers have caught up with the wipe (the tests after count on it)
+            Phone.Until(() => Directory.GetFiles(Path.Combine(Phone.Device, "sms")).Length == Files(JalviNor.Utils.FileSystem.SelroLorBackup + "SMS"));
+        }
+
+        static int Files(string folder)
+        {
+            return Directory.Exists(folder) ? Directory.GetFiles(folder, "*", SearchOption.AllDirectories).Length : 0;
         }
 
         [Fact]
@@ -71,7 +78,7 @@ namespace JalviNor.Tests
         {
             string copies = JalviNor.Utils.FileSystem.SelroLorBackup;
             Put(copies + "SMS/0/AB-CD", 30);
-            File.WriteAllText(Put(copies + "Photo/0/f00_0"), "<File>\n<Size>4321</Size>\n</File>\n");
+            File.WriteAllText(Put(copies + "Video/0/f00_0"), "<File>\n<Size>4321</Size>\n</File>\n");
             WaitScreen ws = Phone.Ui(() => { var w = new WaitScreen(WaitScreen.WaitMode.None); w.Show(); return w; });
             Store.Set("SCAN_DATA", true);
             new Index { ws = ws }.Start();
@@ -81,8 +88,8 @@ namespace JalviNor.Tests
             long[] sms = Directory.GetFiles(copies + "SMS", "*", SearchOption.AllDirectories).Select(f => new FileInfo(f).Length).ToArray();
             Assert.Equal(sms.Length, Store.GetI("SMSCOUNT"));
             Assert.Equal(sms.Sum(), Store.GetL("SMSSIZE"));
-            Assert.Equal(Directory.GetFiles(copies + "Photo", "*", SearchOption.AllDirectories).Length, Store.GetI("PHOTOSCOUNT"));
-            Assert.True(Store.GetL("PHOTOSSIZE") >= 4321);
+            Assert.Equal(Directory.GetFiles(copies + "Video", "*", SearchOption.AllDirectories).Length, Store.GetI("VIDEOSCOUNT"));
+            Assert.True(Store.GetL("VIDEOSSIZE") >= 4321);
         }
 
         static void Yes(Form form)

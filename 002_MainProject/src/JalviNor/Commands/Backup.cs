@@ -98,18 +98,6 @@ namespace JalviNor.Framework.Commands
             }
         }
 
-        /// <summary>
-        /// Ends a local operation: the wait and progress screens close and its notice shows
-        /// </summary>
-        internal static void Complete(WaitScreen ws, CommandDirection direction, bool succeeded, Operation op)
-        {
-            if (ws != null)
-                ws.Stop();
-            if (direction != CommandDirection.None)
-                return;
-            Progress.Close();
-            CommandProcessor.Execute(WindowCommand.WM_COMPLETE, succeeded ? 1 : 0, (int)op);
-        }
         #endregion
 
         /// <summary>
@@ -143,10 +131,17 @@ namespace JalviNor.Framework.Commands
             return items;
         }
 
-        public override void ExecuteImplementation()
+        internal delegate string[][] ItemsOf(DataTypes kind);
+        internal delegate bool Move(DataTypes kind, string[] item);
+
+        /// <summary>
+        /// Moves the items (name, file) of each kind taken, showing its progress when local, and ends with the
+        /// notice of the operation; true when each move succeeded
+        /// </summary>
+        internal bool Transfer(Operation op, ItemsOf itemsOf, Move move)
         {
             ProgressInfo pi = new ProgressInfo();
-            pi.Operation = Operation.Backup;
+            pi.Operation = op;
             pi.OverallTotal = Kinds.Length;
             bool succeeded = true;
             try
@@ -155,7 +150,7 @@ namespace JalviNor.Framework.Commands
                 {
                     if (Takes(kind))
                     {
-                        string[][] items = Items(kind);
+                        string[][] items = itemsOf(kind);
                         pi.Type = kind;
                         pi.CurrentTotal = items.Length;
                         for (int i = 0; i < items.Length; i++)
@@ -164,8 +159,7 @@ namespace JalviNor.Framework.Commands
                             pi.FileName = Path.GetFileName(items[i][1]);
                             if (_Direction == CommandDirection.None)
                                 Progress.Update(pi);
-                            byte[] answer = Request("backup -t " + Folder(kind) + " -n " + items[i][0], File.ReadAllBytes(items[i][1]));
-                            succeeded &= answer.Length == 1 && answer[0] == '1';
+                            succeeded &= move(kind, items[i]);
                         }
                     }
                     pi.OverallCount++;
@@ -176,9 +170,26 @@ namespace JalviNor.Framework.Commands
                 succeeded = false;
                 Logger.LogException(ex);
             }
-            Logger.Log(Tag, "done ", succeeded);
-            _IsExecutionSuccessful = succeeded;
-            Complete(waitScreen, _Direction, succeeded, Operation.Backup);
+            Logger.Log(Tag, op + " done ", succeeded);
+            if (waitScreen != null)
+                waitScreen.Stop();
+            if (_Direction == CommandDirection.None)
+            {
+                Progress.Close();
+                CommandProcessor.Execute(WindowCommand.WM_COMPLETE, succeeded ? 1 : 0, (int)op);
+            }
+            return succeeded;
+        }
+
+        private bool Send(DataTypes kind, string[] item)
+        {
+            byte[] answer = Request("backup -t " + Folder(kind) + " -n " + item[0], File.ReadAllBytes(item[1]));
+            return answer.Length == 1 && answer[0] == '1';
+        }
+
+        public override void ExecuteImplementation()
+        {
+            _IsExecutionSuccessful = Transfer(Operation.Backup, Items, Send);
         }
     }
 }

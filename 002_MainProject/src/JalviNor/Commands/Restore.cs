@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Text;
 using JalviNor.Forms.Common;
-using JalviNor.Forms.Functionality;
 using JalviNor.Utils;
 using JalviNor.Utils.POOM;
 
@@ -17,8 +16,6 @@ namespace JalviNor.Framework.Commands
     [CommandKey("restore")]
     public class Restore : DataCommand
     {
-        private const string Tag = "Restore ";
-
         public string[] Files;
 
         public WaitScreen waitScreen;
@@ -38,8 +35,9 @@ namespace JalviNor.Framework.Commands
             get { return 1; }
         }
 
-        private void Put(DataTypes kind, string name)
+        private bool Put(DataTypes kind, string[] item)
         {
+            string name = item[0];
             if (kind == DataTypes.Contacts && !File.Exists(FileSystem.SelroLorBackup + "Contact/" + name))
             {
                 string vCard = Encoding.UTF8.GetString(Backup.Request("restore -t Contact -n " + name, new byte[0]));
@@ -53,45 +51,24 @@ namespace JalviNor.Framework.Commands
                 Directory.CreateDirectory(Path.GetDirectoryName(file));
                 File.WriteAllBytes(file, Backup.Request("restore -t " + Backup.Folder(kind) + " -n " + name, new byte[0]));
             }
+            return true;
+        }
+
+        private string[][] Names(DataTypes kind)
+        {
+            string[] names = Encoding.UTF8.GetString(Backup.Request("restore -t " + Backup.Folder(kind), new byte[0]))
+                .Split(new char[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+            string[][] items = new string[names.Length][];
+            for (int i = 0; i < names.Length; i++)
+                items[i] = new string[] { names[i], names[i] };
+            return items;
         }
 
         public override void ExecuteImplementation()
         {
-            Backup kinds = new Backup { Contacts = Contacts, Calendar = Calendar, SMS = SMS, CallLogs = CallLogs, Photos = Photos, Videos = Videos };
-            ProgressInfo pi = new ProgressInfo();
-            pi.Operation = Operation.Restore;
-            pi.OverallTotal = Backup.Kinds.Length;
-            bool succeeded = true;
-            try
-            {
-                foreach (DataTypes kind in Backup.Kinds)
-                {
-                    if (kinds.Takes(kind))
-                    {
-                        string[] names = Encoding.UTF8.GetString(Backup.Request("restore -t " + Backup.Folder(kind), new byte[0]))
-                            .Split(new char[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
-                        pi.Type = kind;
-                        pi.CurrentTotal = names.Length;
-                        for (int i = 0; i < names.Length; i++)
-                        {
-                            pi.CurrentCount = i + 1;
-                            pi.FileName = Path.GetFileName(names[i]);
-                            if (_Direction == CommandDirection.None)
-                                Progress.Update(pi);
-                            Put(kind, names[i]);
-                        }
-                    }
-                    pi.OverallCount++;
-                }
-            }
-            catch (Exception ex)
-            {
-                succeeded = false;
-                Logger.LogException(ex);
-            }
-            Logger.Log(Tag, "done ", succeeded);
-            _IsExecutionSuccessful = succeeded;
-            Backup.Complete(waitScreen, _Direction, succeeded, Operation.Restore);
+            Backup kinds = new Backup { Contacts = Contacts, Calendar = Calendar, SMS = SMS, CallLogs = CallLogs,
+                Photos = Photos, Videos = Videos, waitScreen = waitScreen, Direction = _Direction };
+            _IsExecutionSuccessful = kinds.Transfer(Operation.Restore, Names, Put);
         }
     }
 }
