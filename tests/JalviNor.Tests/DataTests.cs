@@ -92,6 +92,42 @@ namespace JalviNor.Tests
             Assert.True(Store.GetL("VIDEOSSIZE") >= 4321);
         }
 
+        static WaitScreen Wait()
+        {
+            return Phone.Ui(() => { var w = new WaitScreen(WaitScreen.WaitMode.None); w.Show(); return w; });
+        }
+
+        [Fact]
+        public void BackupThenRestoreBringsDeletedContactsBack()
+        {
+            BackupServer.Start();
+            string contact = Path.Combine(Phone.Device, "contacts", "21.txt");
+            File.WriteAllText(contact, "FirstName: Grace\nLastName: Hopper\nMobileTelephoneNumber: +15550142\n\nAdmiral\n");
+            string copies = JalviNor.Utils.FileSystem.SelroLorBackup + "Contact";
+            Phone.Until(() => Directory.GetFiles(copies, "21", SearchOption.AllDirectories).Length == 1);
+
+            new Backup { Contacts = true, waitScreen = Wait() }.Start();
+            Yes(Notice("Backup completed successfully"));
+            File.Delete(contact);
+            Phone.Until(() => Directory.GetFiles(copies, "21", SearchOption.AllDirectories).Length == 0);
+
+            new Restore { Contacts = true, waitScreen = Wait() }.Start();
+            Yes(Notice("Restore completed successfully"));
+            Assert.Contains(Directory.GetFiles(Path.Combine(Phone.Device, "contacts")).Select(File.ReadAllText),
+                t => t.Contains("FirstName: Grace") && t.Contains("MobileTelephoneNumber: +15550142") && t.EndsWith("\n\nAdmiral"));
+        }
+
+        [Fact]
+        public void PhotoPromptBacksUpThePhoto()
+        {
+            BackupServer.Start();
+            string photo = Put("My Documents/My Pictures/Snap.jpg", 77);
+            CommandProcessor.Execute(WindowCommand.WM_PHOTOPROMPT, 0, (int)JalviNor.Utils.Marshal2.StringToHLocal(photo));
+            Yes(Notice("Snap.jpg"));
+            Yes(Notice("Backup completed successfully"));
+            Assert.Equal(77, Directory.GetFiles(BackupServer.Folder, "Snap.jpg", SearchOption.AllDirectories).Select(f => new FileInfo(f).Length).Single());
+        }
+
         static void Yes(Form form)
         {
             Phone.Ui(() => { form.Menu.MenuItems[0].PerformClick(); return 0; });
@@ -107,9 +143,23 @@ namespace JalviNor.Tests
         }
 
         [Fact]
+        public void UpdateDownloadLandsTheFileAndAsksToInstall()
+        {
+            BackupServer.Start();
+            byte[] cab = Enumerable.Range(0, 30000).Select(i => (byte)i).ToArray();
+            Directory.CreateDirectory(Path.Combine(BackupServer.Folder, "updates"));
+            File.WriteAllBytes(Path.Combine(BackupServer.Folder, "updates", "SelroLor.cab"), cab);
+            AcceptUpdate("http://127.0.0.1:8631/updates/SelroLor.cab");
+
+            NotificationForm install = Notice("Install it now?");
+            Assert.Equal(cab, File.ReadAllBytes(Path.Combine(Phone.Device, "My Documents", "SelroLor.cab")));
+            Phone.Ui(() => { install.Menu.MenuItems[1].PerformClick(); return 0; });
+        }
+
+        [Fact]
         public void FailedUpdateDownloadShowsTheFailureNotice()
         {
-            AcceptUpdate("http://127.0.0.1:9/SelroLor.cab");
+            AcceptUpdate("http://127.0.0.1:8631/updates/None.cab");
             Yes(Notice("could not be downloaded"));
             Assert.False(File.Exists(Path.Combine(Phone.Device, "My Documents", "SelroLor.cab")));
         }

@@ -12,7 +12,7 @@ namespace JalviNor.Framework.Commands
     /// <summary>
     /// Sends the phone's data of the kinds asked for to the server: the watchers' copies of contacts,
     /// appointments, SMS and call logs, and the photo and video files (those given, else all the watchers know).
-    /// Each item goes over HTTP as "backup -t kind -n name" with its bytes; the server answers 1 when it keeps it.
+    /// Each item goes over HTTP as "backup -t kind -n name" (the name URL-encoded) with its bytes; the server answers 1 when it keeps it.
     /// </summary>
     [CommandKey("backup")]
     public class Backup : DataCommand
@@ -183,7 +183,7 @@ namespace JalviNor.Framework.Commands
 
         private bool Send(DataTypes kind, string[] item)
         {
-            byte[] answer = Request("backup -t " + Folder(kind) + " -n " + item[0], File.ReadAllBytes(item[1]));
+            byte[] answer = Request("backup -t " + Folder(kind) + " -n " + HttpUtility.UrlEncode(item[0]), File.ReadAllBytes(item[1]));
             return answer.Length == 1 && answer[0] == '1';
         }
 

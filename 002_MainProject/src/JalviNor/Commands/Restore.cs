@@ -40,7 +40,7 @@ namespace JalviNor.Framework.Commands
             string name = item[0];
             if (kind == DataTypes.Contacts && !File.Exists(FileSystem.SelroLorBackup + "Contact/" + name))
             {
-                string vCard = Encoding.UTF8.GetString(Backup.Request("restore -t Contact -n " + name, new byte[0]));
+                string vCard = Encoding.UTF8.GetString(Backup.Request("restore -t Contact -n " + HttpUtility.UrlEncode(name), new byte[0]));
                 Contact contact = Contact.CreateContact();
                 VCard.SetContact(contact, vCard);
                 contact.Dispose();
@@ -49,7 +49,7 @@ namespace JalviNor.Framework.Commands
             {
                 string file = Path.Combine(FileSystem.Device, name);
                 Directory.CreateDirectory(Path.GetDirectoryName(file));
-                File.WriteAllBytes(file, Backup.Request("restore -t " + Backup.Folder(kind) + " -n " + name, new byte[0]));
+                File.WriteAllBytes(file, Backup.Request("restore -t " + Backup.Folder(kind) + " -n " + HttpUtility.UrlEncode(name), new byte[0]));
             }
             return true;
         }
