@@ -15,4 +15,3 @@ namespace JalviNor.Utils.Network { }
 namespace JalviNor.Utils.RegistryWatcher { }
 namespace JalviNor.Utils.RequestProcessing { }
 namespace DorvoTia.Framework.Commands { }
-namespace Microsoft.WindowsMobile.Forms { }

@@ -38,7 +38,6 @@ namespace Microsoft.WindowsMobile.PocketOutlook
         }
     }
 
-    public class Contact : PimItem { }
     public class Appointment : PimItem { }
     public class Task : PimItem { }
 

@@ -100,7 +100,8 @@ namespace JalviNor.Tests
         [Fact]
         public void BackupThenRestoreBringsDeletedContactsBack()
         {
-            BackupServer.Start();
+            Server.Start();
+            int count = Store.GetI("CONTACTCOUNT");
             string contact = Path.Combine(Phone.Device, "contacts", "21.txt");
             File.WriteAllText(contact, "FirstName: Grace\nLastName: Hopper\nMobileTelephoneNumber: +15550142\n\nAdmiral\n");
             string copies = JalviNor.Utils.FileSystem.SelroLorBackup + "Contact";
@@ -115,22 +116,31 @@ namespace JalviNor.Tests
             Yes(Notice("Restore completed successfully"));
             Assert.Contains(Directory.GetFiles(Path.Combine(Phone.Device, "contacts")).Select(File.ReadAllText),
                 t => t.Contains("FirstName: Grace") && t.Contains("MobileTelephoneNumber: +15550142") && t.EndsWith("\n\nAdmiral"));
+            foreach (string f in Directory.GetFiles(Path.Combine(Phone.Device, "contacts")).Where(f => File.ReadAllText(f).Contains("Grace")))
+                File.Delete(f);
+            Phone.Until(() => Store.GetI("CONTACTCOUNT") == count);
         }
 
         [Fact]
         public void PhotoPromptBacksUpThePhoto()
         {
-            BackupServer.Start();
+            Server.Start();
             string photo = Put("My Documents/My Pictures/Snap.jpg", 77);
             CommandProcessor.Execute(WindowCommand.WM_PHOTOPROMPT, 0, (int)JalviNor.Utils.Marshal2.StringToHLocal(photo));
             Yes(Notice("Snap.jpg"));
             Yes(Notice("Backup completed successfully"));
-            Assert.Equal(77, Directory.GetFiles(BackupServer.Folder, "Snap.jpg", SearchOption.AllDirectories).Select(f => new FileInfo(f).Length).Single());
+            Assert.Equal(77, Directory.GetFiles(Server.Folder, "Snap.jpg", SearchOption.AllDirectories).Select(f => new FileInfo(f).Length).Single());
         }
 
         static void Yes(Form form)
         {
             Phone.Ui(() => { form.Menu.MenuItems[0].PerformClick(); return 0; });
+        }
+
+        /// <summary>Where the server stand-in offers its update files.</summary>
+        static string Updates
+        {
+            get { return new Uri(Store.GetS("BACKUPURL")).GetLeftPart(UriPartial.Authority) + "/updates/"; }
         }
 
         /// <summary>Answers the update prompt with yes: the download starts.</summary>
@@ -145,11 +155,11 @@ namespace JalviNor.Tests
         [Fact]
         public void UpdateDownloadLandsTheFileAndAsksToInstall()
         {
-            BackupServer.Start();
+            Server.Start();
             byte[] cab = Enumerable.Range(0, 30000).Select(i => (byte)i).ToArray();
-            Directory.CreateDirectory(Path.Combine(BackupServer.Folder, "updates"));
-            File.WriteAllBytes(Path.Combine(BackupServer.Folder, "updates", "SelroLor.cab"), cab);
-            AcceptUpdate("http://127.0.0.1:8631/updates/SelroLor.cab");
+            Directory.CreateDirectory(Path.Combine(Server.Folder, "updates"));
+            File.WriteAllBytes(Path.Combine(Server.Folder, "updates", "SelroLor.cab"), cab);
+            AcceptUpdate(Updates + "SelroLor.cab");
 
             NotificationForm install = Notice("Install it now?");
             Assert.Equal(cab, File.ReadAllBytes(Path.Combine(Phone.Device, "My Documents", "SelroLor.cab")));
@@ -159,7 +169,8 @@ namespace JalviNor.Tests
         [Fact]
         public void FailedUpdateDownloadShowsTheFailureNotice()
         {
-            AcceptUpdate("http://127.0.0.1:8631/updates/None.cab");
+            Server.Start();
+            AcceptUpdate(Updates + "None.cab");
             Yes(Notice("could not be downloaded"));
             Assert.False(File.Exists(Path.Combine(Phone.Device, "My Documents", "SelroLor.cab")));
         }

@@ -255,5 +255,36 @@ namespace JalviNor.Forms.Functionality
             return folder;
         }
         #endregion
+
+        #region Buddies
+        /// <summary>
+        /// The buddies' numbers, stored comma separated in BUDLIST
+        /// </summary>
+        public static string[] GetBuddyList()
+        {
+            string budlist = Store.GetS("BUDLIST");
+            if (budlist == null || budlist.Trim() == "")
+                return new string[0];
+            return budlist.Split(',');
+        }
+
+        public static bool BuddyExists(string number)
+        {
+            return Array.IndexOf(GetBuddyList(), number.Trim()) >= 0;
+        }
+        #endregion
+
+        #region Operations
+        /// <summary>
+        /// A backup, restore or index is running: the screens start no other
+        /// </summary>
+        public static bool IsOperationInProgress()
+        {
+            foreach (Form form in Application.OpenForms)
+                if (form is JalviNor.Forms.Common.ProgressScreen && form.Visible)
+                    return true;
+            return JalviNor.Framework.Commands.Index.IsIndexing || JalviNor.Framework.Commands.MediaIndex.IsIndexing;
+        }
+        #endregion
     }
 }
