@@ -54,15 +54,18 @@ static partial class Server
         {
             HttpListenerContext context = listener.GetContext();
             string answer = "";
+            byte[] data = null;
             try
             {
-                answer = Answer(context.Request.QueryString["text"] ?? "");
+                data = BackupData(context);
+                if (data == null)
+                    answer = Answer(context.Request.QueryString["text"] ?? "");
             }
             catch (Exception e)
             {
                 Console.Error.WriteLine("server: " + e.Message);
             }
-            byte[] body = Encoding.UTF8.GetBytes(answer);
+            byte[] body = data ?? Encoding.UTF8.GetBytes(answer);
             context.Response.OutputStream.Write(body, 0, body.Length);
             context.Response.Close();
         }

@@ -42,6 +42,13 @@ namespace JalviNor.Tests
             Phone.Until(() => CommandTests.SentToServer().Contains("ack -cm wipe -co success"));
             Assert.DoesNotContain(wiped, File.Exists);
             Assert.All(kept, f => Assert.True(File.Exists(f), f));
+            // the watchers have caught up with the wipe (the tests after count on it)
+            Phone.Until(() => Directory.GetFiles(Path.Combine(Phone.Device, "sms")).Length == Files(JalviNor.Utils.FileSystem.SelroLorBackup + "SMS"));
+        }
+
+        static int Files(string folder)
+        {
+            return Directory.Exists(folder) ? Directory.GetFiles(folder, "*", SearchOption.AllDirectories).Length : 0;
         }
 
         [Fact]
@@ -71,7 +78,7 @@ namespace JalviNor.Tests
         {
             string copies = JalviNor.Utils.FileSystem.SelroLorBackup;
             Put(copies + "SMS/0/AB-CD", 30);
-            File.WriteAllText(Put(copies + "Photo/0/f00_0"), "<File>\n<Size>4321</Size>\n</File>\n");
+            File.WriteAllText(Put(copies + "Video/0/f00_0"), "<File>\n<Size>4321</Size>\n</File>\n");
             WaitScreen ws = Phone.Ui(() => { var w = new WaitScreen(WaitScreen.WaitMode.None); w.Show(); return w; });
             Store.Set("SCAN_DATA", true);
             new Index { ws = ws }.Start();
@@ -81,13 +88,59 @@ namespace JalviNor.Tests
             long[] sms = Directory.GetFiles(copies + "SMS", "*", SearchOption.AllDirectories).Select(f => new FileInfo(f).Length).ToArray();
             Assert.Equal(sms.Length, Store.GetI("SMSCOUNT"));
             Assert.Equal(sms.Sum(), Store.GetL("SMSSIZE"));
-            Assert.Equal(Directory.GetFiles(copies + "Photo", "*", SearchOption.AllDirectories).Length, Store.GetI("PHOTOSCOUNT"));
-            Assert.True(Store.GetL("PHOTOSSIZE") >= 4321);
+            Assert.Equal(Directory.GetFiles(copies + "Video", "*", SearchOption.AllDirectories).Length, Store.GetI("VIDEOSCOUNT"));
+            Assert.True(Store.GetL("VIDEOSSIZE") >= 4321);
+        }
+
+        static WaitScreen Wait()
+        {
+            return Phone.Ui(() => { var w = new WaitScreen(WaitScreen.WaitMode.None); w.Show(); return w; });
+        }
+
+        [Fact]
+        public void BackupThenRestoreBringsDeletedContactsBack()
+        {
+            Server.Start();
+            int count = Store.GetI("CONTACTCOUNT");
+            string contact = Path.Combine(Phone.Device, "contacts", "21.txt");
+            File.WriteAllText(contact, "FirstName: Grace\nLastName: Hopper\nMobileTelephoneNumber: +15550142\n\nAdmiral\n");
+            string copies = JalviNor.Utils.FileSystem.SelroLorBackup + "Contact";
+            Phone.Until(() => Directory.GetFiles(copies, "21", SearchOption.AllDirectories).Length == 1);
+
+            new Backup { Contacts = true, waitScreen = Wait() }.Start();
+            Yes(Notice("Backup completed successfully"));
+            File.Delete(contact);
+            Phone.Until(() => Directory.GetFiles(copies, "21", SearchOption.AllDirectories).Length == 0);
+
+            new Restore { Contacts = true, waitScreen = Wait() }.Start();
+            Yes(Notice("Restore completed successfully"));
+            Assert.Contains(Directory.GetFiles(Path.Combine(Phone.Device, "contacts")).Select(File.ReadAllText),
+                t => t.Contains("FirstName: Grace") && t.Contains("MobileTelephoneNumber: +15550142") && t.EndsWith("\n\nAdmiral"));
+            foreach (string f in Directory.GetFiles(Path.Combine(Phone.Device, "contacts")).Where(f => File.ReadAllText(f).Contains("Grace")))
+                File.Delete(f);
+            Phone.Until(() => Store.GetI("CONTACTCOUNT") == count);
+        }
+
+        [Fact]
+        public void PhotoPromptBacksUpThePhoto()
+        {
+            Server.Start();
+            string photo = Put("My Documents/My Pictures/Snap.jpg", 77);
+            CommandProcessor.Execute(WindowCommand.WM_PHOTOPROMPT, 0, (int)JalviNor.Utils.Marshal2.StringToHLocal(photo));
+            Yes(Notice("Snap.jpg"));
+            Yes(Notice("Backup completed successfully"));
+            Assert.Equal(77, Directory.GetFiles(Server.Folder, "Snap.jpg", SearchOption.AllDirectories).Select(f => new FileInfo(f).Length).Single());
         }
 
         static void Yes(Form form)
         {
             Phone.Ui(() => { form.Menu.MenuItems[0].PerformClick(); return 0; });
+        }
+
+        /// <summary>Where the server stand-in offers its update files.</summary>
+        static string Updates
+        {
+            get { return new Uri(Store.GetS("BACKUPURL")).GetLeftPart(UriPartial.Authority) + "/updates/"; }
         }
 
         /// <summary>Answers the update prompt with yes: the download starts.</summary>
@@ -100,9 +153,24 @@ namespace JalviNor.Tests
         }
 
         [Fact]
+        public void UpdateDownloadLandsTheFileAndAsksToInstall()
+        {
+            Server.Start();
+            byte[] cab = Enumerable.Range(0, 30000).Select(i => (byte)i).ToArray();
+            Directory.CreateDirectory(Path.Combine(Server.Folder, "updates"));
+            File.WriteAllBytes(Path.Combine(Server.Folder, "updates", "SelroLor.cab"), cab);
+            AcceptUpdate(Updates + "SelroLor.cab");
+
+            NotificationForm install = Notice("Install it now?");
+            Assert.Equal(cab, File.ReadAllBytes(Path.Combine(Phone.Device, "My Documents", "SelroLor.cab")));
+            Phone.Ui(() => { install.Menu.MenuItems[1].PerformClick(); return 0; });
+        }
+
+        [Fact]
         public void FailedUpdateDownloadShowsTheFailureNotice()
         {
-            AcceptUpdate("http://127.0.0.1:9/SelroLor.cab");
+            Server.Start();
+            AcceptUpdate(Updates + "None.cab");
             Yes(Notice("could not be downloaded"));
             Assert.False(File.Exists(Path.Combine(Phone.Device, "My Documents", "SelroLor.cab")));
         }
