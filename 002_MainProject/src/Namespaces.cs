@@ -16,5 +16,6 @@ namespace JalviNor.Utils.RegistryWatcher { }
 namespace JalviNor.Utils.RequestProcessing { }
 namespace JalviNor.Framework.Commands { }
 namespace DorvoTia.Framework.Commands { }
-namespace JalviNor.Framework.Activation { }
+namespace Microsoft.WindowsMobile.Telephony { }
+namespace Microsoft.WindowsMobile.PocketOutlook { }
 namespace Microsoft.WindowsMobile.Forms { }

@@ -36,6 +36,8 @@ namespace JalviNor.Tests
         {
             if (ui != null)
                 return;
+            // the tests run on an activated phone; the activation tests unset it
+            JalviNor.Forms.Functionality.Utility.SetState(JalviNor.Forms.Functionality.DeviceState.Activated);
             var ready = new ManualResetEvent(false);
             ui = new Thread(() =>
             {

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using JalviNor.Forms.Functionality;
+using JalviNor.Framework.Activation;
 using JalviNor.Utils;
 using JalviNor.Utils.Cryptography;
 
@@ -21,7 +22,7 @@ namespace JalviNor.Framework
     /// <summary>
     /// The phone's talk with the server. A message is WS_MSG_PREFIX + KEYID + AES/base64(sequence number + text),
     /// sent as an SMS to the server's number or over HTTP to BACKUPURL?text=; the server answers in the same form
-    /// (without KEYID), several commands separated by '|'.
+    /// (without KEYID), several commands separated by '|'; a reply starting with 'a' answers the activation request.
     /// </summary>
     public class Messaging
     {
@@ -117,7 +118,9 @@ namespace JalviNor.Framework
             foreach (string text in Open(message).Split('|'))
             {
                 CommandBase command = CommandBase.Parse(text, CommandDirection.Incoming, channel);
-                if (command == null)
+                if (command == null && text.StartsWith("a"))
+                    ActivationBase.ProcessActivationResponse(text);
+                else if (command == null)
                 {
                     Logger.Log(Tag, "Unknown command ", text);
                     continue;

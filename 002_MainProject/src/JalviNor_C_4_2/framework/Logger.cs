@@ -88,6 +88,11 @@ namespace JalviNor.Framework
         /// Logs an exception
         /// </summary>
         /// <param name="ex">Exception</param>
+        public static void Log(string[] messages)
+        {
+            Log(string.Join("", messages));
+        }
+
         public static void LogException(Exception ex)
         {
             lock (_Sync)

@@ -1,5 +1,6 @@
 using System;
 using JalviNor.Forms.Functionality;
+using JalviNor.Framework.Activation;
 using JalviNor.Forms.SelroLor_Main;
 using JalviNor.Utils;
 
@@ -19,7 +20,13 @@ namespace JalviNor.Framework.UIController
 
         public static void DoShow()
         {
-            Logger.Log(Tag, "DoShow state ", Utility.GetState());
+            DeviceState state = Utility.GetState();
+            Logger.Log(Tag, "DoShow state ", state);
+            if (state == DeviceState.NotActivated || state == DeviceState.Unknown)
+            {
+                ActivationBase.StartActivation();
+                return;
+            }
             if (!WsForm.HasType(typeof(MainScreen)))
                 new MainScreen().Show();
             WsForm.ShowLastScreen();

@@ -170,5 +170,33 @@ namespace JalviNor.Utils
             return true;
         }
         #endregion
+
+        #region Processes
+        public class ProcessInfo
+        {
+            public IntPtr hProcess;
+            public IntPtr hThread;
+            public int ProcessId;
+            public int ThreadId;
+        }
+
+        /// <summary>
+        /// Starts a program of the phone with its command line; false when there is none of that name
+        /// </summary>
+        public static bool CreateProcess(string imageName, string cmdLine, IntPtr lpProcessAttributes, IntPtr lpThreadAttributes,
+            int boolInheritHandles, int dwCreationFlags, IntPtr lpEnvironment, IntPtr lpszCurrentDir, byte[] si, ProcessInfo pi)
+        {
+            try
+            {
+                System.Diagnostics.Process process = System.Diagnostics.Process.Start(imageName, cmdLine);
+                pi.ProcessId = process.Id;
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+        #endregion
     }
 }

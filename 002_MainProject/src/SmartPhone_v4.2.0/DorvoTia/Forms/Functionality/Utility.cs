@@ -135,6 +135,14 @@ namespace JalviNor.Forms.Functionality
         }
 
         /// <summary>
+        /// True on the Welneria operator's build, which sends its users to the subscription page
+        /// </summary>
+        public static bool isWELNERIABuild()
+        {
+            return Store.GetB("IS_WELNERIA");
+        }
+
+        /// <summary>
         /// The SIM's mobile country code: the first three digits of the IMSI
         /// </summary>
         public static string getMCC()

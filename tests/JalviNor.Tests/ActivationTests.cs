@@ -1,0 +1,92 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+using JalviNor.Forms.Common;
+using JalviNor.Forms.Functionality;
+using JalviNor.Framework;
+using JalviNor.Framework.WindowCommands;
+
+namespace JalviNor.Tests
+{
+    /// <summary>Each activation flow, chosen by ACTIVATION_METHOD, from the PIN prompt to the stored keys.</summary>
+    [Collection("Phone")]
+    public class ActivationTests : IDisposable
+    {
+        static readonly string Server = Path.Combine(Phone.Device, "server");
+        static readonly string Sms = Path.Combine(Phone.Device, "sms");
+        readonly string[] sent = Directory.Exists(Sms) ? Directory.GetFiles(Sms) : new string[0];
+
+        static T Shown<T>(Func<T, bool> match) where T : Form
+        {
+            T form = null;
+            Phone.Until(() => (form = Phone.Ui(() => Application.OpenForms.OfType<T>().LastOrDefault(f => f.Visible && match(f)))) != null);
+            return form;
+        }
+
+        /// <summary>An unactivated phone with the flow chosen; the server answers with the error code given ("" = success).</summary>
+        static void Unactivated(string method, string error)
+        {
+            Directory.CreateDirectory(Server);
+            File.WriteAllText(Path.Combine(Server, "activation-error.txt"), error);
+            Store.Set("ACTIVATION_METHOD", method);
+            Store.Set("USEREMAIL", "owner@example.com");
+            Store.Set("KEYID", "0000");
+            Store.Set("ENCKEY", "");
+            Store.Set("ACTIVATION_ERR_CODE", 0);
+            Utility.SetState(DeviceState.NotActivated);
+        }
+
+        static void EnterPin(string pin)
+        {
+            TextInputForm prompt = Shown<TextInputForm>(f => true);
+            Phone.Ui(() => { prompt.InputText = pin; prompt.OK(); return 0; });
+        }
+
+        /// <summary>The server's answer to the last request sent by SMS, delivered by SMS.</summary>
+        static void ServerAnswersSms()
+        {
+            string prefix = Store.GetS("WS_MSG_PREFIX");
+            string reply = null;
+            Phone.Until(() => (reply = Directory.GetFiles(Sms, "out*.txt").OrderBy(f => f)
+                .Select(f => File.ReadAllText(f).Split(new[] { "\n\n" }, 2, StringSplitOptions.None)[1])
+                .Select(b => JalviNor.Server.Activation.Answer(b, prefix, Store.GetS("BASEENCKEY"), Server))
+                .LastOrDefault(r => r != null)) != null);
+            CommandTests.Sms(reply);
+        }
+
+        public void Dispose()
+        {
+            Phone.Ui(() => { WsForm.CloseAll(); return 0; });
+            Store.Set("ACTIVATION_ERR_CODE", 0);
+            Store.Set("KEYID", "0000");
+            Store.Set("ENCKEY", "");
+            Store.Set("ACTIVATION_METHOD", "ASYNC");
+            Utility.SetState(DeviceState.Activated);
+            // the launches the flow posted meet an activated phone
+            CommandProcessor.Execute(WindowCommand.WM_LAUNCH_NOCHECKS);
+            Shown<JalviNor.Forms.SelroLor_Main.MainScreen>(f => true);
+            // what this flow sent, sealed with keys the other tests don't hold
+            foreach (string file in Directory.GetFiles(Sms).Except(sent))
+                File.Delete(file);
+        }
+
+        [Fact]
+        public void SyncTelco2ActivatesBySms()
+        {
+            Unactivated("SYNCTELCO2", "");
+            CommandProcessor.Execute(WindowCommand.WM_LAUNCH_NOCHECKS);
+            EnterPin("");
+            Phone.Until(() => Shown<TextInputForm>(f => true).ErrorText != "");
+            EnterPin("123456");
+            ServerAnswersSms();
+            Shown<NotificationForm>(f => f.NotificationText.Contains("activated"));
+            Assert.Equal(DeviceState.Activated, Utility.GetState());
+            Assert.NotEqual("0000", Store.GetS("KEYID"));
+            Assert.Equal(32, Store.GetS("ENCKEY").Length);
+            Assert.Equal("350000000000001", Store.GetS("USERNAME"));
+            Assert.Equal(4, Store.GetI("LICENSETYPE"));
+        }
+    }
+}
