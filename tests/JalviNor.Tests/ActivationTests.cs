@@ -88,5 +88,17 @@ namespace JalviNor.Tests
             Assert.Equal("350000000000001", Store.GetS("USERNAME"));
             Assert.Equal(4, Store.GetI("LICENSETYPE"));
         }
+
+        [Fact]
+        public void SyncTelcoShowsTheServersError()
+        {
+            Unactivated("SYNCTELCO", "a");
+            CommandProcessor.Execute(WindowCommand.WM_LAUNCH_NOCHECKS);
+            EnterPin("123456");
+            ServerAnswersSms();
+            Shown<NotificationForm>(f => f.NotificationText.Contains("already registered"));
+            Assert.Equal("", Store.GetS("USEREMAIL"));
+            Assert.Equal("0000", Store.GetS("KEYID"));
+        }
     }
 }
