@@ -7,6 +7,7 @@ using JalviNor.Forms.Common;
 using JalviNor.Forms.Functionality;
 using JalviNor.Framework;
 using JalviNor.Framework.WindowCommands;
+using SHA = JalviNor.Utils.SHA;
 
 namespace JalviNor.Tests
 {
@@ -99,6 +100,19 @@ namespace JalviNor.Tests
             Shown<NotificationForm>(f => f.NotificationText.Contains("already registered"));
             Assert.Equal("", Store.GetS("USEREMAIL"));
             Assert.Equal("0000", Store.GetS("KEYID"));
+        }
+
+        [Fact]
+        public void SyncNoPinActivatesWithoutPin()
+        {
+            Unactivated("SYNCNOPIN", "");
+            CommandProcessor.Execute(WindowCommand.WM_LAUNCH_NOCHECKS);
+            ServerAnswersSms();
+            Shown<JalviNor.Forms.SelroLor_Main.MainScreen>(f => true);
+            Assert.Equal(DeviceState.Activated, Utility.GetState());
+            Assert.Equal(Store.GetS("RANDOM_KEY"), Store.GetS("ENCKEY"));
+            Assert.Equal(SHA.GetSHA1Hash(""), Store.GetS("UNLOCKPASSWORD"));
+            Assert.Equal(1, Store.GetI("LICENSETYPE"));
         }
     }
 }
