@@ -14,8 +14,4 @@ namespace JalviNor.Utils.Marshalling { }
 namespace JalviNor.Utils.Network { }
 namespace JalviNor.Utils.RegistryWatcher { }
 namespace JalviNor.Utils.RequestProcessing { }
-namespace JalviNor.Framework.Commands { }
 namespace DorvoTia.Framework.Commands { }
-namespace Microsoft.WindowsMobile.Telephony { }
-namespace Microsoft.WindowsMobile.PocketOutlook { }
-namespace Microsoft.WindowsMobile.Forms { }

@@ -15,7 +15,6 @@ namespace JalviNor.Tests
     [Collection("Phone")]
     public class ActivationTests : IDisposable
     {
-        static readonly string Server = Path.Combine(Phone.Device, "server");
         static readonly string Sms = Path.Combine(Phone.Device, "sms");
         readonly string[] sent = Directory.Exists(Sms) ? Directory.GetFiles(Sms) : new string[0];
 
@@ -29,8 +28,9 @@ namespace JalviNor.Tests
         /// <summary>An unactivated phone with the flow chosen; the server answers with the error code given ("" = success).</summary>
         static void Unactivated(string method, string error)
         {
-            Directory.CreateDirectory(Server);
-            File.WriteAllText(Path.Combine(Server, "activation-error.txt"), error);
+            Server.Start();
+            Directory.CreateDirectory(Server.Folder);
+            File.WriteAllText(Path.Combine(Server.Folder, "activation-error.txt"), error);
             Store.Set("ACTIVATION_METHOD", method);
             Store.Set("USEREMAIL", "owner@example.com");
             Store.Set("KEYID", "0000");
@@ -45,15 +45,14 @@ namespace JalviNor.Tests
             Phone.Ui(() => { prompt.InputText = pin; prompt.OK(); return 0; });
         }
 
-        /// <summary>The server's answer to the last request sent by SMS, delivered by SMS.</summary>
+        /// <summary>The last request sent by SMS reaches the server; its answer comes back by SMS.</summary>
         static void ServerAnswersSms()
         {
-            string prefix = Store.GetS("WS_MSG_PREFIX");
-            string reply = null;
-            Phone.Until(() => (reply = Directory.GetFiles(Sms, "out*.txt").OrderBy(f => f)
+            string request = null;
+            Phone.Until(() => (request = Directory.GetFiles(Sms, "out*.txt").OrderBy(f => f)
                 .Select(f => File.ReadAllText(f).Split(new[] { "\n\n" }, 2, StringSplitOptions.None)[1])
-                .Select(b => JalviNor.Server.Activation.Answer(b, prefix, Store.GetS("BASEENCKEY"), Server))
-                .LastOrDefault(r => r != null)) != null);
+                .LastOrDefault(b => b.StartsWith(Store.GetS("WS_MSG_PREFIX") + "0000"))) != null);
+            string reply = new System.Net.WebClient().DownloadString(Store.GetS("BACKUPURL") + "?text=" + Uri.EscapeDataString(request));
             CommandTests.Sms(reply);
         }
 
@@ -106,8 +105,7 @@ namespace JalviNor.Tests
         public void SyncNoPinActivatesWithoutPin()
         {
             Unactivated("SYNCNOPIN", "");
-            CommandProcessor.Execute(WindowCommand.WM_LAUNCH_NOCHECKS);
-            ServerAnswersSms();
+            CommandProcessor.Execute(WindowCommand.WM_LAUNCH_NOCHECKS);  // the request goes over HTTP
             Shown<JalviNor.Forms.SelroLor_Main.MainScreen>(f => true);
             Assert.Equal(DeviceState.Activated, Utility.GetState());
             Assert.Equal(Store.GetS("RANDOM_KEY"), Store.GetS("ENCKEY"));

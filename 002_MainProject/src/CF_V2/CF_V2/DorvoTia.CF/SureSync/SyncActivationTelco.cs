@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 
-using Microsoft.WindowsMobile.Telephony;
+using Phone = JalviNor.Utils.Phone;
 
 using JalviNor.Framework;
 using JalviNor.Utils;

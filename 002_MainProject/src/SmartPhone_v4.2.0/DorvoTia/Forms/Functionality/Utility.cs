@@ -198,6 +198,18 @@ namespace JalviNor.Forms.Functionality
             }
         }
 
+        /// <summary>
+        /// Sets the count and size of a data type (an index)
+        /// </summary>
+        public static void SetCount(DataTypes type, int count, long size)
+        {
+            lock (_CountSync)
+            {
+                Store.Set(CountKey(type) + "COUNT", count);
+                Store.Set(CountKey(type) + "SIZE", size);
+            }
+        }
+
         public static void IncrementCount(DataTypes type)
         {
             AddCount(type, 1, 0);
@@ -230,6 +242,14 @@ namespace JalviNor.Forms.Functionality
         }
 
         /// <summary>
+        /// The files under path and its sub folders
+        /// </summary>
+        public static string[] GetFilesRecursive(string path)
+        {
+            return Directory.GetFiles(path, "*", SearchOption.AllDirectories);
+        }
+
+        /// <summary>
         /// The sub folder of path ("0", "1", ...) where a watcher puts its next file: the first one not yet full
         /// </summary>
         public static string GetSubFolderNameForWatcher(string path)
@@ -241,6 +261,37 @@ namespace JalviNor.Forms.Functionality
             string folder = Path.Combine(path, i.ToString());
             Directory.CreateDirectory(folder);
             return folder;
+        }
+        #endregion
+
+        #region Buddies
+        /// <summary>
+        /// The buddies' numbers, stored comma separated in BUDLIST
+        /// </summary>
+        public static string[] GetBuddyList()
+        {
+            string budlist = Store.GetS("BUDLIST");
+            if (budlist == null || budlist.Trim() == "")
+                return new string[0];
+            return budlist.Split(',');
+        }
+
+        public static bool BuddyExists(string number)
+        {
+            return Array.IndexOf(GetBuddyList(), number.Trim()) >= 0;
+        }
+        #endregion
+
+        #region Operations
+        /// <summary>
+        /// A backup, restore or index is running: the screens start no other
+        /// </summary>
+        public static bool IsOperationInProgress()
+        {
+            foreach (Form form in Application.OpenForms)
+                if (form is JalviNor.Forms.Common.ProgressScreen && form.Visible)
+                    return true;
+            return JalviNor.Framework.Commands.Index.IsIndexing || JalviNor.Framework.Commands.MediaIndex.IsIndexing;
         }
         #endregion
     }
