@@ -35,6 +35,7 @@ namespace JalviNor.Tests
             Store.Set("USEREMAIL", "owner@example.com");
             Store.Set("KEYID", "0000");
             Store.Set("ENCKEY", "");
+            Store.Set("UNLOCKPASSWORD", "");
             Store.Set("ACTIVATION_ERR_CODE", 0);
             Utility.SetState(DeviceState.NotActivated);
         }
@@ -63,6 +64,8 @@ namespace JalviNor.Tests
             Store.Set("KEYID", "0000");
             Store.Set("ENCKEY", "");
             Store.Set("ACTIVATION_METHOD", "ASYNC");
+            Store.Set("BUDLIST", "");
+            Store.Set("IMSI_234150000000001", "");
             Utility.SetState(DeviceState.Activated);
             // the launches the flow posted meet an activated phone
             CommandProcessor.Execute(WindowCommand.WM_LAUNCH_NOCHECKS);
@@ -106,11 +109,30 @@ namespace JalviNor.Tests
         {
             Unactivated("SYNCNOPIN", "");
             CommandProcessor.Execute(WindowCommand.WM_LAUNCH_NOCHECKS);  // the request goes over HTTP
+            Phone.Until(() => Utility.GetState() == DeviceState.Activated);
             Shown<JalviNor.Forms.SelroLor_Main.MainScreen>(f => true);
-            Assert.Equal(DeviceState.Activated, Utility.GetState());
             Assert.Equal(Store.GetS("RANDOM_KEY"), Store.GetS("ENCKEY"));
             Assert.Equal(SHA.GetSHA1Hash(""), Store.GetS("UNLOCKPASSWORD"));
             Assert.Equal(1, Store.GetI("LICENSETYPE"));
+        }
+
+        [Fact]
+        public void LoopbackActivatesOverHttpThenAsksForABuddy()
+        {
+            Unactivated("LOOPBACK", "");
+            Store.Set("IMSI_234150000000001", "+447700900001");  // the number the user gave before
+            CommandProcessor.Execute(WindowCommand.WM_LAUNCH_NOCHECKS);
+            EnterPin("123456");
+            Phone.Until(() => Store.GetS("ENCKEY") != "");
+            TextInputForm buddy = Shown<TextInputForm>(f => f.InputText.StartsWith("+"));
+            Phone.Ui(() => { buddy.InputText = "+447700900123"; buddy.Done(); return 0; });
+            NotificationForm tell = Shown<NotificationForm>(f => f.NotificationText.Contains("buddy"));
+            Phone.Ui(() => { tell.MainMenu.MenuItems[0].PerformClick(); return 0; });
+            Shown<NotificationForm>(f => f.NotificationText.Contains("has been activated"));
+            Assert.Equal(DeviceState.Activated, Utility.GetState());
+            Assert.Equal("+447700900001", Store.GetS("USERNAME"));
+            Assert.Equal(1, Store.GetI("LICENSETYPE"));
+            Assert.Equal(14ul * 24 * 60 * 60 * 1000, Store.GetUL("TRIAL_MILLISECONDS"));
         }
     }
 }

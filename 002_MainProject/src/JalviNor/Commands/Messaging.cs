@@ -119,8 +119,11 @@ namespace JalviNor.Framework
             {
                 CommandBase command = CommandBase.Parse(text, CommandDirection.Incoming, channel);
                 if (command == null && text.StartsWith("a"))
+                {
                     ActivationBase.ProcessActivationResponse(text);
-                else if (command == null)
+                    continue;
+                }
+                if (command == null)
                 {
                     Logger.Log(Tag, "Unknown command ", text);
                     continue;

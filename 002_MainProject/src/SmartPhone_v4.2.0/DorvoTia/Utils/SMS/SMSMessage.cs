@@ -22,6 +22,32 @@ namespace JalviNor.Utils.SMS
         public DateTime Time;
         public FolderType Folder = FolderType.Invalid;
 
+        public SMSMessage()
+        {
+        }
+
+        /// <summary>
+        /// A message to put into the phone's store (CreateUnread)
+        /// </summary>
+        public SMSMessage(string from, string fromName, string to, string toName, string body, FolderType folder, string subject)
+        {
+            From = from;
+            To = to;
+            Body = body;
+            Folder = folder;
+        }
+
+        /// <summary>
+        /// Puts the message into its folder of the phone's store, unread: a data file of the device
+        /// </summary>
+        public void CreateUnread()
+        {
+            string dir = System.IO.Path.Combine(FileSystem.Device, "sms");
+            System.IO.Directory.CreateDirectory(dir);
+            System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "in" + DateTime.Now.Ticks + ".txt"), "Folder: " + Folder + "\nFrom: " + From
+                + "\nTo: " + To + "\nTime: " + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "\n\n" + Body);
+        }
+
         /// <summary>
         /// The message of that entry id; its Folder is Invalid when it is gone
         /// </summary>
