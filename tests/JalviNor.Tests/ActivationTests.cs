@@ -57,6 +57,15 @@ namespace JalviNor.Tests
             CommandTests.Sms(reply);
         }
 
+        /// <summary>The user names a buddy and lets the phone tell them.</summary>
+        static void Buddy()
+        {
+            TextInputForm buddy = Shown<TextInputForm>(f => f.InputText.StartsWith("+"));
+            Phone.Ui(() => { buddy.InputText = "+447700900123"; buddy.Done(); return 0; });
+            NotificationForm tell = Shown<NotificationForm>(f => f.NotificationText.Contains("buddy"));
+            Phone.Ui(() => { tell.MainMenu.MenuItems[0].PerformClick(); return 0; });
+        }
+
         public void Dispose()
         {
             Phone.Ui(() => { WsForm.CloseAll(); return 0; });
@@ -124,15 +133,26 @@ namespace JalviNor.Tests
             CommandProcessor.Execute(WindowCommand.WM_LAUNCH_NOCHECKS);
             EnterPin("123456");
             Phone.Until(() => Store.GetS("ENCKEY") != "");
-            TextInputForm buddy = Shown<TextInputForm>(f => f.InputText.StartsWith("+"));
-            Phone.Ui(() => { buddy.InputText = "+447700900123"; buddy.Done(); return 0; });
-            NotificationForm tell = Shown<NotificationForm>(f => f.NotificationText.Contains("buddy"));
-            Phone.Ui(() => { tell.MainMenu.MenuItems[0].PerformClick(); return 0; });
+            Buddy();
             Shown<NotificationForm>(f => f.NotificationText.Contains("has been activated"));
             Assert.Equal(DeviceState.Activated, Utility.GetState());
             Assert.Equal("+447700900001", Store.GetS("USERNAME"));
             Assert.Equal(1, Store.GetI("LICENSETYPE"));
             Assert.Equal(14ul * 24 * 60 * 60 * 1000, Store.GetUL("TRIAL_MILLISECONDS"));
+        }
+
+        [Fact]
+        public void AsyncActivatesWhenTheSmsReplyComes()
+        {
+            Unactivated("ASYNC", "");
+            CommandProcessor.Execute(WindowCommand.WM_LAUNCH_NOCHECKS);
+            EnterPin("123456");
+            Buddy();
+            ServerAnswersSms();
+            Phone.Until(() => Utility.GetState() == DeviceState.Activated);
+            Shown<JalviNor.Forms.SelroLor_Main.MainScreen>(f => true);  // with an e-mail, no notice: the main screen
+            Assert.NotEqual("0000", Store.GetS("KEYID"));
+            Assert.Equal(1, Store.GetI("LICENSETYPE"));
         }
     }
 }
