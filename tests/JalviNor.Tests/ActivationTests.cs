@@ -154,5 +154,19 @@ namespace JalviNor.Tests
             Assert.NotEqual("0000", Store.GetS("KEYID"));
             Assert.Equal(1, Store.GetI("LICENSETYPE"));
         }
+
+        [Fact]
+        public void SilentMigrationTakesNewKeysOverHttp()
+        {
+            Unactivated("ASYNC", "");
+            Utility.SetState(DeviceState.Activated);
+            Store.Set("UNLOCKPASSWORD", SHA.GetSHA1Hash("123456"));
+            Store.Set("MIGRATION_REQUIRED", true);
+            CommandProcessor.Execute(WindowCommand.WM_CLIENT_MIGRATION);
+            Phone.Until(() => !Store.GetB("MIGRATION_REQUIRED"));
+            Assert.NotEqual("0000", Store.GetS("KEYID"));
+            Assert.Equal(32, Store.GetS("ENCKEY").Length);
+            Assert.Equal(SHA.GetSHA1Hash("123456"), Store.GetS("UNLOCKPASSWORD"));
+        }
     }
 }

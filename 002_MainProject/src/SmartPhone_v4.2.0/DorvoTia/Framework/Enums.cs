@@ -60,7 +60,8 @@ namespace JalviNor.Framework
         Trial,
         Full,
         Free,
-        Invalid
+        Invalid,
+        Premium = 4
     }
 
     public enum ChannelType

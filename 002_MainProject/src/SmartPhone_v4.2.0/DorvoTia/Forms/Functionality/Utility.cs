@@ -135,6 +135,15 @@ namespace JalviNor.Forms.Functionality
         }
 
         /// <summary>
+        /// Takes the server's message prefix (WS_MSG_PREFIX) for the SMS it intercepts: the SMS receiver
+        /// reads it for each message, so there is nothing to register again
+        /// </summary>
+        public static void SetSMSPrefix()
+        {
+            Logger.Log(Tag, "SetSMSPrefix ", Store.GetS("WS_MSG_PREFIX"));
+        }
+
+        /// <summary>
         /// True on the Welneria operator's build, which sends its users to the subscription page
         /// </summary>
         public static bool isWELNERIABuild()
