@@ -83,6 +83,8 @@ static partial class Server
 
         Func<string, string> handler;
         string answer = Handlers.TryGetValue(text.Split(' ')[0], out handler) ? handler(text) : null;
+        if (!string.IsNullOrEmpty(answer) && text.Contains(" -mg 1"))
+            return prefix + "000" + answer;  // the silent migration's reply travels unsealed
         return string.IsNullOrEmpty(answer) ? "" : prefix + Encrypt(seq + answer, key);
     }
 

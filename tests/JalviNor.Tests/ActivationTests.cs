@@ -1,0 +1,172 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+using JalviNor.Forms.Common;
+using JalviNor.Forms.Functionality;
+using JalviNor.Framework;
+using JalviNor.Framework.WindowCommands;
+using SHA = JalviNor.Utils.SHA;
+
+namespace JalviNor.Tests
+{
+    /// <summary>Each activation flow, chosen by ACTIVATION_METHOD, from the PIN prompt to the stored keys.</summary>
+    [Collection("Phone")]
+    public class ActivationTests : IDisposable
+    {
+        static readonly string Sms = Path.Combine(Phone.Device, "sms");
+        readonly string[] sent = Directory.Exists(Sms) ? Directory.GetFiles(Sms) : new string[0];
+
+        static T Shown<T>(Func<T, bool> match) where T : Form
+        {
+            T form = null;
+            Phone.Until(() => (form = Phone.Ui(() => Application.OpenForms.OfType<T>().LastOrDefault(f => f.Visible && match(f)))) != null);
+            return form;
+        }
+
+        /// <summary>An unactivated phone with the flow chosen; the server answers with the error code given ("" = success).</summary>
+        static void Unactivated(string method, string error)
+        {
+            Server.Start();
+            Directory.CreateDirectory(Server.Folder);
+            File.WriteAllText(Path.Combine(Server.Folder, "activation-error.txt"), error);
+            Store.Set("ACTIVATION_METHOD", method);
+            Store.Set("USEREMAIL", "owner@example.com");
+            Store.Set("KEYID", "0000");
+            Store.Set("ENCKEY", "");
+            Store.Set("UNLOCKPASSWORD", "");
+            Store.Set("ACTIVATION_ERR_CODE", 0);
+            Utility.SetState(DeviceState.NotActivated);
+        }
+
+        static void EnterPin(string pin)
+        {
+            TextInputForm prompt = Shown<TextInputForm>(f => true);
+            Phone.Ui(() => { prompt.InputText = pin; prompt.OK(); return 0; });
+        }
+
+        /// <summary>The last request sent by SMS reaches the server; its answer comes back by SMS.</summary>
+        static void ServerAnswersSms()
+        {
+            string request = null;
+            Phone.Until(() => (request = Directory.GetFiles(Sms, "out*.txt").OrderBy(f => f)
+                .Select(f => File.ReadAllText(f).Split(new[] { "\n\n" }, 2, StringSplitOptions.None)[1])
+                .LastOrDefault(b => b.StartsWith(Store.GetS("WS_MSG_PREFIX") + "0000"))) != null);
+            string reply = new System.Net.WebClient().DownloadString(Store.GetS("BACKUPURL") + "?text=" + Uri.EscapeDataString(request));
+            CommandTests.Sms(reply);
+        }
+
+        /// <summary>The user names a buddy and lets the phone tell them.</summary>
+        static void Buddy()
+        {
+            TextInputForm buddy = Shown<TextInputForm>(f => f.InputText.StartsWith("+"));
+            Phone.Ui(() => { buddy.InputText = "+447700900123"; buddy.Done(); return 0; });
+            NotificationForm tell = Shown<NotificationForm>(f => f.NotificationText.Contains("buddy"));
+            Phone.Ui(() => { tell.MainMenu.MenuItems[0].PerformClick(); return 0; });
+        }
+
+        public void Dispose()
+        {
+            Phone.Ui(() => { WsForm.CloseAll(); return 0; });
+            Store.Set("ACTIVATION_ERR_CODE", 0);
+            Store.Set("KEYID", "0000");
+            Store.Set("ENCKEY", "");
+            Store.Set("ACTIVATION_METHOD", "ASYNC");
+            Store.Set("BUDLIST", "");
+            Store.Set("IMSI_234150000000001", "");
+            Utility.SetState(DeviceState.Activated);
+            // the launches the flow posted meet an activated phone
+            CommandProcessor.Execute(WindowCommand.WM_LAUNCH_NOCHECKS);
+            Shown<JalviNor.Forms.SelroLor_Main.MainScreen>(f => true);
+            // what this flow sent, sealed with keys the other tests don't hold
+            foreach (string file in Directory.GetFiles(Sms).Except(sent))
+                File.Delete(file);
+        }
+
+        [Fact]
+        public void SyncTelco2ActivatesBySms()
+        {
+            Unactivated("SYNCTELCO2", "");
+            CommandProcessor.Execute(WindowCommand.WM_LAUNCH_NOCHECKS);
+            EnterPin("");
+            Phone.Until(() => Shown<TextInputForm>(f => true).ErrorText != "");
+            EnterPin("123456");
+            ServerAnswersSms();
+            Shown<NotificationForm>(f => f.NotificationText.Contains("activated"));
+            Assert.Equal(DeviceState.Activated, Utility.GetState());
+            Assert.NotEqual("0000", Store.GetS("KEYID"));
+            Assert.Equal(32, Store.GetS("ENCKEY").Length);
+            Assert.Equal("350000000000001", Store.GetS("USERNAME"));
+            Assert.Equal(4, Store.GetI("LICENSETYPE"));
+        }
+
+        [Fact]
+        public void SyncTelcoShowsTheServersError()
+        {
+            Unactivated("SYNCTELCO", "a");
+            CommandProcessor.Execute(WindowCommand.WM_LAUNCH_NOCHECKS);
+            EnterPin("123456");
+            ServerAnswersSms();
+            Shown<NotificationForm>(f => f.NotificationText.Contains("already registered"));
+            Assert.Equal("", Store.GetS("USEREMAIL"));
+            Assert.Equal("0000", Store.GetS("KEYID"));
+        }
+
+        [Fact]
+        public void SyncNoPinActivatesWithoutPin()
+        {
+            Unactivated("SYNCNOPIN", "");
+            CommandProcessor.Execute(WindowCommand.WM_LAUNCH_NOCHECKS);  // the request goes over HTTP
+            Phone.Until(() => Utility.GetState() == DeviceState.Activated);
+            Shown<JalviNor.Forms.SelroLor_Main.MainScreen>(f => true);
+            Assert.Equal(Store.GetS("RANDOM_KEY"), Store.GetS("ENCKEY"));
+            Assert.Equal(SHA.GetSHA1Hash(""), Store.GetS("UNLOCKPASSWORD"));
+            Assert.Equal(1, Store.GetI("LICENSETYPE"));
+        }
+
+        [Fact]
+        public void LoopbackActivatesOverHttpThenAsksForABuddy()
+        {
+            Unactivated("LOOPBACK", "");
+            Store.Set("IMSI_234150000000001", "+447700900001");  // the number the user gave before
+            CommandProcessor.Execute(WindowCommand.WM_LAUNCH_NOCHECKS);
+            EnterPin("123456");
+            Phone.Until(() => Store.GetS("ENCKEY") != "");
+            Buddy();
+            Shown<NotificationForm>(f => f.NotificationText.Contains("has been activated"));
+            Assert.Equal(DeviceState.Activated, Utility.GetState());
+            Assert.Equal("+447700900001", Store.GetS("USERNAME"));
+            Assert.Equal(1, Store.GetI("LICENSETYPE"));
+            Assert.Equal(14ul * 24 * 60 * 60 * 1000, Store.GetUL("TRIAL_MILLISECONDS"));
+        }
+
+        [Fact]
+        public void AsyncActivatesWhenTheSmsReplyComes()
+        {
+            Unactivated("ASYNC", "");
+            CommandProcessor.Execute(WindowCommand.WM_LAUNCH_NOCHECKS);
+            EnterPin("123456");
+            Buddy();
+            ServerAnswersSms();
+            Phone.Until(() => Utility.GetState() == DeviceState.Activated);
+            Shown<JalviNor.Forms.SelroLor_Main.MainScreen>(f => true);  // with an e-mail, no notice: the main screen
+            Assert.NotEqual("0000", Store.GetS("KEYID"));
+            Assert.Equal(1, Store.GetI("LICENSETYPE"));
+        }
+
+        [Fact]
+        public void SilentMigrationTakesNewKeysOverHttp()
+        {
+            Unactivated("ASYNC", "");
+            Utility.SetState(DeviceState.Activated);
+            Store.Set("UNLOCKPASSWORD", SHA.GetSHA1Hash("123456"));
+            Store.Set("MIGRATION_REQUIRED", true);
+            CommandProcessor.Execute(WindowCommand.WM_CLIENT_MIGRATION);
+            Phone.Until(() => !Store.GetB("MIGRATION_REQUIRED"));
+            Assert.NotEqual("0000", Store.GetS("KEYID"));
+            Assert.Equal(32, Store.GetS("ENCKEY").Length);
+            Assert.Equal(SHA.GetSHA1Hash("123456"), Store.GetS("UNLOCKPASSWORD"));
+        }
+    }
+}
