@@ -3,7 +3,8 @@
 // text to received.txt of its folder (JALVINOR_SERVER, else /tmp/jalvinor-server), and answers with the
 // commands its handlers compute, sealed the same way. It shares the program's settings (config.txt inside
 // JalviNor1.exe beside it). `server.exe sms "<text>" [seal]` instead delivers an SMS to the running phone
-// (JALVINOR_DEVICE) as the phone does: registry HKLM\SOFTWARE\selrolor\SMS, then WM_SMS_RECEIVED.
+// (JALVINOR_DEVICE) as the phone does: registry HKLM\SOFTWARE\selrolor\SMS, then WM_SMS_RECEIVED;
+// `server.exe post <hex>` posts that window command to the running phone, as the phone's own parts do.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -45,6 +46,8 @@ static partial class Server
         Directory.CreateDirectory(Folder);
         if (args.Length > 0 && args[0] == "sms")
             return Sms(args[1], args.Length > 2 && args[2] == "seal");
+        if (args.Length > 0 && args[0] == "post")
+            return PostMessage(FindWindow(null, "SelroLorCommand"), Convert.ToInt32(args[1], 16), 0, 0) ? 0 : 1;
 
         HttpListener listener = new HttpListener();
         listener.Prefixes.Add(new Uri(Config["BACKUPURL"]).GetLeftPart(UriPartial.Authority) + "/");

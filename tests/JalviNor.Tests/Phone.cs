@@ -62,7 +62,15 @@ namespace JalviNor.Tests
         {
             if (ui == null)
                 return;
-            Ui(() => { Main1.Shutdown(); return 0; });
+            Ui(() =>
+            {
+                Main1.Shutdown();
+                foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+                    form.Dispose();
+                return 0;
+            });
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
             ui.Join(10000);
             ui = null;
             CancelTimers(Device);

@@ -52,17 +52,23 @@ namespace JalviNor.Tests
         }
 
         /// <summary>A window of the instance, in the device the service and program share.</summary>
+        /// <summary>A live window of the started phone, read from its stand-in OS's window files.</summary>
         static IntPtr Find(string title)
         {
-            return InDevice(() => Win32.FindWindow(null, title));
-        }
-
-        static T InDevice<T>(Func<T> f)
-        {
-            string old = Environment.GetEnvironmentVariable("JALVINOR_DEVICE");
-            Environment.SetEnvironmentVariable("JALVINOR_DEVICE", device);
-            try { return f(); }
-            finally { Environment.SetEnvironmentVariable("JALVINOR_DEVICE", old); }
+            string windows = Path.Combine(device, ".coredll", "win");
+            if (!Directory.Exists(windows))
+                return IntPtr.Zero;
+            foreach (string win in Directory.GetFiles(windows).Where(f => !f.EndsWith(".sock")))
+            {
+                try
+                {
+                    string[] lines = File.ReadAllLines(win);
+                    if (lines.Length > 2 && lines[2] == title && !Process.GetProcessById(int.Parse(lines[0])).HasExited)
+                        return new IntPtr(long.Parse(Path.GetFileName(win)));
+                }
+                catch (Exception) { }
+            }
+            return IntPtr.Zero;
         }
 
         [Fact]
@@ -100,7 +106,7 @@ namespace JalviNor.Tests
                 Phone.Until(() => Find("SelroLorCommand") != IntPtr.Zero);
                 int pid = int.Parse(File.ReadLines(Directory.GetFiles(Path.Combine(device, ".coredll", "win"))
                     .First(f => !f.EndsWith(".sock") && File.ReadLines(f).Contains("SelroLorCommand"))).First());
-                InDevice(() => { CommandProcessor.Execute(WindowCommand.WM_UNINSTALL); return 0; });
+                Assert.True(Mono("server.exe", "post " + ((int)WindowCommand.WM_UNINSTALL).ToString("x")).WaitForExit(30000));
                 Phone.Until(() => Server.Received().Contains(" uninst\n"));
                 Phone.Until(() => { try { return Process.GetProcessById(pid).HasExited; } catch (ArgumentException) { return true; } });
             }
