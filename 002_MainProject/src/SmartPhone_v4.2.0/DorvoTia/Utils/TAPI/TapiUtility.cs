@@ -9,6 +9,10 @@ namespace JalviNor.Utils.TAPI
         PRESENT = 2
     }
 
+    public enum CELLDEVCONFIG_SPEED
+    {
+    }
+
     public struct CELLBEARERINFO
     {
         public CELLDEVCONFIG_SPEED dwSpeed;
