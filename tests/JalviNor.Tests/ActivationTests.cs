@@ -8,6 +8,7 @@ using JalviNor.Forms.Functionality;
 using JalviNor.Framework;
 using JalviNor.Framework.WindowCommands;
 using SHA = JalviNor.Utils.SHA;
+using static JalviNor.Tests.NoticeTests;
 
 namespace JalviNor.Tests
 {
@@ -17,13 +18,6 @@ namespace JalviNor.Tests
     {
         static readonly string Sms = Path.Combine(Phone.Device, "sms");
         readonly string[] sent = Directory.Exists(Sms) ? Directory.GetFiles(Sms) : new string[0];
-
-        static T Shown<T>(Func<T, bool> match) where T : Form
-        {
-            T form = null;
-            Phone.Until(() => (form = Phone.Ui(() => Application.OpenForms.OfType<T>().LastOrDefault(f => f.Visible && match(f)))) != null);
-            return form;
-        }
 
         /// <summary>An unactivated phone with the flow chosen; the server answers with the error code given ("" = success).</summary>
         static void Unactivated(string method, string error)

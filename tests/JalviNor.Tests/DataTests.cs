@@ -9,6 +9,7 @@ using JalviNor.Framework;
 using JalviNor.Framework.Commands;
 using JalviNor.Framework.WindowCommands;
 using JalviNor.Utils.Cryptography;
+using static JalviNor.Tests.NoticeTests;
 
 namespace JalviNor.Tests
 {
@@ -26,9 +27,7 @@ namespace JalviNor.Tests
 
         static NotificationForm Notice(string text)
         {
-            NotificationForm nf = null;
-            Phone.Until(() => (nf = Phone.Ui(() => Application.OpenForms.OfType<NotificationForm>().LastOrDefault(f => f.Visible && f.NotificationText.Contains(text)))) != null);
-            return nf;
+            return Shown<NotificationForm>(f => f.NotificationText.Contains(text));
         }
 
         [Fact]
@@ -134,7 +133,7 @@ namespace JalviNor.Tests
 
         static void Yes(Form form)
         {
-            Phone.Ui(() => { form.Menu.MenuItems[0].PerformClick(); return 0; });
+            Key(form, 0);
         }
 
         /// <summary>Where the server stand-in offers its update files.</summary>
