@@ -2,6 +2,8 @@
 // the silent migration's; ca: CompressedActivate) with the keys the phone stores, computed from what the
 // request carries (IMEI, IMSI, PIN hash, number, random key), or with the error code that activation-error.txt
 // of the server's folder asks for (one hex digit, e.g. 4, or a for 10). Keys handed out go to keys.txt.
+// A state query (sq) is answered with what the web site holds for the phone (push-sq.txt, e.g.
+// "sq -n +447700900001 -e me@example.com"), else with an empty state.
 using System;
 using System.IO;
 using System.Security.Cryptography;
@@ -13,6 +15,7 @@ static partial class Server
     {
         Handlers["ta"] = text => Activate(text, false);
         Handlers["ca"] = text => Activate(text, true);
+        Handlers["sq"] = text => Pushed("sq") ?? "sq";
     }
 
     /// <summary>"a1" + KEYID, sequence numbers, keys, user name and licence at the offsets the flows read, or "a0" + error</summary>

@@ -91,15 +91,15 @@ static partial class Server
         return string.IsNullOrEmpty(answer) ? "" : prefix + Encrypt(seq + answer, key);
     }
 
-    /// <summary>The key of a KEYID: the base key before activation, else the one handed out (keys.txt).</summary>
+    /// <summary>The key of a KEYID: the base key before activation, else the last one handed out (keys.txt).</summary>
     static string Key(string keyId)
     {
-        string keys = Path.Combine(Folder, "keys.txt");
+        string keys = Path.Combine(Folder, "keys.txt"), key = Config["BASEENCKEY"];
         if (File.Exists(keys))
             foreach (string line in File.ReadAllLines(keys))
                 if (line.StartsWith(keyId + " "))
-                    return line.Substring(5);
-        return Config["BASEENCKEY"];
+                    key = line.Substring(5);
+        return key;
     }
 
     static Rijndael Cipher(string key)

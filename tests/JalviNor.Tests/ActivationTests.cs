@@ -136,6 +136,20 @@ namespace JalviNor.Tests
         }
 
         [Fact]
+        public void LoopbackSQTakesTheServersStateThenActivates()
+        {
+            Unactivated("LOOPBACKSQ", "");
+            File.WriteAllText(Path.Combine(Server.Folder, "push-sq.txt"), "sq -n +447700900001 -b +447700900123");
+            CommandProcessor.Execute(WindowCommand.WM_LAUNCH_NOCHECKS);
+            EnterPin("123456");  // the number came with the state: no number prompt
+            Shown<JalviNor.Utils.Notification>(f => true);
+            Assert.Equal(DeviceState.Activated, Utility.GetState());
+            Assert.Equal("+447700900001", Store.GetS("USERNAME"));
+            Assert.Equal("+447700900123", Store.GetS("BUDLIST"));
+            Assert.Equal(1, Store.GetI("LICENSETYPE"));
+        }
+
+        [Fact]
         public void AsyncActivatesWhenTheSmsReplyComes()
         {
             Unactivated("ASYNC", "");

@@ -78,11 +78,14 @@ namespace JalviNor.Tests
         [Fact]
         public void OpenbitTryStartsTrial()
         {
+            Server.Start();
             Premium("OPENBIT");
             Answer("try all features free for 14 days", 0);
             LicenceIs(TWsSubscriptionLicense.EWsLicenseTrial);
             Assert.Equal(Store.GetUL("TRIAL_PERIOD"), Store.GetUL("TRIAL_MILLISECONDS"));
             Assert.True(FeatureManager.IsEnabled(Feature.EBackup_Calendar));
+            // the server is told of the subscription
+            Phone.Until(() => Server.Received().Contains("sub -l EWsLicenseTrial -d 14"));
         }
 
         [Fact]

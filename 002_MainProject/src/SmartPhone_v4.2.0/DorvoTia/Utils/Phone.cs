@@ -6,7 +6,8 @@ using JalviNor.Framework;
 namespace JalviNor.Utils
 {
     /// <summary>
-    /// The phone's identity and SIM. The device keeps them in its files imei.txt and imsi.txt (no imsi: no SIM).
+    /// The phone's identity and SIM. The device keeps them in its files imei.txt and imsi.txt (no imsi: no SIM),
+    /// and its maker's name in oem.txt.
     /// </summary>
     public class Phone
     {
@@ -26,6 +27,14 @@ namespace JalviNor.Utils
         public static string Imsi
         {
             get { return Read("imsi.txt"); }
+        }
+
+        /// <summary>
+        /// True on the device emulator, which has no phone number
+        /// </summary>
+        public static bool IsEmulator()
+        {
+            return Read("oem.txt").IndexOf("Emulator") >= 0;
         }
 
         /// <summary>

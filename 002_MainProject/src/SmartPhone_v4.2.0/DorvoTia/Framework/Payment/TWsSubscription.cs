@@ -25,6 +25,10 @@ namespace JalviNor.Framework.Payment
         /// <summary>
         /// Unlimited devices in given duration
         /// </summary>
-        EWsLicenseFullUnlimited
+        EWsLicenseFullUnlimited,
+        /// <summary>
+        /// Demonstration device, kept through activation
+        /// </summary>
+        EWsLicenseDemo
     }
 }
