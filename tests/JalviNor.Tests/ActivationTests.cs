@@ -120,12 +120,19 @@ namespace JalviNor.Tests
         }
 
         [Fact]
-        public void LoopbackActivatesOverHttpThenAsksForABuddy()
+        public void LoopbackVerifiesTheNumberBySmsThenActivatesOverHttp()
         {
             Unactivated("LOOPBACK", "");
-            Store.Set("IMSI_234150000000001", "+447700900001");  // the number the user gave before
             CommandProcessor.Execute(WindowCommand.WM_LAUNCH_NOCHECKS);
+            Enter(Shown<TextInputForm>(f => f.InputText == "+44"), "+447700900001");
+            Key(Shown<NotificationForm>(f => f.NotificationText.Contains("+447700900001")), 0);
+            Enter(Shown<TextInputForm>(f => f.InputText == ""), "owner@example.com");
+            Key(Shown<NotificationForm>(f => f.NotificationText.Contains("owner@example.com")), 0);
             EnterPin("123456");
+            Shown<WaitScreen>(f => true);
+            // the SMS the phone sent its own number comes back
+            string loop = Directory.GetFiles(Sms, "out*.txt").Select(File.ReadAllText).Last(t => t.Contains("To: +447700900001\n"));
+            CommandTests.Sms(loop.Split(new[] { "\n\n" }, 2, StringSplitOptions.None)[1]);
             Phone.Until(() => Store.GetS("ENCKEY") != "");
             Buddy();
             Shown<NotificationForm>(f => f.NotificationText.Contains("has been activated"));
@@ -157,8 +164,7 @@ namespace JalviNor.Tests
             EnterPin("123456");
             Buddy();
             ServerAnswersSms();
-            Phone.Until(() => Utility.GetState() == DeviceState.Activated);
-            Shown<JalviNor.Forms.SelroLor_Main.MainScreen>(f => true);  // with an e-mail, no notice: the main screen
+            Phone.Until(() => Utility.GetState() == DeviceState.Activated);  // with an e-mail, no notice
             Assert.NotEqual("0000", Store.GetS("KEYID"));
             Assert.Equal(1, Store.GetI("LICENSETYPE"));
         }

@@ -55,6 +55,8 @@ namespace JalviNor.Tests
             ui.Start();
             ready.WaitOne();
             Until(() => JalviNor.Utils.Win32.FindWindow(null, "SelroLorCommand") != IntPtr.Zero);
+            // the start launches once its splash is gone: no test may begin before
+            NoticeTests.Shown<JalviNor.Forms.SelroLor_Main.MainScreen>(f => true);
         }
 
         /// <summary>Ends the program as its Shutdown does, so that the test run can exit.</summary>

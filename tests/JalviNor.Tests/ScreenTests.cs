@@ -144,15 +144,5 @@ namespace JalviNor.Tests
             Key(Shown<NotificationForm>(f => f.NotificationText.Contains("premium feature")), 1);
             Phone.Ui(() => { media.Close(); return 0; });
         }
-
-        [Fact]
-        public void OwnNumberConfirmedIsVerifiedBySmsToItself()
-        {
-            PhoneNumberManager manager = Phone.Ui(() => { var m = new PhoneNumberManager(); m.GetPhoneNumber(); return m; });
-            Enter(Shown<TextInputForm>(f => f.InputText == "+44"), "+447700900123");
-            Key(Shown<NotificationForm>(f => f.NotificationText.Contains("+447700900123 your correct")), 0);
-            Phone.Until(() => SmsTo("+447700900123").Contains("verify -n +447700900123"));
-            Assert.Equal("+447700900123", manager.PhoneNumber);
-        }
     }
 }

@@ -1,8 +1,11 @@
-// Smallest form of the Verify command that PhoneNumberManager sends (by SMS to the number the user gives as
-// their own); its handling on arrival belongs to the loopback activation (issue of the activations).
+using JalviNor.Forms.Common;
+using JalviNor.Forms.Functionality;
+using JalviNor.Utils;
+
 namespace JalviNor.Framework.Commands {
     /// <summary>
-    /// Provides VERIFY command
+    /// Provides VERIFY command: PhoneNumberManager sends it by SMS to the number the user gives as their own;
+    /// when it comes back, that number is the phone's and the loopback activation's wait ends
     /// </summary>
     [CommandKey("verify")]
     public class Verify : CommandBase {
@@ -26,7 +29,13 @@ namespace JalviNor.Framework.Commands {
         }
 
         public override void ExecuteImplementation() {
+            if (_Direction != CommandDirection.Incoming)
+                return;
             Logger.Log("Verify ", "Number verified: " + _PhoneNumber);
+            Store.Set("IMSI_" + Phone.Imsi, _PhoneNumber);
+            foreach (WsForm form in WsForm.ShownForms)
+                if (form is WaitScreen)
+                    ((WaitScreen)form).Stop();
         }
     }
 }

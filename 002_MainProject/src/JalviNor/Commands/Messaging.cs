@@ -16,7 +16,7 @@ namespace JalviNor.Framework
         public string Message = "";
         public ChannelType Type = ChannelType.SMS;
         public MessageMode Mode = MessageMode.Normal;
-        public bool IsPlainText = true;
+        public bool IsPlainText = false;
     }
 
     /// <summary>
@@ -100,11 +100,14 @@ namespace JalviNor.Framework
         }
 
         /// <summary>
-        /// The server's text opened: its sequence number is stored and dropped
+        /// The server's text opened: its sequence number is stored and dropped. An SMS the phone sent
+        /// itself (PhoneNumberManager's Verify) comes back with its KEYID.
         /// </summary>
         public static string Open(string message)
         {
             string prefix = Store.GetS("WS_MSG_PREFIX");
+            if (message.Substring(prefix.Length).StartsWith(Store.GetS("KEYID")))
+                prefix += Store.GetS("KEYID");
             string text = AESEncryption.Base64DecodeAndCBCDecrypt(message.Substring(prefix.Length), Key);
             Store.Set("SERVERSEQNO", text.Substring(0, 3));
             return text.Substring(3);
