@@ -54,13 +54,18 @@ static class Program
     }
 
     /// <summary>
-    /// A fresh phone has its picture folder and its power timeouts (seconds) in the registry:
-    /// Mono's registry kept in the device folder, as JalviNor.Utils.Registry reads it.
+    /// A fresh phone has its identity and a SIM, its picture folder and its power timeouts (seconds) in the
+    /// registry: Mono's registry kept in the device folder, as JalviNor.Utils.Registry reads it.
     /// </summary>
     static void LayOutDevice()
     {
         string device = Environment.GetEnvironmentVariable("JALVINOR_DEVICE") ?? "/tmp/jalvinor-device";
         Directory.CreateDirectory(Path.Combine(device, "My Documents", "My Pictures"));
+        if (!File.Exists(Path.Combine(device, "imei.txt")))
+        {
+            File.WriteAllText(Path.Combine(device, "imei.txt"), "350000000000001");
+            File.WriteAllText(Path.Combine(device, "imsi.txt"), "234150000000001");
+        }
         Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(device, "registry"));
         using (var power = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SYSTEM\CurrentControlSet\Control\Power"))
         {
