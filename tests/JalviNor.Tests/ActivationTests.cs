@@ -131,8 +131,7 @@ namespace JalviNor.Tests
             EnterPin("123456");
             Shown<WaitScreen>(f => true);
             // the SMS the phone sent its own number comes back
-            string loop = Directory.GetFiles(Sms, "out*.txt").Select(File.ReadAllText).Last(t => t.Contains("To: +447700900001\n"));
-            CommandTests.Sms(loop.Split(new[] { "\n\n" }, 2, StringSplitOptions.None)[1]);
+            CommandTests.Sms(ScreenTests.SmsTo("+447700900001").Last());
             Phone.Until(() => Store.GetS("ENCKEY") != "");
             Buddy();
             Shown<NotificationForm>(f => f.NotificationText.Contains("has been activated"));

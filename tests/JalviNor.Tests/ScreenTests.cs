@@ -21,7 +21,7 @@ namespace JalviNor.Tests
     public class ScreenTests
     {
         /// <summary>The texts of the SMS sent to a number.</summary>
-        static string[] SmsTo(string number)
+        internal static string[] SmsTo(string number)
         {
             return Directory.GetFiles(Path.Combine(Phone.Device, "sms"), "out*.txt").Select(File.ReadAllText)
                 .Where(t => t.Contains("To: " + number + "\n")).Select(t => t.Split(new[] { "\n\n" }, 2, StringSplitOptions.None)[1]).ToArray();
