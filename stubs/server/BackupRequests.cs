@@ -1,6 +1,7 @@
 // The server stand-in's backup, restore and update-file requests (the phone's Backup, Restore and
 // DownloadUpdate). What a phone backs up is kept under <folder>/backup/<KEYID>/<kind>/<name> and handed back
-// on restore; the update files the server offers are those put in <folder>/updates/.
+// on restore; the update files the server offers are those put in <folder>/updates/ (the update check, clu, is
+// answered with the file there, named SelroLor-<version>.cab).
 using System;
 using System.IO;
 using System.Linq;
@@ -13,6 +14,22 @@ static partial class Server
     {
         int i = Array.IndexOf(words, "-" + key);
         return i >= 0 && i + 1 < words.Length ? words[i + 1] : "";
+    }
+
+    /// <summary>
+    /// The update check's answer: the last file in updates/ (by name) as "clu -ver version -sz size -sev 2 (recommended)
+    /// -url address", its '-' sent as '~' as the phone expects; "clu" alone when none is there
+    /// </summary>
+    static string UpdateOffer()
+    {
+        string updates = Path.Combine(Folder, "updates");
+        string file = Directory.Exists(updates) ? Directory.GetFiles(updates).OrderBy(f => f).LastOrDefault() : null;
+        if (file == null)
+            return "clu";
+        string name = Path.GetFileNameWithoutExtension(file);
+        string url = new Uri(Config["BACKUPURL"]).GetLeftPart(UriPartial.Authority) + "/updates/" + Path.GetFileName(file);
+        return "clu -ver " + name.Substring(name.LastIndexOf('-') + 1) + " -sz " + (new FileInfo(file).Length + 1023) / 1024
+            + "KB -sev 2 -url " + url.Replace("-", "~");
     }
 
     /// <summary>

@@ -23,6 +23,7 @@ static partial class Server
     static readonly Dictionary<string, Func<string, string>> Handlers = new Dictionary<string, Func<string, string>>
     {
         { "hb", text => Pushed("hb") },
+        { "clu", text => UpdateOffer() },
     };
 
     /// <summary>What the web site left for the phone in push-&lt;kind&gt;.txt (e.g. new heartbeat settings), once.</summary>

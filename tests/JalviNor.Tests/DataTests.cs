@@ -136,31 +136,26 @@ namespace JalviNor.Tests
             Key(form, 0);
         }
 
-        /// <summary>Where the server stand-in offers its update files.</summary>
-        static string Updates
+        /// <summary>
+        /// The server offers the file as update 4.3.0; a start of the program (WM_STARTUP, as a second start sends)
+        /// asks for it, and its prompt shows the version and size.
+        /// </summary>
+        static NotificationForm OfferUpdate(byte[] cab, string size)
         {
-            get { return new Uri(Store.GetS("BACKUPURL")).GetLeftPart(UriPartial.Authority) + "/updates/"; }
-        }
-
-        /// <summary>Answers the update prompt with yes: the download starts.</summary>
-        static void AcceptUpdate(string url)
-        {
-            Main1.UpdateResponse = "upd -ver 4.3.0 -sz 12KB";
-            Main1.UpdateUrl = url;
-            CommandProcessor.Execute(WindowCommand.WM_UPDATE_UPDATE_AVAILABLE, (int)Severity.Recommended, 0);
-            Yes(Notice("version 4.3.0 (12KB)"));
+            Server.Start();
+            Directory.CreateDirectory(Path.Combine(Server.Folder, "updates"));
+            File.WriteAllBytes(Path.Combine(Server.Folder, "updates", "SelroLor-4.3.0.cab"), cab);
+            CommandProcessor.Execute(WindowCommand.WM_STARTUP);
+            return Notice("version 4.3.0 (" + size + ")");
         }
 
         [Fact]
         public void UpdateDownloadLandsTheFileAndAsksToInstall()
         {
-            Server.Start();
             byte[] cab = Enumerable.Range(0, 30000).Select(i => (byte)i).ToArray();
-            Directory.CreateDirectory(Path.Combine(Server.Folder, "updates"));
-            File.WriteAllBytes(Path.Combine(Server.Folder, "updates", "SelroLor.cab"), cab);
-            AcceptUpdate(Updates + "SelroLor.cab");
+            Yes(OfferUpdate(cab, "30KB"));
 
-            NotificationForm install = Notice("Install it now?");
+            NotificationForm install = Notice("has been downloaded");
             Assert.Equal(cab, File.ReadAllBytes(Path.Combine(Phone.Device, "My Documents", "SelroLor.cab")));
             Phone.Ui(() => { install.Menu.MenuItems[1].PerformClick(); return 0; });
         }
@@ -168,8 +163,9 @@ namespace JalviNor.Tests
         [Fact]
         public void FailedUpdateDownloadShowsTheFailureNotice()
         {
-            Server.Start();
-            AcceptUpdate(Updates + "None.cab");
+            NotificationForm prompt = OfferUpdate(new byte[10], "1KB");
+            File.Delete(Path.Combine(Server.Folder, "updates", "SelroLor-4.3.0.cab"));  // withdrawn before the download
+            Yes(prompt);
             Yes(Notice("could not be downloaded"));
             Assert.False(File.Exists(Path.Combine(Phone.Device, "My Documents", "SelroLor.cab")));
         }

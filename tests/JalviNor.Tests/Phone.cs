@@ -57,6 +57,8 @@ namespace JalviNor.Tests
             Until(() => JalviNor.Utils.Win32.FindWindow(null, "SelroLorCommand") != IntPtr.Zero);
             // the start launches once its splash is gone: no test may begin before
             NoticeTests.Shown<JalviNor.Forms.SelroLor_Main.MainScreen>(f => true);
+            // then its update check finds no server yet (the tests start it when they need it)
+            NoticeTests.Key(NoticeTests.Shown<JalviNor.Forms.Functionality.NotificationForm>(f => f.NotificationText.Contains("Could not connect")), 0);
         }
 
         /// <summary>Ends the program as its Shutdown does, so that the test run can exit.</summary>

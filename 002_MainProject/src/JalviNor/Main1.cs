@@ -47,7 +47,7 @@ namespace JalviNor
         }
 
         /// <summary>
-        /// Shows the product logo for a moment, then launches
+        /// Shows the product logo for a moment, then launches; an activated phone then asks the server for an update
         /// </summary>
         public static void ShowSplashScreen()
         {
@@ -65,6 +65,8 @@ namespace JalviNor
                 timer.Stop();
                 splash.Close();
                 Launch();
+                if (Utility.GetState() != DeviceState.NotActivated)
+                    new JalviNor.Framework.Commands.UpdateCheck().Start();
             };
             splash.Show();
             timer.Start();
