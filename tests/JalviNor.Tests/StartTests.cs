@@ -31,12 +31,12 @@ namespace JalviNor.Tests
             Phone.Until(() => Log().Length > from && Log().Substring(from).Contains(text));
         }
 
-        /// <summary>The service in its own device; it starts the program.</summary>
+        /// <summary>The program in its own device, started with no service running: it starts the service, which starts it.</summary>
         static Process StartService()
         {
             Directory.CreateDirectory(device);
             File.WriteAllText(Path.Combine(device, "imsi.txt"), "234150000000001");
-            return Mono("wsservice.exe", "1");
+            return Mono("JalviNor1.exe", "");
         }
 
         /// <summary>Ends the service, the program and the program's pending timed start.</summary>
