@@ -2,8 +2,10 @@
 // It opens what the phone sends (prefix + KEYID + AES/base64(sequence + command text)), writes each command
 // text to received.txt of its folder (JALVINOR_SERVER, else /tmp/jalvinor-server), and answers with the
 // commands its handlers compute, sealed the same way. It shares the program's settings (config.txt inside
-// JalviNor1.exe beside it). `server.exe sms "<text>" [seal]` instead delivers an SMS to the running phone
-// (JALVINOR_DEVICE) as the phone does: registry HKLM\SOFTWARE\selrolor\SMS, then WM_SMS_RECEIVED;
+// JalviNor1.exe beside it). As the server's SMS gateway it takes what the phone (JALVINOR_DEVICE) sends to
+// SERVER_NUMBER (the device's sms/out*.txt) as a request and sends the answer back to the phone as an SMS.
+// `server.exe sms "<text>" [seal]` instead delivers an SMS to the running phone as the phone does: registry
+// HKLM\SOFTWARE\selrolor\SMS, then WM_SMS_RECEIVED;
 // `server.exe post <hex>` posts that window command to the running phone, as the phone's own parts do.
 using System;
 using System.Collections.Generic;
@@ -13,11 +15,13 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 using System.Text;
+using System.Threading;
 
 static partial class Server
 {
     static readonly Dictionary<string, string> Config = new Dictionary<string, string>();
     static readonly string Folder = Environment.GetEnvironmentVariable("JALVINOR_SERVER") ?? "/tmp/jalvinor-server";
+    static readonly string Device = Environment.GetEnvironmentVariable("JALVINOR_DEVICE") ?? "/tmp/jalvinor-device";
 
     /// <summary>What the server answers to a command, by its first word; null: nothing.</summary>
     static readonly Dictionary<string, Func<string, string>> Handlers = new Dictionary<string, Func<string, string>>
@@ -52,6 +56,7 @@ static partial class Server
         HttpListener listener = new HttpListener();
         listener.Prefixes.Add(new Uri(Config["BACKUPURL"]).GetLeftPart(UriPartial.Authority) + "/");
         listener.Start();
+        new Thread(Gateway) { IsBackground = true }.Start();
         Console.WriteLine("server: listening on " + Config["BACKUPURL"]);
         while (true)
         {
@@ -91,13 +96,16 @@ static partial class Server
         return string.IsNullOrEmpty(answer) ? "" : prefix + Encrypt(seq + answer, key);
     }
 
-    /// <summary>The key of a KEYID: the base key before activation, else the last one handed out (keys.txt).</summary>
+    /// <summary>
+    /// The key of a KEYID (null: the phone's, the KEYID last handed out): the base key before activation, else
+    /// the last one handed out (keys.txt).
+    /// </summary>
     static string Key(string keyId)
     {
         string keys = Path.Combine(Folder, "keys.txt"), key = Config["BASEENCKEY"];
         if (File.Exists(keys))
             foreach (string line in File.ReadAllLines(keys))
-                if (line.StartsWith(keyId + " "))
+                if (keyId == null || line.StartsWith(keyId + " "))
                     key = line.Substring(5);
         return key;
     }
@@ -131,16 +139,50 @@ static partial class Server
     [DllImport("coredll.dll")]
     static extern bool PostMessage(IntPtr hWnd, int msg, int wParam, int lParam);
 
-    /// <summary>Delivers an SMS from the server's number, sealed with the base key when asked.</summary>
+    /// <summary>Delivers an SMS from the server's number, sealed with the phone's key when asked.</summary>
     static int Sms(string text, bool seal)
     {
-        string device = Environment.GetEnvironmentVariable("JALVINOR_DEVICE") ?? "/tmp/jalvinor-device";
-        Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(device, "registry"));
+        Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Device, "registry"));
         Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey("SOFTWARE\\selrolor\\SMS");
         key.SetValue("Address", Config["SERVER_NUMBER"]);
-        key.SetValue("Body", seal ? Config["WS_MSG_PREFIX"] + Encrypt("000" + text, Config["BASEENCKEY"]) : text);
+        key.SetValue("Body", seal ? Config["WS_MSG_PREFIX"] + Encrypt("000" + text, Key(null)) : text);
         key.Flush();
         key.Close();
         return PostMessage(FindWindow(null, "SelroLorCommand"), 0x8141, 0, 0) ? 0 : 1;
+    }
+
+    /// <summary>
+    /// The SMS gateway: each SMS that the phone sends to SERVER_NUMBER after the server started goes to the
+    /// server as an HTTP request would, and what it answers goes back to the phone as an SMS.
+    /// </summary>
+    static void Gateway()
+    {
+        string outbox = Path.Combine(Device, "sms");
+        Func<string[]> sent = () => Directory.Exists(outbox) ? Directory.GetFiles(outbox, "out*.txt") : new string[0];
+        HashSet<string> seen = new HashSet<string>(sent());
+        while (true)
+        {
+            Thread.Sleep(500);
+            foreach (string file in sent())
+            {
+                try
+                {
+                    if (seen.Contains(file))
+                        continue;
+                    string[] sms = File.ReadAllText(file).Split(new[] { "\n\n" }, 2, StringSplitOptions.None);
+                    if (sms.Length < 2)
+                        continue; // still being written
+                    seen.Add(file);
+                    string answer = !sms[0].Contains("To: " + Config["SERVER_NUMBER"] + "\n") ? ""
+                        : new WebClient().DownloadString(Config["BACKUPURL"] + "?text=" + Uri.EscapeDataString(sms[1]));
+                    if (answer != "")
+                        Sms(answer, false);
+                }
+                catch (Exception e)
+                {
+                    Console.Error.WriteLine("server: " + e.Message);
+                }
+            }
+        }
     }
 }

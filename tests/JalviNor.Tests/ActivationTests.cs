@@ -40,17 +40,6 @@ namespace JalviNor.Tests
             Phone.Ui(() => { prompt.InputText = pin; prompt.OK(); return 0; });
         }
 
-        /// <summary>The last request sent by SMS reaches the server; its answer comes back by SMS.</summary>
-        static void ServerAnswersSms()
-        {
-            string request = null;
-            Phone.Until(() => (request = Directory.GetFiles(Sms, "out*.txt").OrderBy(f => f)
-                .Select(f => File.ReadAllText(f).Split(new[] { "\n\n" }, 2, StringSplitOptions.None)[1])
-                .LastOrDefault(b => b.StartsWith(Store.GetS("WS_MSG_PREFIX") + "0000"))) != null);
-            string reply = new System.Net.WebClient().DownloadString(Store.GetS("BACKUPURL") + "?text=" + Uri.EscapeDataString(request));
-            CommandTests.Sms(reply);
-        }
-
         /// <summary>The user names a buddy and lets the phone tell them.</summary>
         static void Buddy()
         {
@@ -86,7 +75,6 @@ namespace JalviNor.Tests
             EnterPin("");
             Phone.Until(() => Shown<TextInputForm>(f => true).ErrorText != "");
             EnterPin("123456");
-            ServerAnswersSms();
             Shown<NotificationForm>(f => f.NotificationText.Contains("activated"));
             Assert.Equal(DeviceState.Activated, Utility.GetState());
             Assert.NotEqual("0000", Store.GetS("KEYID"));
@@ -101,7 +89,6 @@ namespace JalviNor.Tests
             Unactivated("SYNCTELCO", "a");
             CommandProcessor.Execute(WindowCommand.WM_LAUNCH_NOCHECKS);
             EnterPin("123456");
-            ServerAnswersSms();
             Shown<NotificationForm>(f => f.NotificationText.Contains("already registered"));
             Assert.Equal("", Store.GetS("USEREMAIL"));
             Assert.Equal("0000", Store.GetS("KEYID"));
@@ -156,13 +143,12 @@ namespace JalviNor.Tests
         }
 
         [Fact]
-        public void AsyncActivatesWhenTheSmsReplyComes()
+        public void AsyncActivatesThroughTheServersSmsGateway()
         {
             Unactivated("ASYNC", "");
             CommandProcessor.Execute(WindowCommand.WM_LAUNCH_NOCHECKS);
             EnterPin("123456");
             Buddy();
-            ServerAnswersSms();
             Phone.Until(() => Utility.GetState() == DeviceState.Activated);  // with an e-mail, no notice
             Assert.NotEqual("0000", Store.GetS("KEYID"));
             Assert.Equal(1, Store.GetI("LICENSETYPE"));
