@@ -22,7 +22,7 @@ namespace JalviNor.Framework
     /// <summary>
     /// The phone's talk with the server. A message is WS_MSG_PREFIX + KEYID + AES/base64(sequence number + text),
     /// sent as an SMS to the server's number or over HTTP to BACKUPURL?text=; the server answers in the same form
-    /// (without KEYID), several commands separated by '|'; a reply starting with 'a' answers the activation request.
+    /// (without KEYID), several commands separated by '|'; a reply "a0..." or "a1..." answers the activation request.
     /// </summary>
     public class Messaging
     {
@@ -121,7 +121,7 @@ namespace JalviNor.Framework
             foreach (string text in Open(message).Split('|'))
             {
                 CommandBase command = CommandBase.Parse(text, CommandDirection.Incoming, channel);
-                if (command == null && text.StartsWith("a"))
+                if (command == null && (text.StartsWith("a0") || text.StartsWith("a1")))
                 {
                     ActivationBase.ProcessActivationResponse(text);
                     continue;
