@@ -67,10 +67,9 @@ namespace JalviNor.Tests
             Assert.Equal(1, Phone.Ui(() => Application.OpenForms.OfType<NotificationForm>().Count()));
 
             CommandProcessor.Execute(WC.WM_RENEWED, 10, 1);
-            Shown<Notification>(f => f.Controls[1].Text.Contains("trial has been renewed"));
+            Shown<Notification>(f => f.Controls[1].Text.Contains("trial has been extended by 10 days"));
             Assert.Equal(DeviceState.Activated, Utility.GetState());
 
-            CommandProcessor.Execute(WC.WM_LAUNCH_NO_PIN);
             Phone.Until(() => Phone.Ui(() => !Application.OpenForms.OfType<NotificationForm>().Any()));
             Shown<MainScreen>(f => true);
             Key(Shown<Notification>(f => true), 0);
