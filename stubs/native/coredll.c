@@ -664,6 +664,20 @@ int GetMessage(struct tmsg *out, intptr_t hwnd, int min, int max)
     return i >= 0 && out->message != WM_QUIT;
 }
 
+/* Takes the calling thread's next message if there is one (PM_REMOVE); 0 when there is none. */
+int PeekMessage(struct tmsg *out, intptr_t hwnd, int min, int max, int remove)
+{
+    (void)hwnd; (void)min; (void)max;
+    pthread_mutex_lock(&g_lock);
+    int i = tq_slot(GetCurrentThreadId()), got = i >= 0 && g_tq[i].count > 0;
+    if (got) {
+        *out = g_tq[i].q[g_tq[i].head];
+        if (remove) { g_tq[i].head = (g_tq[i].head + 1) % QLEN; g_tq[i].count--; }
+    }
+    pthread_mutex_unlock(&g_lock);
+    return got;
+}
+
 /* The threads have no windows: nothing to translate or dispatch to. */
 int TranslateMessage(struct tmsg *m) { (void)m; return 0; }
 intptr_t DispatchMessage(struct tmsg *m) { (void)m; return 0; }

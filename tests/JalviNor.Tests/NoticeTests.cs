@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
@@ -22,6 +23,21 @@ namespace JalviNor.Tests
             T form = null;
             Phone.Until(() => (form = Phone.Ui(() => Application.OpenForms.OfType<T>().LastOrDefault(f => f.Visible && match(f)))) != null);
             return form;
+        }
+
+        /// <summary>Whether the display shows a colour that matches somewhere in the area.</summary>
+        internal static bool ScreenShows(Rectangle area, Func<Color, bool> match)
+        {
+            using (var shot = new Bitmap(area.Width, area.Height))
+            {
+                using (Graphics g = Graphics.FromImage(shot))
+                    g.CopyFromScreen(area.Location, Point.Empty, area.Size);
+                for (int x = 0; x < area.Width; x++)
+                    for (int y = 0; y < area.Height; y++)
+                        if (match(shot.GetPixel(x, y)))
+                            return true;
+            }
+            return false;
         }
 
         static NotificationForm Notice(WC command, string text)

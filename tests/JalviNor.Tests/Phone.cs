@@ -42,6 +42,7 @@ namespace JalviNor.Tests
                 return;
             // the tests run on an activated phone; the activation tests unset it
             JalviNor.Forms.Functionality.Utility.SetState(JalviNor.Forms.Functionality.DeviceState.Activated);
+            JalviNor.Forms.Functionality.Utility.MarkSafeSIM();
             var ready = new ManualResetEvent(false);
             ui = new Thread(() =>
             {

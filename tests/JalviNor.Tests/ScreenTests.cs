@@ -56,12 +56,19 @@ namespace JalviNor.Tests
         }
 
         [Fact]
-        public void LockScreenRefusesAWrongPinAndOpensWithTheTempPinSentToTheBuddies()
+        public void LockScreenStaysOverALaunchRefusesAWrongPinAndOpensWithTheTempPinSentToTheBuddies()
         {
             Store.Set("UNLOCKPASSWORD", SHA.GetSHA1Hash("123456"));
             Store.Set("BUDLIST", "+447900123456");
             Store.Set("TEMPPIN_EXPIRY", 0L);
-            LockScreen lockScreen = Phone.Ui(() => { var l = new LockScreen(); l.Show(); return l; });
+            Phone.Ui(() => { PhoneLock.Lock(); return 0; });
+            LockScreen lockScreen = Shown<LockScreen>(f => true);
+            MainScreen main = Shown<MainScreen>(f => true);
+            CommandProcessor.Execute(WindowCommand.WM_LAUNCH_NO_PIN);
+            Shown<MainScreen>(f => f != main);
+            // the lock screen's "Device Locked" (maroon) is seen at the top of the phone's screen, before its timer brings it back
+            System.Threading.Thread.Sleep(500);
+            Assert.True(ScreenShows(new Rectangle(80, 30, 120, 14), c => c.R > 100 && c.G < 80 && c.B < 80));
             TextBox pin = Phone.Ui(() => lockScreen.Controls.OfType<Panel>().First().Controls.OfType<TextBox>().First());
             Action<string> type = text => Phone.Ui(() => pin.BeginInvoke(new Action(() => pin.Text = text)));
 
@@ -69,15 +76,18 @@ namespace JalviNor.Tests
             Answer(DialogResult.OK);
             Assert.True(Phone.Ui(() => lockScreen.Visible));
 
-            Phone.Ui(() => lockScreen.BeginInvoke(new Action(() => lockScreen.GetType().GetMethod("LockScreen_KeyDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .Invoke(lockScreen, new object[] { null, new KeyEventArgs(Keys.F1) }))));
+            // a tap on "Forgot PIN"
+            Label forgot = Phone.Ui(() => lockScreen.Controls.OfType<Label>().First(l => l.Text == "Forgot PIN"));
+            Phone.Ui(() => forgot.BeginInvoke(new Action(() => typeof(Control).GetMethod("OnMouseUp", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(forgot, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) }))));
             Answer(DialogResult.Yes);
             Answer(DialogResult.OK);
             string temp = SmsTo("+447900123456").Select(t => System.Text.RegularExpressions.Regex.Match(t, @"\b\d{6}\b").Value).Last(v => v != "");
 
             type(temp);
             Phone.Until(() => !Phone.Ui(() => lockScreen.Visible));
-            Assert.True(lockScreen._TempPINUsed);
+            Assert.False(Store.GetB("LOCKED"));
+            Key(Shown<NotificationForm>(f => f.NotificationText.Contains("temporary PIN")), 1);
         }
 
         /// <summary>Options, Select on the list's item.</summary>

@@ -63,6 +63,8 @@ namespace JalviNor.Forms
 			PostMessage(handle, 3025, 4, 0);
 			
 			InitializeComponent();
+			// Mono's labels take their own taps, the phone's go to the form: a tap on "Forgot PIN" goes on to the form's MouseUp
+			_LabelForgot.MouseUp += delegate(object sender, MouseEventArgs e) { LockScreen_MouseUp(sender, new MouseEventArgs(e.Button, e.Clicks, _LabelForgot.Left + e.X, _LabelForgot.Top + e.Y, e.Delta)); };
 
 			Text = Properties.values.Resources.AppTitle + "LockScreen";			
 			_LabelForgot.Text = Properties.values.Resources.LockScreen_ForgotPIN;

@@ -30,6 +30,8 @@ namespace JalviNor.Framework.UIController
             if (!WsForm.HasType(typeof(MainScreen)))
                 new MainScreen().Show();
             WsForm.ShowLastScreen();
+            if (Store.GetB("LOCKED"))
+                PhoneLock.Lock();
         }
     }
 }

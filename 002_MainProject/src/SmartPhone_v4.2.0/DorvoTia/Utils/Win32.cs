@@ -97,8 +97,27 @@ namespace JalviNor.Utils
         public static extern void SystemIdleTimerReset();
 
         #region Thread messages
+        [DllImport("coredll.dll", EntryPoint = "GetMessage")]
+        private static extern bool WaitMessage(out MSG lpMsg, IntPtr hWnd, int wMsgFilterMin, int wMsgFilterMax);
+
         [DllImport("coredll.dll")]
-        public static extern bool GetMessage(out MSG lpMsg, IntPtr hWnd, int wMsgFilterMin, int wMsgFilterMax);
+        private static extern bool PeekMessage(out MSG lpMsg, IntPtr hWnd, int wMsgFilterMin, int wMsgFilterMax, int wRemoveMsg);
+
+        /// <summary>
+        /// Waits for the next message of the calling thread; on a thread that runs windows (the lock screen's
+        /// own loop) their events go on being handled meanwhile, as the phone's GetMessage dispatches them
+        /// </summary>
+        public static bool GetMessage(out MSG lpMsg, IntPtr hWnd, int wMsgFilterMin, int wMsgFilterMax)
+        {
+            if (!System.Windows.Forms.Application.MessageLoop)
+                return WaitMessage(out lpMsg, hWnd, wMsgFilterMin, wMsgFilterMax);
+            while (!PeekMessage(out lpMsg, hWnd, wMsgFilterMin, wMsgFilterMax, 1))
+            {
+                System.Windows.Forms.Application.DoEvents();
+                Thread.Sleep(10);
+            }
+            return lpMsg.message != WM_QUIT;
+        }
 
         [DllImport("coredll.dll")]
         public static extern bool TranslateMessage(ref MSG lpMsg);
