@@ -93,12 +93,17 @@ namespace JalviNor.Tests
         }
 
         [Fact]
-        public void ExpireSmsExpiresTheLicence()
+        public void ExpireSmsExpiresTheLicenceWithANoticeAboveTheRelaunchedScreen()
         {
             var state = JalviNor.Forms.Functionality.Utility.GetState();
             Phone.Ui(() => { JalviNor.Forms.Functionality.Utility.SetState(JalviNor.Forms.Functionality.DeviceState.Activated); return 0; });
+            var main = Phone.Form<JalviNor.Forms.SelroLor_Main.MainScreen>();
             FromServer("expire");
             Phone.Until(() => JalviNor.Forms.Functionality.Utility.GetState() == JalviNor.Forms.Functionality.DeviceState.Expired);
+            var notice = NoticeTests.Shown<JalviNor.Utils.Notification>(f => f.Controls[1].Text.Contains("expired"));
+            NoticeTests.Shown<JalviNor.Forms.SelroLor_Main.MainScreen>(f => f != main);
+            Phone.Until(() => NoticeTests.ScreenShows(new System.Drawing.Rectangle(200, 150, 1, 1), c => c.ToArgb() != System.Drawing.Color.White.ToArgb()));
+            NoticeTests.Key(notice, 0);
             Phone.Ui(() => { JalviNor.Forms.Functionality.Utility.SetState(state); return 0; });
         }
 

@@ -31,6 +31,16 @@ namespace JalviNor.Utils
             bubble.Activate();
         }
 
+        /// <summary>
+        /// Raises the shown bubbles above a screen shown after them: TopMost holds them there only under a window manager
+        /// </summary>
+        public static void KeepOnTop()
+        {
+            foreach (Form form in Application.OpenForms)
+                if (form is Notification)
+                    form.BringToFront();
+        }
+
         private Notification(string title, string text, DateTime time)
         {
             _LabelTitle = new Label();

@@ -147,6 +147,7 @@ namespace JalviNor.Forms.Functionality
                     form.Show();
                     form.BringToFront();
                     form.Activate();
+                    JalviNor.Utils.Notification.KeepOnTop();
                 });
             }
             catch (Exception ex)
@@ -242,6 +243,8 @@ namespace JalviNor.Forms.Functionality
             if (Visible && !IsDisposed)
                 MoveToTop(this);
             base.OnVisibleChanged(e);
+            if (Visible)
+                JalviNor.Utils.Notification.KeepOnTop();
         }
 
         protected override void OnClosed(EventArgs e)
