@@ -133,6 +133,9 @@ namespace JalviNor.Tests
             // the SMS the phone sent its own number comes back
             CommandTests.Sms(ScreenTests.SmsTo("+447700900001").Last());
             Phone.Until(() => Store.GetS("ENCKEY") != "");
+            // its own number is refused as a buddy: the prompt stays for another
+            Enter(Shown<TextInputForm>(f => f.InputText == "+44"), "+447700900001");
+            Key(Shown<NotificationForm>(f => f.NotificationText.Contains("own phone number")), 0);
             Buddy();
             Shown<NotificationForm>(f => f.NotificationText.Contains("has been activated"));
             Assert.Equal(DeviceState.Activated, Utility.GetState());

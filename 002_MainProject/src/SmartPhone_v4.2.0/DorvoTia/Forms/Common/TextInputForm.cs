@@ -10,7 +10,8 @@ namespace JalviNor.Forms.Common
 {
     /// <summary>
     /// Asks the user for a line of text. Closing it (OK, Done, Close) raises OnValidating;
-    /// a handler that sets ErrorText keeps it open and shows the error. Back closes it as
+    /// a handler that sets ErrorText keeps it open and shows the error, one that puts other text
+    /// in the box (a refused number reset) keeps it open for the user to try again. Back closes it as
     /// cancelled (IsCancelled), UnconditionalClose without raising OnValidating.
     /// </summary>
     public class TextInputForm : WsForm
@@ -183,17 +184,18 @@ namespace JalviNor.Forms.Common
         }
 
         /// <summary>
-        /// Raises OnValidating; an error keeps the form open (not when cancelled or closed unconditionally)
+        /// Raises OnValidating; an error or a text reset keeps the form open (not when cancelled or closed unconditionally)
         /// </summary>
         protected override void OnClosing(CancelEventArgs e)
         {
             if (!ClosingUnconditionally)
             {
                 ErrorText = "";
+                string text = InputText;
                 EventHandler handler = OnValidating;
                 if (handler != null)
                     handler(this, EventArgs.Empty);
-                if (!_IsCancelled && ErrorText != "")
+                if (!_IsCancelled && (ErrorText != "" || InputText != text))
                 {
                     Logger.Log(Tag, "stays open: ", ErrorText);
                     e.Cancel = true;
