@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Xunit;
 using JalviNor.Forms.Common;
@@ -96,28 +97,50 @@ namespace JalviNor.Tests
             return Phone.Ui(() => { var w = new WaitScreen(WaitScreen.WaitMode.None); w.Show(); return w; });
         }
 
+        const string Copies = "Program Files/SelroLor/";
+
+        /// <summary>The texts of the files under a folder of the device</summary>
+        static string[] Texts(string folder)
+        {
+            folder = Path.Combine(Phone.Device, folder);
+            return Directory.Exists(folder) ? Directory.GetFiles(folder, "*", SearchOption.AllDirectories).Select(File.ReadAllText).ToArray() : new string[0];
+        }
+
+        /// <summary>Backed-up contacts, appointments and SMS that were deleted come back, once however often one restores.</summary>
         [Fact]
-        public void BackupThenRestoreBringsDeletedContactsBack()
+        public void BackupThenRestoreBringsDeletedDataBackOnce()
         {
             Server.Start();
-            int count = Store.GetI("CONTACTCOUNT");
-            string contact = Path.Combine(Phone.Device, "contacts", "21.txt");
-            File.WriteAllText(contact, "FirstName: Grace\nLastName: Hopper\nMobileTelephoneNumber: +15550142\n\nAdmiral\n");
-            string copies = JalviNor.Utils.FileSystem.SelroLorBackup + "Contact";
-            Phone.Until(() => Directory.GetFiles(copies, "21", SearchOption.AllDirectories).Length == 1);
+            string[] keys = { "CONTACTCOUNT", "CALENDARCOUNT", "SMSCOUNT" };
+            int[] counts = keys.Select(Store.GetI).ToArray();
+            Func<int, bool> copied = more => keys.Select(Store.GetI).SequenceEqual(counts.Select(c => c + more));
+            string[] items = { "contacts/21.txt", "appointments/22.txt", "sms/23.txt" };
+            string[] texts = { "FirstName: Grace\nLastName: Hopper\nMobileTelephoneNumber: +15550142\n\nAdmiral",
+                "Subject: Launch\nLocation: Pad 39A\nStart: 2024-07-16 13:32:00\nEnd: 2024-07-16 15:00:00\n\nApollo 11",
+                "Folder: Inbox\nFrom: +15550143\nTime: 2024-03-01 10:00:00\n\nSee you at noon" };
+            for (int i = 0; i < 3; i++)
+                File.WriteAllText(Path.Combine(Phone.Device, items[i]), texts[i]);
+            Phone.Until(() => copied(1));
 
-            new Backup { Contacts = true, waitScreen = Wait() }.Start();
+            new Backup { Contacts = true, Calendar = true, SMS = true, waitScreen = Wait() }.Start();
             Yes(Notice("Backup completed successfully"));
-            File.Delete(contact);
-            Phone.Until(() => Directory.GetFiles(copies, "21", SearchOption.AllDirectories).Length == 0);
+            foreach (string item in items)
+                File.Delete(Path.Combine(Phone.Device, item));
+            Phone.Until(() => copied(0));
 
-            new Restore { Contacts = true, waitScreen = Wait() }.Start();
-            Yes(Notice("Restore completed successfully"));
-            Assert.Contains(Directory.GetFiles(Path.Combine(Phone.Device, "contacts")).Select(File.ReadAllText),
-                t => t.Contains("FirstName: Grace") && t.Contains("MobileTelephoneNumber: +15550142") && t.EndsWith("\n\nAdmiral"));
-            foreach (string f in Directory.GetFiles(Path.Combine(Phone.Device, "contacts")).Where(f => File.ReadAllText(f).Contains("Grace")))
-                File.Delete(f);
-            Phone.Until(() => Store.GetI("CONTACTCOUNT") == count);
+            for (int restore = 0; restore < 2; restore++)
+            {
+                new Restore { Contacts = true, Calendar = true, SMS = true, waitScreen = Wait() }.Start();
+                Yes(Notice("Restore completed successfully"));
+                Phone.Until(() => copied(1));
+            }
+            Assert.Single(Texts("contacts"), t => t.Contains("FirstName: Grace") && t.Contains("MobileTelephoneNumber: +15550142") && t.EndsWith("\n\nAdmiral"));
+            Assert.Single(Texts("appointments"), t => t.Contains("Start: 2024-07-16 13:32:00") && t.EndsWith("\n\nApollo 11"));
+            Assert.Single(Texts("sms"), t => t.Contains("From: +15550143") && t.Contains("Time: 2024-03-01 10:00:00") && t.EndsWith("\n\nSee you at noon"));
+            foreach (string kind in new[] { "contacts", "appointments", "sms" })
+                foreach (string f in Directory.GetFiles(Path.Combine(Phone.Device, kind)).Where(f => Regex.IsMatch(File.ReadAllText(f), "Grace|Apollo|noon")))
+                    File.Delete(f);
+            Phone.Until(() => copied(0));
         }
 
         [Fact]

@@ -1,17 +1,23 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Text;
+using System.Text.RegularExpressions;
 using JalviNor.Forms.Common;
+using JalviNor.Forms.Functionality;
 using JalviNor.Utils;
 using JalviNor.Utils.POOM;
+using JalviNor.Utils.SMS;
+using Appointment = Microsoft.WindowsMobile.PocketOutlook.Appointment;
+using OutlookSession = Microsoft.WindowsMobile.PocketOutlook.OutlookSession;
 
 namespace JalviNor.Framework.Commands
 {
     /// <summary>
     /// Brings back from the server what a backup sent of the kinds asked for: "restore -t kind" lists the names
-    /// the server keeps (one a line), "restore -t kind -n name" gives an item. A contact whose copy the phone no
-    /// longer has is made anew; a photo or video the phone no longer has is written back where it was.
-    /// Appointments, SMS and call logs are listed only: the phone's stores offer no call to make them.
+    /// the server keeps (one a line), "restore -t kind -n name" gives an item. A contact, appointment or SMS that
+    /// no watcher's copy on the phone matches is made anew; a photo or video the phone no longer has is written back
+    /// where it was. Call logs are listed only: the phone's call log offers no call to make an entry.
     /// </summary>
     [CommandKey("restore")]
     public class Restore : DataCommand
@@ -38,20 +44,56 @@ namespace JalviNor.Framework.Commands
         private bool Put(DataTypes kind, string[] item)
         {
             string name = item[0];
-            if (kind == DataTypes.Contacts && !File.Exists(FileSystem.SelroLorBackup + "Contact/" + name))
-            {
-                string vCard = Encoding.UTF8.GetString(Backup.Request("restore -t Contact -n " + HttpUtility.UrlEncode(name), new byte[0]));
-                Contact contact = Contact.CreateContact();
-                VCard.SetContact(contact, vCard);
-                contact.Dispose();
-            }
-            else if ((kind == DataTypes.Photos || kind == DataTypes.Videos) && !File.Exists(Path.Combine(FileSystem.Device, name)))
+            if (kind == DataTypes.Photos || kind == DataTypes.Videos)
             {
                 string file = Path.Combine(FileSystem.Device, name);
-                Directory.CreateDirectory(Path.GetDirectoryName(file));
-                File.WriteAllBytes(file, Backup.Request("restore -t " + Backup.Folder(kind) + " -n " + HttpUtility.UrlEncode(name), new byte[0]));
+                if (!File.Exists(file))
+                {
+                    Directory.CreateDirectory(Path.GetDirectoryName(file));
+                    File.WriteAllBytes(file, Backup.Request("restore -t " + Backup.Folder(kind) + " -n " + HttpUtility.UrlEncode(name), new byte[0]));
+                }
+                return true;
+            }
+            if (kind == DataTypes.CallLogs)
+                return true;
+            string text = Encoding.UTF8.GetString(Backup.Request("restore -t " + Backup.Folder(kind) + " -n " + HttpUtility.UrlEncode(name), new byte[0]));
+            // an item the phone holds has a watcher's copy of the same text
+            string folder = FileSystem.SelroLorBackup + Backup.Folder(kind);
+            if (Directory.Exists(folder) && Array.Exists(Utility.GetFilesRecursive(folder), delegate(string copy) { return Encoding.UTF8.GetString(File.ReadAllBytes(copy)) == text; }))
+                return true;
+            if (kind == DataTypes.Contacts)
+            {
+                Contact contact = Contact.CreateContact();
+                VCard.SetContact(contact, text);
+                contact.Dispose();
+            }
+            else if (kind == DataTypes.Calendar)
+            {
+                Appointment appointment = new Appointment { Subject = Value(text, "SUMMARY"), Location = Value(text, "LOCATION"), Body = Value(text, "DESCRIPTION"),
+                    Start = DateTime.ParseExact(Value(text, "DTSTART"), TimeFormat, null), End = DateTime.ParseExact(Value(text, "DTEND"), TimeFormat, null) };
+                using (OutlookSession session = new OutlookSession())
+                    session.Appointments.Items.Add(appointment);
+            }
+            else
+            {
+                FolderType box = (FolderType)Enum.Parse(typeof(FolderType), Value(text, "X-IRMC-BOX"), true);
+                bool received = box == FolderType.Inbox || box == FolderType.SIM;
+                Match body = Regex.Match(text, "^Date:(.*?)\r\n(.*)\r\nEND:VBODY", RegexOptions.Multiline | RegexOptions.Singleline);
+                SMSMessage sms = new SMSMessage(received ? Value(text, "TEL") : "", "", received ? "" : Value(text, "TEL"), "", body.Groups[2].Value, box, "");
+                sms.Time = DateTime.ParseExact(body.Groups[1].Value, "yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture);
+                sms.CreateUnread();
             }
             return true;
+        }
+
+        private const string TimeFormat = "yyyyMMdd'T'HHmmss";
+
+        /// <summary>
+        /// The value of a "NAME:value" line of vCalendar or vMessage text, its line breaks written back
+        /// </summary>
+        private static string Value(string text, string name)
+        {
+            return Regex.Match(text, "^" + name + ":(.*?)\r?$", RegexOptions.Multiline).Groups[1].Value.Replace("\\n", "\n");
         }
 
         private string[][] Names(DataTypes kind)

@@ -35,17 +35,18 @@ namespace JalviNor.Utils.SMS
             To = to;
             Body = body;
             Folder = folder;
+            Time = DateTime.Now;
         }
 
         /// <summary>
-        /// Puts the message into its folder of the phone's store, unread: a data file of the device
+        /// Puts the message into its folder of the phone's store, unread, at its Time: a data file of the device
         /// </summary>
         public void CreateUnread()
         {
             string dir = System.IO.Path.Combine(FileSystem.Device, "sms");
             System.IO.Directory.CreateDirectory(dir);
             System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "in" + DateTime.Now.Ticks + ".txt"), "Folder: " + Folder + "\nFrom: " + From
-                + "\nTo: " + To + "\nTime: " + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "\n\n" + Body);
+                + "\nTo: " + To + "\nTime: " + Time.ToString("yyyy-MM-dd HH:mm:ss") + "\n\n" + Body);
         }
 
         /// <summary>
