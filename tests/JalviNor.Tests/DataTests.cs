@@ -73,23 +73,25 @@ namespace JalviNor.Tests
             Phone.Ui(() => { nf.Close(); return 0; });
         }
 
+        /// <summary>The index copies and counts what the phone holds, which the watchers did not see (SCAN_DATA, SCAN_MEDIA on).</summary>
         [Fact]
-        public void IndexCountsTheCopiesAndTheMediaSizes()
+        public void IndexCopiesAndCountsWhatThePhoneHolds()
         {
-            string copies = JalviNor.Utils.FileSystem.SelroLorBackup;
-            Put(copies + "SMS/0/AB-CD", 30);
-            File.WriteAllText(Put(copies + "Video/0/f00_0"), "<File>\n<Size>4321</Size>\n</File>\n");
-            WaitScreen ws = Phone.Ui(() => { var w = new WaitScreen(WaitScreen.WaitMode.None); w.Show(); return w; });
             Store.Set("SCAN_DATA", true);
-            new Index { ws = ws }.Start();
+            Store.Set("SCAN_MEDIA", true);
+            string[] items = { Put("contacts/31.txt"), Put("appointments/32.txt"), Put("calllog/33.txt", 30), Put("My Documents/Clip.mp4", 4321) };
+            new Index { ws = Wait() }.Start();
 
             Yes(Notice("indexed"));
-            Assert.False(Store.GetB("SCAN_DATA"));
-            long[] sms = Directory.GetFiles(copies + "SMS", "*", SearchOption.AllDirectories).Select(f => new FileInfo(f).Length).ToArray();
-            Assert.Equal(sms.Length, Store.GetI("SMSCOUNT"));
-            Assert.Equal(sms.Sum(), Store.GetL("SMSSIZE"));
-            Assert.Equal(Directory.GetFiles(copies + "Video", "*", SearchOption.AllDirectories).Length, Store.GetI("VIDEOSCOUNT"));
-            Assert.True(Store.GetL("VIDEOSSIZE") >= 4321);
+            Assert.False(Store.GetB("SCAN_DATA") || Store.GetB("SCAN_MEDIA"));
+            Assert.Equal(Files(Path.Combine(Phone.Device, "contacts")), Store.GetI("CONTACTCOUNT"));
+            Assert.Equal(Files(Path.Combine(Phone.Device, "appointments")), Store.GetI("CALENDARCOUNT"));
+            Assert.Equal(Files(Path.Combine(Phone.Device, "calllog")), Store.GetI("CALLLOGSCOUNT"));
+            Assert.True(Store.GetL("CALLLOGSSIZE") >= 30 && Store.GetL("VIDEOSSIZE") >= 4321);
+            Assert.Contains(Texts(Copies + "Backup/Video"), t => t.Contains("<Name>Clip.mp4</Name>"));
+            foreach (string item in items)
+                File.Delete(item);
+            Phone.Until(() => Store.GetI("CONTACTCOUNT") == Files(Path.Combine(Phone.Device, "contacts")));
         }
 
         static WaitScreen Wait()

@@ -29,7 +29,7 @@ namespace JalviNor.Utils.SMS
         public static extern void SmsChangeNotifyFree(IntPtr entryId);
 
         #region Wipe: the device's SMS (sms/), call log (calllog/) and e-mail (email/<account>/) files
-        private static string[] Files(string kind)
+        internal static string[] Files(string kind)
         {
             string folder = Path.Combine(FileSystem.Device, kind);
             return Directory.Exists(folder) ? Directory.GetFiles(folder, "*", SearchOption.AllDirectories) : new string[0];
