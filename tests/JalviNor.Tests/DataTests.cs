@@ -145,6 +145,7 @@ namespace JalviNor.Tests
             Phone.Until(() => copied(0));
         }
 
+        /// <summary>The photo prompt backs the photo up; the server took it, so it moves from the new photos to the uploaded ones.</summary>
         [Fact]
         public void PhotoPromptBacksUpThePhoto()
         {
@@ -154,6 +155,8 @@ namespace JalviNor.Tests
             Yes(Notice("Snap.jpg"));
             Yes(Notice("Backup completed successfully"));
             Assert.Equal(77, Directory.GetFiles(Server.Folder, "Snap.jpg", SearchOption.AllDirectories).Select(f => new FileInfo(f).Length).Single());
+            Assert.DoesNotContain(Texts(Copies + "Backup/Photo"), t => t.Contains("<Name>Snap.jpg</Name>"));
+            Assert.Contains(Texts(Copies + "Uploaded/Photo"), t => t.Contains("<Name>Snap.jpg</Name>"));
         }
 
         static void Yes(Form form)

@@ -181,10 +181,26 @@ namespace JalviNor.Framework.Commands
             return succeeded;
         }
 
+        /// <summary>
+        /// Sends an item; the watcher's copy of a photo or video the server took moves to the uploaded ones
+        /// (Uploaded/Photo, Uploaded/Video), which the new ones' count leaves
+        /// </summary>
         private bool Send(DataTypes kind, string[] item)
         {
             byte[] answer = Request("backup -t " + Folder(kind) + " -n " + HttpUtility.UrlEncode(item[0]), File.ReadAllBytes(item[1]));
-            return answer.Length == 1 && answer[0] == '1';
+            bool taken = answer.Length == 1 && answer[0] == '1';
+            string copy = taken && (kind == DataTypes.Photos || kind == DataTypes.Videos)
+                ? Utility.FindFileRecursive(FileSystem.SelroLorBackup + Folder(kind), SHA.GetSHA1Hash(item[1].ToLower()) + "_0") : "";
+            if (copy != "")
+            {
+                string uploaded = FileSystem.SelroLor + "Uploaded\\" + Folder(kind);
+                Directory.CreateDirectory(uploaded);
+                File.Copy(copy, Path.Combine(uploaded, Path.GetFileName(copy)), true);
+                File.Delete(copy);
+                Utility.DecrementCount(kind);
+                Utility.DecrementSize(kind, new FileInfo(item[1]).Length);
+            }
+            return taken;
         }
 
         public override void ExecuteImplementation()
