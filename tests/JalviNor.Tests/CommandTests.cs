@@ -71,15 +71,23 @@ namespace JalviNor.Tests
             Sms(Store.GetS("WS_MSG_PREFIX") + AESEncryption.CBCEncryptAndBase64Encode("002" + text, Key));
         }
 
+        static int Heartbeats()
+        {
+            return Server.Received().Split('\n').Count(t => t.Contains(" hb -l "));
+        }
+
+        /// <summary>The timed wake-up of an activated phone sends the heartbeat; the settings of its answer restart it without another.</summary>
         [Fact]
         public void HeartbeatGoesToServerAndTakesItsSettings()
         {
             Server.Start();
             File.WriteAllText(Path.Combine(Server.Folder, "push-hb.txt"), "hb -hbi 2");
             JalviNor.Watchers.HeartbeatWatcher.Stop();
-            JalviNor.Watchers.HeartbeatWatcher.Start();
-            Phone.Until(() => Store.GetI("HB_INTERVAL") == 2 * 15 * 60 * 1000 && Store.GetS("LASTHBRESPONSE") != "");
-            Assert.Contains("hb -l ", Server.Received());
+            int beats = Heartbeats();
+            CommandProcessor.Execute(WindowCommand.WM_TIMED_EVENT);
+            Phone.Until(() => Store.GetI("HB_INTERVAL") == 2 * 15 * 60 * 1000 && Heartbeats() == beats + 1);
+            System.Threading.Thread.Sleep(2000);
+            Assert.Equal(beats + 1, Heartbeats());
             JalviNor.Watchers.HeartbeatWatcher.Stop();
         }
 

@@ -38,8 +38,7 @@ namespace JalviNor
 
             if (Store.GetB("LOCKED") || (Store.GetB("LOCKONSIMCHANGE") && Utility.GetState() != DeviceState.NotActivated && !Utility.IsSafeSIM()))
                 PhoneLock.Lock();
-            if (Utility.GetState() != DeviceState.NotActivated)
-                HeartbeatWatcher.Start();
+            TimedWatcher.TimerEvent += HeartbeatWatcher.TimerEvent;
 
             ShowSplashScreen();
             Application.Run();
