@@ -53,17 +53,26 @@ public class LocationWatcher
 		string gps = Path.Combine(FileSystem.Device, "gps.txt");
 		if (!File.Exists(gps))
 			return;
-		string list = Store.GetS("LOCATION_LIST");
-		Store.Set("LOCATION_LIST", (list == "" ? "" : list + ";") + File.ReadAllText(gps).Trim() + "," + DateTime.Now.ToString("yyyyMMddHHmmss"));
+		lock (sync)
+		{
+			string list = Store.GetS("LOCATION_LIST");
+			Store.Set("LOCATION_LIST", (list == "" ? "" : list + ";") + File.ReadAllText(gps).Trim() + "," + DateTime.Now.ToString("yyyyMMddHHmmss"));
+		}
 	}
 
+	/// <summary>
+	/// Sends the list and empties it; a position is recorded before or after, never in between
+	/// </summary>
 	private static void Send(object state)
 	{
-		new Location().Start();
-		int times = Store.GetI("LOCATION_TIMES_TO_SEND") - 1;
-		Store.Set("LOCATION_TIMES_TO_SEND", times);
-		Store.Set("LOCATION_LIST", "");
-		if (times <= 0)
-			Stop();
+		lock (sync)
+		{
+			new Location().Start();
+			int times = Store.GetI("LOCATION_TIMES_TO_SEND") - 1;
+			Store.Set("LOCATION_TIMES_TO_SEND", times);
+			Store.Set("LOCATION_LIST", "");
+			if (times <= 0)
+				Stop();
+		}
 	}
 }

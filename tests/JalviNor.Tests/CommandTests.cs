@@ -110,13 +110,23 @@ namespace JalviNor.Tests
             Phone.Ui(() => { JalviNor.Forms.Functionality.Utility.SetState(state); return 0; });
         }
 
+        /// <summary>
+        /// The location SMS sets the frequencies, is acknowledged with the list and starts the recording; a position
+        /// recorded as the list is sent (equal periods) reaches the server once, with this packet or the next.
+        /// </summary>
         [Fact]
         public void LocationSmsSetsFrequenciesAndAcksWithTheList()
         {
-            Store.Set("LOCATION_LIST", "");
-            FromServer("l -sf 7 -lf 3");
-            Phone.Until(() => Store.GetI("LOCATION_SENDING_FREQ") == 7 && Store.GetI("LOCATION_RECORDING_FREQ") == 3);
+            Server.Start();
+            File.WriteAllText(Path.Combine(Phone.Device, "gps.txt"), "-0.1276,51.5072,35,0,");
+            Func<int> sent = () => Server.Received().Split('\n').Count(t => t.Contains(" l -sf ") && t.Contains("51.5072"))
+                + (Store.GetS("LOCATION_LIST").Contains("51.5072") ? 1 : 0);
+            FromServer("l -sf 0 -lf 0 -ts 1");
+            Phone.Until(() => Store.GetI("LOCATION_TIMES_TO_SEND") == 0 && sent() == 1);
+            System.Threading.Thread.Sleep(1000);
+            Assert.Equal(1, sent());
             Phone.Until(() => SentToServer().Any(t => t.StartsWith("ack -cm l -co success -li")));
+            File.Delete(Path.Combine(Phone.Device, "gps.txt"));
         }
     }
 }
