@@ -79,7 +79,8 @@ namespace JalviNor.Tests
         {
             Store.Set("SCAN_DATA", true);
             Store.Set("SCAN_MEDIA", true);
-            string[] items = { Put("contacts/31.txt"), Put("appointments/32.txt"), Put("calllog/33.txt", 30), Put("My Documents/Clip.mp4", 4321) };
+            string[] items = { Put("contacts/31.txt"), Put("appointments/32.txt"), Put("calllog/33.txt", 30), Put("My Documents/Clip.mp4", 4321), Put("sms/34.txt") };
+            File.WriteAllText(items[4], "Folder: Inbox\nFrom: +15550134\n\nHi"); // the SMS watcher sees it and ends
             new Index { ws = Wait() }.Start();
 
             Yes(Notice("indexed"));
@@ -89,9 +90,10 @@ namespace JalviNor.Tests
             Assert.Equal(Files(Path.Combine(Phone.Device, "calllog")), Store.GetI("CALLLOGSCOUNT"));
             Assert.True(Store.GetL("CALLLOGSSIZE") >= 30 && Store.GetL("VIDEOSSIZE") >= 4321);
             Assert.Contains(Texts(Copies + "Backup/Video"), t => t.Contains("<Name>Clip.mp4</Name>"));
+            int sms = Store.GetI("SMSCOUNT");
             foreach (string item in items)
                 File.Delete(item);
-            Phone.Until(() => Store.GetI("CONTACTCOUNT") == Files(Path.Combine(Phone.Device, "contacts")));
+            Phone.Until(() => Store.GetI("CONTACTCOUNT") == Files(Path.Combine(Phone.Device, "contacts")) && Store.GetI("SMSCOUNT") == sms - 1);
         }
 
         static WaitScreen Wait()

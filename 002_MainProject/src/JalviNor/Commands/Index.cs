@@ -8,6 +8,7 @@ using JalviNor.Framework.WindowCommands;
 using JalviNor.Utils;
 using JalviNor.Utils.POOM;
 using JalviNor.Utils.SMS;
+using JalviNor.Watchers;
 
 namespace JalviNor.Framework.Commands
 {
@@ -93,6 +94,9 @@ namespace JalviNor.Framework.Commands
                 });
                 new MediaIndex().Run();
                 Store.Set("SCAN_DATA", false);
+                // the SMS watcher ends at a notice that comes while SCAN_DATA is on: it starts again
+                SMSWatcher.Stop();
+                SMSWatcher.Start();
             }
             catch (Exception ex)
             {
