@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Xunit;
 using JalviNor.Forms.Common;
@@ -72,23 +73,27 @@ namespace JalviNor.Tests
             Phone.Ui(() => { nf.Close(); return 0; });
         }
 
+        /// <summary>The index copies and counts what the phone holds, which the watchers did not see (SCAN_DATA, SCAN_MEDIA on).</summary>
         [Fact]
-        public void IndexCountsTheCopiesAndTheMediaSizes()
+        public void IndexCopiesAndCountsWhatThePhoneHolds()
         {
-            string copies = JalviNor.Utils.FileSystem.SelroLorBackup;
-            Put(copies + "SMS/0/AB-CD", 30);
-            File.WriteAllText(Put(copies + "Video/0/f00_0"), "<File>\n<Size>4321</Size>\n</File>\n");
-            WaitScreen ws = Phone.Ui(() => { var w = new WaitScreen(WaitScreen.WaitMode.None); w.Show(); return w; });
             Store.Set("SCAN_DATA", true);
-            new Index { ws = ws }.Start();
+            Store.Set("SCAN_MEDIA", true);
+            string[] items = { Put("contacts/31.txt"), Put("appointments/32.txt"), Put("calllog/33.txt", 30), Put("My Documents/Clip.mp4", 4321), Put("sms/34.txt") };
+            File.WriteAllText(items[4], "Folder: Inbox\nFrom: +15550134\n\nHi"); // the SMS watcher sees it and ends
+            new Index { ws = Wait() }.Start();
 
             Yes(Notice("indexed"));
-            Assert.False(Store.GetB("SCAN_DATA"));
-            long[] sms = Directory.GetFiles(copies + "SMS", "*", SearchOption.AllDirectories).Select(f => new FileInfo(f).Length).ToArray();
-            Assert.Equal(sms.Length, Store.GetI("SMSCOUNT"));
-            Assert.Equal(sms.Sum(), Store.GetL("SMSSIZE"));
-            Assert.Equal(Directory.GetFiles(copies + "Video", "*", SearchOption.AllDirectories).Length, Store.GetI("VIDEOSCOUNT"));
-            Assert.True(Store.GetL("VIDEOSSIZE") >= 4321);
+            Assert.False(Store.GetB("SCAN_DATA") || Store.GetB("SCAN_MEDIA"));
+            Assert.Equal(Files(Path.Combine(Phone.Device, "contacts")), Store.GetI("CONTACTCOUNT"));
+            Assert.Equal(Files(Path.Combine(Phone.Device, "appointments")), Store.GetI("CALENDARCOUNT"));
+            Assert.Equal(Files(Path.Combine(Phone.Device, "calllog")), Store.GetI("CALLLOGSCOUNT"));
+            Assert.True(Store.GetL("CALLLOGSSIZE") >= 30 && Store.GetL("VIDEOSSIZE") >= 4321);
+            Assert.Contains(Texts(Copies + "Backup/Video"), t => t.Contains("<Name>Clip.mp4</Name>"));
+            int sms = Store.GetI("SMSCOUNT");
+            foreach (string item in items)
+                File.Delete(item);
+            Phone.Until(() => Store.GetI("CONTACTCOUNT") == Files(Path.Combine(Phone.Device, "contacts")) && Store.GetI("SMSCOUNT") == sms - 1);
         }
 
         static WaitScreen Wait()
@@ -96,30 +101,53 @@ namespace JalviNor.Tests
             return Phone.Ui(() => { var w = new WaitScreen(WaitScreen.WaitMode.None); w.Show(); return w; });
         }
 
-        [Fact]
-        public void BackupThenRestoreBringsDeletedContactsBack()
+        const string Copies = "Program Files/SelroLor/";
+
+        /// <summary>The texts of the files under a folder of the device</summary>
+        static string[] Texts(string folder)
         {
-            Server.Start();
-            int count = Store.GetI("CONTACTCOUNT");
-            string contact = Path.Combine(Phone.Device, "contacts", "21.txt");
-            File.WriteAllText(contact, "FirstName: Grace\nLastName: Hopper\nMobileTelephoneNumber: +15550142\n\nAdmiral\n");
-            string copies = JalviNor.Utils.FileSystem.SelroLorBackup + "Contact";
-            Phone.Until(() => Directory.GetFiles(copies, "21", SearchOption.AllDirectories).Length == 1);
-
-            new Backup { Contacts = true, waitScreen = Wait() }.Start();
-            Yes(Notice("Backup completed successfully"));
-            File.Delete(contact);
-            Phone.Until(() => Directory.GetFiles(copies, "21", SearchOption.AllDirectories).Length == 0);
-
-            new Restore { Contacts = true, waitScreen = Wait() }.Start();
-            Yes(Notice("Restore completed successfully"));
-            Assert.Contains(Directory.GetFiles(Path.Combine(Phone.Device, "contacts")).Select(File.ReadAllText),
-                t => t.Contains("FirstName: Grace") && t.Contains("MobileTelephoneNumber: +15550142") && t.EndsWith("\n\nAdmiral"));
-            foreach (string f in Directory.GetFiles(Path.Combine(Phone.Device, "contacts")).Where(f => File.ReadAllText(f).Contains("Grace")))
-                File.Delete(f);
-            Phone.Until(() => Store.GetI("CONTACTCOUNT") == count);
+            folder = Path.Combine(Phone.Device, folder);
+            return Directory.Exists(folder) ? Directory.GetFiles(folder, "*", SearchOption.AllDirectories).Select(File.ReadAllText).ToArray() : new string[0];
         }
 
+        /// <summary>Backed-up contacts, appointments and SMS that were deleted come back, once however often one restores.</summary>
+        [Fact]
+        public void BackupThenRestoreBringsDeletedDataBackOnce()
+        {
+            Server.Start();
+            string[] keys = { "CONTACTCOUNT", "CALENDARCOUNT", "SMSCOUNT" };
+            int[] counts = keys.Select(Store.GetI).ToArray();
+            Func<int, bool> copied = more => keys.Select(Store.GetI).SequenceEqual(counts.Select(c => c + more));
+            string[] items = { "contacts/21.txt", "appointments/22.txt", "sms/23.txt" };
+            string[] texts = { "FirstName: Grace\nLastName: Hopper\nMobileTelephoneNumber: +15550142\n\nAdmiral",
+                "Subject: Launch\nLocation: Pad 39A\nStart: 2024-07-16 13:32:00\nEnd: 2024-07-16 15:00:00\n\nApollo 11",
+                "Folder: Inbox\nFrom: +15550143\nTime: 2024-03-01 10:00:00\n\nSee you at noon" };
+            for (int i = 0; i < 3; i++)
+                File.WriteAllText(Path.Combine(Phone.Device, items[i]), texts[i]);
+            Phone.Until(() => copied(1));
+
+            new Backup { Contacts = true, Calendar = true, SMS = true, waitScreen = Wait() }.Start();
+            Yes(Notice("Backup completed successfully"));
+            foreach (string item in items)
+                File.Delete(Path.Combine(Phone.Device, item));
+            Phone.Until(() => copied(0));
+
+            for (int restore = 0; restore < 2; restore++)
+            {
+                new Restore { Contacts = true, Calendar = true, SMS = true, waitScreen = Wait() }.Start();
+                Yes(Notice("Restore completed successfully"));
+                Phone.Until(() => copied(1));
+            }
+            Assert.Single(Texts("contacts"), t => t.Contains("FirstName: Grace") && t.Contains("MobileTelephoneNumber: +15550142") && t.EndsWith("\n\nAdmiral"));
+            Assert.Single(Texts("appointments"), t => t.Contains("Start: 2024-07-16 13:32:00") && t.EndsWith("\n\nApollo 11"));
+            Assert.Single(Texts("sms"), t => t.Contains("From: +15550143") && t.Contains("Time: 2024-03-01 10:00:00") && t.EndsWith("\n\nSee you at noon"));
+            foreach (string kind in new[] { "contacts", "appointments", "sms" })
+                foreach (string f in Directory.GetFiles(Path.Combine(Phone.Device, kind)).Where(f => Regex.IsMatch(File.ReadAllText(f), "Grace|Apollo|noon")))
+                    File.Delete(f);
+            Phone.Until(() => copied(0));
+        }
+
+        /// <summary>The photo prompt backs the photo up; the server took it, so it moves from the new photos to the uploaded ones.</summary>
         [Fact]
         public void PhotoPromptBacksUpThePhoto()
         {
@@ -129,6 +157,8 @@ namespace JalviNor.Tests
             Yes(Notice("Snap.jpg"));
             Yes(Notice("Backup completed successfully"));
             Assert.Equal(77, Directory.GetFiles(Server.Folder, "Snap.jpg", SearchOption.AllDirectories).Select(f => new FileInfo(f).Length).Single());
+            Assert.DoesNotContain(Texts(Copies + "Backup/Photo"), t => t.Contains("<Name>Snap.jpg</Name>"));
+            Assert.Contains(Texts(Copies + "Uploaded/Photo"), t => t.Contains("<Name>Snap.jpg</Name>"));
         }
 
         static void Yes(Form form)
