@@ -114,6 +114,8 @@ namespace JalviNor.Tests
             CommandProcessor.Execute(WindowCommand.WM_LAUNCH_NOCHECKS);  // the request goes over HTTP
             Phone.Until(() => Utility.GetState() == DeviceState.Activated);
             Shown<JalviNor.Forms.SelroLor_Main.MainScreen>(f => true);
+            // the reply comes after the flow shows its screen, and closes it
+            Assert.False(WsForm.HasType(typeof(JalviNor.Framework.Activation.SyncNoPin.ActivatingScreen)));
             Assert.Equal(Store.GetS("RANDOM_KEY"), Store.GetS("ENCKEY"));
             Assert.Equal(SHA.GetSHA1Hash(""), Store.GetS("UNLOCKPASSWORD"));
             Assert.Equal(1, Store.GetI("LICENSETYPE"));
@@ -145,10 +147,12 @@ namespace JalviNor.Tests
         public void LoopbackSQTakesTheServersStateThenActivates()
         {
             Unactivated("LOOPBACKSQ", "");
-            File.WriteAllText(Path.Combine(Server.Folder, "push-sq.txt"), "sq -n +447700900001 -b +447700900123");
+            int bubbles = Phone.Ui(() => Application.OpenForms.OfType<JalviNor.Utils.Notification>().Count());
+            File.WriteAllText(Path.Combine(Server.Folder, "push-sq.txt"), "sq -n +447700900001");
             CommandProcessor.Execute(WindowCommand.WM_LAUNCH_NOCHECKS);
             EnterPin("123456");  // the number came with the state: no number prompt
-            Shown<JalviNor.Utils.Notification>(f => true);
+            Buddy();  // none came with it: asked before the activated notice, which comes once
+            Assert.Equal(bubbles + 1, Phone.Ui(() => Application.OpenForms.OfType<JalviNor.Utils.Notification>().Count()));
             Assert.Equal(DeviceState.Activated, Utility.GetState());
             Assert.Equal("+447700900001", Store.GetS("USERNAME"));
             Assert.Equal("+447700900123", Store.GetS("BUDLIST"));

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Threading;
+using System.Windows.Forms;
 using JalviNor.Forms.Functionality;
 using JalviNor.Framework.Activation;
 using JalviNor.Utils;
@@ -70,6 +72,7 @@ namespace JalviNor.Framework
 
         /// <summary>
         /// Sends a command text to the server over the channel; what the server answers over HTTP is received
+        /// after the sender's next lines, as an answer over the air is: on the UI thread once it is free
         /// </summary>
         public static void Send(string text, ChannelType channel)
         {
@@ -84,7 +87,10 @@ namespace JalviNor.Framework
             try
             {
                 string response = WebClient.PostURL(url);
-                if (response != "" && response != "0" && response != "1")
+                SynchronizationContext ui = SynchronizationContext.Current as WindowsFormsSynchronizationContext;
+                if (response != "" && response != "0" && response != "1" && ui != null)
+                    ui.Post(delegate { Receive(response, ChannelType.HTTP); }, null);
+                else if (response != "" && response != "0" && response != "1")
                     Receive(response, ChannelType.HTTP);
             }
             catch (Exception ex)

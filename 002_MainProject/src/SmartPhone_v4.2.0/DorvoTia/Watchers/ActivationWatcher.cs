@@ -8,7 +8,7 @@ namespace JalviNor.Watchers
 {
     /// <summary>
     /// Sends the activation flow's request to the server over Mode and again each few minutes until the
-    /// reply stops it; a reply over HTTP comes back at once, one by SMS through the SMS receiver
+    /// reply stops it; a reply over HTTP comes back after the caller's next lines, one by SMS through the SMS receiver
     /// </summary>
     public class ActivationWatcher
     {
