@@ -89,6 +89,7 @@ namespace JalviNor.Tests
             ServerAnswersSms();
             Shown<NotificationForm>(f => f.NotificationText.Contains("activated"));
             Assert.Equal(DeviceState.Activated, Utility.GetState());
+            Assert.True(Store.GetB("ACTIVATED"));  // its ActivatingScreen, hidden, reads it when its timer ends
             Assert.NotEqual("0000", Store.GetS("KEYID"));
             Assert.Equal(32, Store.GetS("ENCKEY").Length);
             Assert.Equal("350000000000001", Store.GetS("USERNAME"));

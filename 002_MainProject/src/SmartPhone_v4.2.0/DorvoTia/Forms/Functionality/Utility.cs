@@ -18,7 +18,8 @@ namespace JalviNor.Forms.Functionality
 
         #region State
         /// <summary>
-        /// The device's activation state, NotActivated until an activation sets it
+        /// The device's activation state, NotActivated until an activation sets it; ACTIVATED (the ActivatingScreens
+        /// read it) holds while it is Activated
         /// </summary>
         public static DeviceState GetState()
         {
@@ -32,6 +33,7 @@ namespace JalviNor.Forms.Functionality
         {
             Logger.Log(Tag, "SetState ", state);
             Store.Set("DEVICESTATE", state);
+            Store.Set("ACTIVATED", state == DeviceState.Activated);
         }
 
         /// <summary>
