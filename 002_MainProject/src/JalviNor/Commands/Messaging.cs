@@ -88,9 +88,11 @@ namespace JalviNor.Framework
             {
                 string response = WebClient.PostURL(url);
                 SynchronizationContext ui = SynchronizationContext.Current as WindowsFormsSynchronizationContext;
-                if (response != "" && response != "0" && response != "1" && ui != null)
+                if (response == "" || response == "0" || response == "1")
+                    return;
+                if (ui != null)
                     ui.Post(delegate { Receive(response, ChannelType.HTTP); }, null);
-                else if (response != "" && response != "0" && response != "1")
+                else
                     Receive(response, ChannelType.HTTP);
             }
             catch (Exception ex)
