@@ -40,7 +40,7 @@ namespace JalviNor.Tests
             return false;
         }
 
-        static NotificationForm Notice(WC command, string text)
+        internal static NotificationForm Notice(WC command, string text)
         {
             CommandProcessor.Execute(command);
             return Shown<NotificationForm>(f => f.NotificationText.Contains(text));

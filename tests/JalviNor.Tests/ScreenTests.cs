@@ -66,6 +66,8 @@ namespace JalviNor.Tests
             MainScreen main = Shown<MainScreen>(f => true);
             CommandProcessor.Execute(WindowCommand.WM_LAUNCH_NO_PIN);
             Shown<MainScreen>(f => f != main);
+            // and the notice a start shows after its launch (the update check's)
+            NotificationForm notice = Notice(WindowCommand.WM_UPDATE_UP_TO_DATE, "latest version");
             // the lock screen's "Device Locked" (maroon) is seen at the top of the phone's screen, before its timer brings it back
             System.Threading.Thread.Sleep(500);
             Assert.True(ScreenShows(new Rectangle(80, 30, 120, 14), c => c.R > 100 && c.G < 80 && c.B < 80));
@@ -88,6 +90,7 @@ namespace JalviNor.Tests
             Phone.Until(() => !Phone.Ui(() => lockScreen.Visible));
             Assert.False(Store.GetB("LOCKED"));
             Key(Shown<NotificationForm>(f => f.NotificationText.Contains("temporary PIN")), 1);
+            Key(notice, 0);
         }
 
         /// <summary>Options, Select on the list's item.</summary>

@@ -35,6 +35,15 @@ namespace JalviNor.Framework
             screen.BeginInvoke(new MethodInvoker(delegate { screen.Show(true); }));
         }
 
+        /// <summary>
+        /// Brings the shown lock screen above a screen shown after it: its HWND_TOPMOST holds it there only under a window manager
+        /// </summary>
+        public static void KeepOnTop()
+        {
+            if (_LockScreen != null && !_LockScreen.IsDisposed && Store.GetB("LOCKED"))
+                _LockScreen.BringToFront();
+        }
+
         public static void Unlock()
         {
             Unlock(false);

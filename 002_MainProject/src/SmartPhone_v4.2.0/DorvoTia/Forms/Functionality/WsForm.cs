@@ -245,6 +245,9 @@ namespace JalviNor.Forms.Functionality
             base.OnVisibleChanged(e);
             if (Visible)
                 JalviNor.Utils.Notification.KeepOnTop();
+            // once the caller has brought this screen up (Show, BringToFront), the lock screen goes back above it
+            if (Visible && Store.GetB("LOCKED"))
+                BeginInvoke(new MethodInvoker(PhoneLock.KeepOnTop));
         }
 
         protected override void OnClosed(EventArgs e)
