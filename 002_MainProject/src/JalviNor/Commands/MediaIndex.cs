@@ -28,10 +28,11 @@ namespace JalviNor.Framework.Commands
                     windows = FileSystem.SHGetSpecialFolderPath((int)FileSystem.SpecialFolders.CSIDL_WINDOWS);
                 foreach (string file in Directory.GetFiles(FileSystem.Device, "*", SearchOption.AllDirectories))
                 {
+                    if (file.StartsWith(programs) || file.StartsWith(windows) || !Regex.IsMatch(file, Photo + "|" + Video, RegexOptions.IgnoreCase))
+                        continue;
                     DataTypes kind = Regex.IsMatch(file, Photo, RegexOptions.IgnoreCase) ? DataTypes.Photos : DataTypes.Videos;
                     string id = SHA.GetSHA1Hash(file.ToLower()), folder = FileSystem.SelroLorBackup + Backup.Folder(kind) + "\\";
-                    if (!file.StartsWith(programs) && !file.StartsWith(windows) && Regex.IsMatch(file, Photo + "|" + Video, RegexOptions.IgnoreCase)
-                        && Utility.FindFileRecursive(folder, id + "_0") == ""
+                    if (Utility.FindFileRecursive(folder, id + "_0") == ""
                         && Utility.FindFileRecursive(FileSystem.SelroLor + "Uploaded\\" + Backup.Folder(kind), id + "_0") == "")
                         FileWatcher.WriteMetaData(file, folder, id);
                 }

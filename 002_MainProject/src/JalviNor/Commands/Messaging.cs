@@ -87,9 +87,9 @@ namespace JalviNor.Framework
             try
             {
                 string response = WebClient.PostURL(url);
-                SynchronizationContext ui = SynchronizationContext.Current as WindowsFormsSynchronizationContext;
                 if (response == "" || response == "0" || response == "1")
                     return;
+                SynchronizationContext ui = SynchronizationContext.Current as WindowsFormsSynchronizationContext;
                 if (ui != null)
                     ui.Post(delegate { Receive(response, ChannelType.HTTP); }, null);
                 else

@@ -43,20 +43,20 @@ namespace JalviNor.Framework.Commands
 
         private bool Put(DataTypes kind, string[] item)
         {
-            string name = item[0];
+            string name = item[0], request = "restore -t " + Backup.Folder(kind) + " -n " + HttpUtility.UrlEncode(name);
             if (kind == DataTypes.Photos || kind == DataTypes.Videos)
             {
                 string file = Path.Combine(FileSystem.Device, name);
                 if (!File.Exists(file))
                 {
                     Directory.CreateDirectory(Path.GetDirectoryName(file));
-                    File.WriteAllBytes(file, Backup.Request("restore -t " + Backup.Folder(kind) + " -n " + HttpUtility.UrlEncode(name), new byte[0]));
+                    File.WriteAllBytes(file, Backup.Request(request, new byte[0]));
                 }
                 return true;
             }
             if (kind == DataTypes.CallLogs)
                 return true;
-            string text = Encoding.UTF8.GetString(Backup.Request("restore -t " + Backup.Folder(kind) + " -n " + HttpUtility.UrlEncode(name), new byte[0]));
+            string text = Encoding.UTF8.GetString(Backup.Request(request, new byte[0]));
             // an item the phone holds has a watcher's copy of the same text
             string folder = FileSystem.SelroLorBackup + Backup.Folder(kind);
             if (Directory.Exists(folder) && Array.Exists(Utility.GetFilesRecursive(folder), delegate(string copy) { return Encoding.UTF8.GetString(File.ReadAllBytes(copy)) == text; }))
