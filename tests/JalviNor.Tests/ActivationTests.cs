@@ -93,6 +93,12 @@ namespace JalviNor.Tests
             Shown<NotificationForm>(f => f.NotificationText.Contains("already registered"));
             Assert.Equal("", Store.GetS("USEREMAIL"));
             Assert.Equal("0000", Store.GetS("KEYID"));
+            // a start asks for another e-mail; a phone with no keys asks for no update, whose notice would cover it
+            CommandProcessor.Execute(WindowCommand.WM_STARTUP);
+            Shown<TextInputForm>(f => f.InputText == "");
+            System.Threading.Thread.Sleep(1500);
+            Assert.DoesNotContain(" clu", Server.Received());
+            Assert.Empty(Phone.Ui(() => Application.OpenForms.OfType<NotificationForm>().Where(f => f.Visible && f.NotificationText.Contains("latest version")).ToList()));
         }
 
         [Fact]

@@ -64,7 +64,8 @@ namespace JalviNor
                 timer.Stop();
                 splash.Close();
                 Launch();
-                if (Utility.GetState() != DeviceState.NotActivated)
+                DeviceState state = Utility.GetState();
+                if (state != DeviceState.NotActivated && state != DeviceState.Unknown && state != DeviceState.AsyncActivated)
                     new JalviNor.Framework.Commands.UpdateCheck().Start();
             };
             splash.Show();
