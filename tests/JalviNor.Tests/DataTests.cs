@@ -73,17 +73,27 @@ namespace JalviNor.Tests
             Phone.Ui(() => { nf.Close(); return 0; });
         }
 
-        /// <summary>The index copies and counts what the phone holds, which the watchers did not see (SCAN_DATA, SCAN_MEDIA on).</summary>
+        /// <summary>
+        /// A phone with no index (SCAN_DATA as shipped) offers one when automatic backup is turned on in Backup settings;
+        /// the index copies and counts what the phone holds, which the watchers did not see (SCAN_MEDIA on too).
+        /// </summary>
         [Fact]
         public void IndexCopiesAndCountsWhatThePhoneHolds()
         {
-            Store.Set("SCAN_DATA", true);
+            Store.Set("SCAN_DATA", Phone.ShippedScanData);
             Store.Set("SCAN_MEDIA", true);
             string[] items = { Put("contacts/31.txt"), Put("appointments/32.txt"), Put("calllog/33.txt", 30), Put("My Documents/Clip.mp4", 4321), Put("sms/34.txt") };
             File.WriteAllText(items[4], "Folder: Inbox\nFrom: +15550134\n\nHi"); // the SMS watcher sees it and ends
-            new Index { ws = Wait() }.Start();
+            CommandProcessor.Execute(WindowCommand.WM_LAUNCH_NOCHECKS);
+            ScreenTests.Open(Shown<JalviNor.Forms.SelroLor_Main.MainScreen>(f => true), 2);
+            Key(Shown<DataTypesScreen>(f => true), 1, 3);
+            BackupSettingsScreen settings = Shown<BackupSettingsScreen>(f => true);
+            ScreenTests.Open(settings, 0);  // Automatic backup: Off to Wi-Fi only
+            Yes(Notice("not been indexed yet"));
 
             Yes(Notice("indexed"));
+            ScreenTests.Open(settings, 0);  // and on to Off again
+            ScreenTests.Open(settings, 0);
             Assert.False(Store.GetB("SCAN_DATA") || Store.GetB("SCAN_MEDIA"));
             Assert.Equal(Files(Path.Combine(Phone.Device, "contacts")), Store.GetI("CONTACTCOUNT"));
             Assert.Equal(Files(Path.Combine(Phone.Device, "appointments")), Store.GetI("CALENDARCOUNT"));

@@ -17,6 +17,8 @@ namespace JalviNor.Tests
         public static readonly string Bin = Path.GetDirectoryName(typeof(Phone).Assembly.Location);
         static Thread ui;
         static Control invoker;
+        /// <summary>SCAN_DATA as the program ships it: a fresh phone has no index</summary>
+        public static bool ShippedScanData;
 
         static Phone()
         {
@@ -43,6 +45,9 @@ namespace JalviNor.Tests
             // the tests run on an activated phone; the activation tests unset it
             JalviNor.Forms.Functionality.Utility.SetState(JalviNor.Forms.Functionality.DeviceState.Activated);
             JalviNor.Forms.Functionality.Utility.MarkSafeSIM();
+            // and it has been indexed, so that its watchers keep their copies; the index test starts from the shipped value
+            ShippedScanData = JalviNor.Framework.Store.GetB("SCAN_DATA");
+            JalviNor.Framework.Store.Set("SCAN_DATA", false);
             var ready = new ManualResetEvent(false);
             ui = new Thread(() =>
             {

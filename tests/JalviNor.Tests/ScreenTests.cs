@@ -94,7 +94,7 @@ namespace JalviNor.Tests
         }
 
         /// <summary>Options, Select on the list's item.</summary>
-        static void Open(Form screen, int index)
+        internal static void Open(Form screen, int index)
         {
             Phone.Ui(() => screen.Controls.OfType<WsListView>().First().SelectedIndex = index);
             Key(screen, 1, 0);
