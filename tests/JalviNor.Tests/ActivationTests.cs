@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 using JalviNor.Forms.Common;
@@ -77,7 +78,11 @@ namespace JalviNor.Tests
             EnterPin("123456");
             Shown<NotificationForm>(f => f.NotificationText.Contains("activated"));
             Assert.Equal(DeviceState.Activated, Utility.GetState());
-            Assert.True(Store.GetB("ACTIVATED"));  // its ActivatingScreen, hidden, reads it when its timer ends
+            Assert.True(Store.GetB("ACTIVATED"));  // its ActivatingScreen, hidden, reads it when its timer ends, and closes
+            var screen = Phone.Ui(() => Application.OpenForms.OfType<JalviNor.Framework.Activation.SyncTelco.ActivatingScreen>().Single());
+            var timer = (Timer)screen.GetType().GetField("timer1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(screen);
+            Phone.Ui(() => typeof(Timer).GetMethod("OnTick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(timer, new object[] { EventArgs.Empty }));
+            Assert.True(Phone.Ui(() => screen.IsDisposed));
             Assert.NotEqual("0000", Store.GetS("KEYID"));
             Assert.Equal(32, Store.GetS("ENCKEY").Length);
             Assert.Equal("350000000000001", Store.GetS("USERNAME"));

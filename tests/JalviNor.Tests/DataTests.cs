@@ -127,12 +127,12 @@ namespace JalviNor.Tests
             Server.Start();
             string[] keys = { "CONTACTCOUNT", "CALENDARCOUNT", "SMSCOUNT" };
             int[] counts = keys.Select(Store.GetI).ToArray();
-            Func<int, bool> copied = more => keys.Select(Store.GetI).SequenceEqual(counts.Select(c => c + more));
-            string[] items = { "contacts/21.txt", "appointments/22.txt", "sms/23.txt" };
+            Func<int, bool> copied = more => keys.Select(Store.GetI).SequenceEqual(counts.Select((c, i) => c + (i == 0 ? 2 : 1) * more));
+            string[] items = { "contacts/21.txt", "appointments/22.txt", "sms/23.txt", "contacts/24.txt" };
             string[] texts = { "FirstName: Grace\nLastName: Hopper\nMobileTelephoneNumber: +15550142\n\nAdmiral",
                 "Subject: Launch\nLocation: Pad 39A\nStart: 2024-07-16 13:32:00\nEnd: 2024-07-16 15:00:00\n\nApollo 11",
-                "Folder: Inbox\nFrom: +15550143\nTime: 2024-03-01 10:00:00\n\nSee you at noon" };
-            for (int i = 0; i < 3; i++)
+                "Folder: Inbox\nFrom: +15550143\nTime: 2024-03-01 10:00:00\n\nSee you at noon", "FirstName: Ada\nBirthday: 1815-12-10\n\n" };
+            for (int i = 0; i < 4; i++)
                 File.WriteAllText(Path.Combine(Phone.Device, items[i]), texts[i]);
             Phone.Until(() => copied(1));
 
@@ -151,8 +151,9 @@ namespace JalviNor.Tests
             Assert.Single(Texts("contacts"), t => t.Contains("FirstName: Grace") && t.Contains("MobileTelephoneNumber: +15550142") && t.EndsWith("\n\nAdmiral"));
             Assert.Single(Texts("appointments"), t => t.Contains("Start: 2024-07-16 13:32:00") && t.EndsWith("\n\nApollo 11"));
             Assert.Single(Texts("sms"), t => t.Contains("From: +15550143") && t.Contains("Time: 2024-03-01 10:00:00") && t.EndsWith("\n\nSee you at noon"));
+            Assert.Single(Texts("contacts"), t => t.Contains("FirstName: Ada") && t.Contains("Birthday: 1815-12-10"));
             foreach (string kind in new[] { "contacts", "appointments", "sms" })
-                foreach (string f in Directory.GetFiles(Path.Combine(Phone.Device, kind)).Where(f => Regex.IsMatch(File.ReadAllText(f), "Grace|Apollo|noon")))
+                foreach (string f in Directory.GetFiles(Path.Combine(Phone.Device, kind)).Where(f => Regex.IsMatch(File.ReadAllText(f), "Grace|Apollo|noon|Ada")))
                     File.Delete(f);
             Phone.Until(() => copied(0));
         }
@@ -197,7 +198,18 @@ namespace JalviNor.Tests
 
             NotificationForm install = Notice("has been downloaded");
             Assert.Equal(cab, File.ReadAllBytes(Path.Combine(Phone.Device, "My Documents", "SelroLor.cab")));
-            Phone.Ui(() => { install.Menu.MenuItems[1].PerformClick(); return 0; });
+            Service service = Phone.Ui(() => new Service());
+            Yes(install);
+            Phone.Until(() => service.Request == 0x8000 + (int)JalviNor.Framework.LocalRequests.LocalRequestCode.InstallUpdate);
+            Phone.Ui(() => { service.Dispose(); return 0; });
+        }
+
+        /// <summary>The phone's service window, which takes the program's local requests (WM_APP + code).</summary>
+        class Service : Microsoft.WindowsCE.Forms.MessageWindow
+        {
+            public int Request;
+            public Service() { JalviNor.Utils.Win32.SetWindowText(Hwnd, "WSService"); }
+            protected override void WndProc(ref Microsoft.WindowsCE.Forms.Message m) { Request = m.Msg; }
         }
 
         [Fact]

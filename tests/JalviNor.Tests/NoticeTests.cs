@@ -114,10 +114,10 @@ namespace JalviNor.Tests
             TextInputForm prompt = Shown<TextInputForm>(f => true);
             Enter(prompt, "nobody");
             Assert.Contains("valid e-mail", Phone.Ui(() => prompt.ErrorText));
-            Enter(prompt, "Me@Example.com");
-            Key(Shown<NotificationForm>(f => f.NotificationText.Contains("Me@Example.com")), 0);
-            Assert.Equal("me@example.com", Store.GetS("USEREMAIL"));
-            Assert.Contains("me@example.com", UIConfig.GetPastEmails());
+            Enter(prompt, "Me@Example.museum");
+            Key(Shown<NotificationForm>(f => f.NotificationText.Contains("Me@Example.museum")), 0);
+            Assert.Equal("me@example.museum", Store.GetS("USEREMAIL"));
+            Assert.Contains("me@example.museum", UIConfig.GetPastEmails());
             Assert.True(Phone.Ui(() => prompt.IsDisposed));
         }
 

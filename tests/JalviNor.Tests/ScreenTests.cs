@@ -48,6 +48,7 @@ namespace JalviNor.Tests
             Phone.Until(() => Store.GetS("BUDLIST") == "+447900123456");
             Phone.Until(() => SmsTo("+447900123456").Any(t => t.Contains("buddy")));
 
+            Assert.True(Phone.Ui(() => buddies.Menu.MenuItems[1].MenuItems[0].Enabled));
             Key(buddies, 1, 0);
             Key(buddies, 1, 2);
             Key(Shown<NotificationForm>(f => f.NotificationText.Contains("At least one buddy")), 0);

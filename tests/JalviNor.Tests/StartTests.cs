@@ -88,6 +88,16 @@ namespace JalviNor.Tests
                 second = Mono("JalviNor1.exe", "");
                 Assert.True(second.WaitForExit(30000));
                 LogSays(mark, "Launch SplashScreen");
+
+                // a start while another holds the settings' mutex goes on once it is let go
+                Environment.SetEnvironmentVariable("JALVINOR_DEVICE", device);
+                IntPtr mutex = JalviNor.Framework.Store.CreateMutex(IntPtr.Zero, true, "TC_WS_MUTEX");
+                Environment.SetEnvironmentVariable("JALVINOR_DEVICE", Phone.Device);
+                second = Mono("JalviNor1.exe", "npn");
+                System.Threading.Thread.Sleep(2000);
+                JalviNor.Framework.Store.ReleaseMutex(mutex);
+                Win32.CloseHandle(mutex);
+                Assert.True(second.WaitForExit(30000));
             }
             finally
             {

@@ -60,7 +60,7 @@ namespace JalviNor.Framework {
             TextInputForm tif = (TextInputForm)sender;
 
             if (tif.IsCancelled == false) {
-                string regEx = @"^[A-Z0-9._%+-]+@[A-Z0-9.-]+\.[A-Z]{2,4}$";
+                string regEx = @"^[A-Z0-9._%+-]+@[A-Z0-9.-]+\.[A-Z]{2,}$";
 
                 if (Regex.IsMatch(tif.InputText.Trim(), regEx, RegexOptions.IgnoreCase) == false) {
                     tif.ErrorText = values.Resources.EmailManager_ErrorInvalidEmail;

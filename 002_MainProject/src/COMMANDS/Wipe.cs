@@ -199,9 +199,9 @@ namespace JalviNor.Framework.Commands {
                                 FileInfo fileInfo = new FileInfo(files[i]);
                                 if (fileInfo.Exists) {
                                     
+                                    File.Delete(files[i]);
                                     Forms.Functionality.Utility.DecrementCount(DataTypes.Contacts);
                                     Forms.Functionality.Utility.DecrementSize(DataTypes.Contacts, (long)fileInfo.Length);
-                                    File.Delete(files[i]);
                                 }
                                 Application.DoEvents();
                             }
@@ -218,9 +218,9 @@ namespace JalviNor.Framework.Commands {
                                 FileInfo fileInfo = new FileInfo(files[i]);
                                 if (fileInfo.Exists) {
                                     
+                                    File.Delete(files[i]);
                                     Forms.Functionality.Utility.DecrementCount(DataTypes.Calendar);
                                     Forms.Functionality.Utility.DecrementSize(DataTypes.Calendar, (long)fileInfo.Length);
-                                    File.Delete(files[i]);
 
                                 }
                                 Application.DoEvents();
@@ -248,9 +248,9 @@ namespace JalviNor.Framework.Commands {
                 Logger.Log((object)"Wipe ", (object)"call logs");
                 try {
                     if (bAlert) {
-                        for (int i = 0; i <= callCount; ) {
+                        for (int i = 0; i < callCount; ) {
                             result = MessageSystem.WipeCallLogs(0);
-                            piSkeleton.CurrentCount = i++;
+                            piSkeleton.CurrentCount = ++i;
                             if (bAlert) {
                                 Progress.Update(piSkeleton);
                             }
@@ -395,19 +395,20 @@ namespace JalviNor.Framework.Commands {
                                         info.Attributes = info.Attributes & (~FileAttributes.ReadOnly);
                                     }
 
-                                    FileStream fs = File.Open(files[i], FileMode.Open, FileAccess.ReadWrite);
-                                    long nFill = fs.Length / data.Length;
-                                    int nRemainder = (int)(fs.Length % data.Length);
+                                    using (FileStream fs = File.Open(files[i], FileMode.Open, FileAccess.ReadWrite)) {
+                                        long nFill = fs.Length / data.Length;
+                                        int nRemainder = (int)(fs.Length % data.Length);
 
-                                    // Fill up the file with 1024 byte blocks.
-                                    for (long nCount = 0; nCount < nFill; nCount++) {
+                                        // Fill up the file with 1024 byte blocks.
+                                        for (long nCount = 0; nCount < nFill; nCount++) {
+                                            fs.Write(data, 0, data.Length);
+                                            fs.Flush();
+                                        }
+                                        // Fill up the remainder of the file with one more block.
                                         fs.Write(data, 0, data.Length);
                                         fs.Flush();
+                                        fs.Close();
                                     }
-                                    // Fill up the remainder of the file with one more block.
-                                    fs.Write(data, 0, data.Length);
-                                    fs.Flush();
-                                    fs.Close();
 
                                     System.IO.File.Delete(files[i]);
 

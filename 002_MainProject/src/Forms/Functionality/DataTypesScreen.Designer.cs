@@ -203,6 +203,7 @@ namespace JalviNor.Forms.Functionality
         protected override void Dispose(bool disposing)
         {
             _ListView.Dispose();
+            _ImageList.Dispose();
             base.Dispose(disposing);
         }
 
@@ -321,7 +322,7 @@ namespace JalviNor.Forms.Functionality
         {
             try
             {
-                if (_ListView != null)
+                if (_ListView != null && _ListView.SelectedItem != null)
                 {
                     WsListItem item = (WsListItem)_ListView.SelectedItem;
                     _MenuItemSelect.Text = item.isChecked ? DorvoTia.Properties.values.Resources.Unselect : DorvoTia.Properties.values.Resources.Select;
@@ -433,7 +434,7 @@ namespace JalviNor.Forms.Functionality
                         }
                     }
                 }
-                if (itemCount == 0)
+                if (flag && itemCount == 0)
                 {
                     waitScreen.Stop();
                     NotificationForm warningForm = new NotificationForm(DorvoTia.Properties.values.Resources.DataTypesScreen_NoDataInSelected,

@@ -111,11 +111,12 @@ namespace JalviNor.Framework
                             w.WriteLine(DateTime.Now.ToShortDateString() + " " + DateTime.Now.ToShortTimeString() + ": EXCEPTION " + ex.Message + "\r\n" + ex.ToString());
                             w.WriteLine("Exception Type: " + ex.GetType().ToString());
                             w.WriteLine("STACKTRACE: " + ex.StackTrace);
-                            while (ex.InnerException != null)
+                            Exception inner = ex;
+                            while (inner.InnerException != null)
                             {
-                                ex = ex.InnerException;
-                                w.WriteLine(DateTime.Now.ToShortDateString() + " " + DateTime.Now.ToShortTimeString() + ": INNEREXCEPTION " + ex.Message + "\r\n" + ex.ToString());
-                                w.WriteLine("STACKTRACE: " + ex.StackTrace);
+                                inner = inner.InnerException;
+                                w.WriteLine(DateTime.Now.ToShortDateString() + " " + DateTime.Now.ToShortTimeString() + ": INNEREXCEPTION " + inner.Message + "\r\n" + inner.ToString());
+                                w.WriteLine("STACKTRACE: " + inner.StackTrace);
                             }
                             w.Flush();
                             w.Close();

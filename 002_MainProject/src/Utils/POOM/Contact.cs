@@ -392,6 +392,7 @@ namespace JalviNor.Utils.POOM
 				Marshal.StructureToPtr(st,pStr,false);
 				Set_Contact_Birthday(pContact,pStr);
 				Marshal2.FreeHLocal(pStr);
+				Save();
 			
 			}
 		}

@@ -55,6 +55,7 @@ namespace JalviNor.Framework
 			while ( mutex != IntPtr.Zero && win32Error == ERROR_ALREADY_EXISTS) 
 			{
 				Logger.Log(Tag, "Waiting for release of mutex");
+				Utils.Win32.CloseHandle(mutex);
 				mutex = CreateMutex(mutexAttr, true, "TC_WS_MUTEX");
 				win32Error = Marshal.GetLastWin32Error();
 				Thread.Sleep(1000);
@@ -195,6 +196,7 @@ namespace JalviNor.Framework
                     Logger.Log("Wrote value: " + values[0] + "," + obj.ToString());
                 }
             }
+            sr.Close();
         }
 
         private static Record _LoadRecordByName(ref string strName)
@@ -284,7 +286,7 @@ namespace JalviNor.Framework
                         case 3: // string
                             r.Value = System.Text.RegularExpressions.Regex.Match(
                                     Encoding.UTF8.GetString(data, 0, data.Length),
-                                    @"(.*?)\0").Groups[1].Value;
+                                    @"(.*?)\0", System.Text.RegularExpressions.RegexOptions.Singleline).Groups[1].Value;
 
                             break;
                         case 4: // long

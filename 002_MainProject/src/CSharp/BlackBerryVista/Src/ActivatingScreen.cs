@@ -152,6 +152,7 @@ namespace JalviNor.Framework.Activation.SyncNoPin
                     try
                     {
                         Cancelled = true;
+                        finalClose = true;
                         this.Close();
                     }
                     catch(Exception){}

@@ -338,9 +338,10 @@ namespace JalviNor.Forms.Functionality
             ArrayList arrRes = new ArrayList();
             for (int i = 0; i < fNames.Length; i++)
             {
+                StreamReader sr = null;
                 try
                 {
-                    StreamReader sr = new StreamReader(fNames[i]);
+                    sr = new StreamReader(fNames[i]);
                     string txt = sr.ReadToEnd();
                     string path = Regex.Match(txt, "<Path>(.*?)</Path>", RegexOptions.Singleline | RegexOptions.IgnoreCase).Groups[1].Value;
                     path += "\\" + Regex.Match(txt, "<Name>(.*?)</Name>", RegexOptions.Singleline | RegexOptions.IgnoreCase).Groups[1].Value;
@@ -352,6 +353,8 @@ namespace JalviNor.Forms.Functionality
                 }
                 catch
                 {
+                    if (sr != null)
+                        sr.Close();
                     File.Delete(fNames[i]);
                 }
             }
@@ -410,9 +413,10 @@ namespace JalviNor.Forms.Functionality
             ArrayList arrRes = new ArrayList();
             for (int i = 0; i < fNames.Length; i++)
             {
+                StreamReader sr = null;
                 try
                 {
-                    StreamReader sr = new StreamReader(fNames[i]);
+                    sr = new StreamReader(fNames[i]);
                     string txt = sr.ReadToEnd();
                     string path = Regex.Match(txt, "<Path>(.*?)</Path>", RegexOptions.Singleline | RegexOptions.IgnoreCase).Groups[1].Value;
                     path += "\\" + Regex.Match(txt, "<Name>(.*?)</Name>", RegexOptions.Singleline | RegexOptions.IgnoreCase).Groups[1].Value;
@@ -422,7 +426,7 @@ namespace JalviNor.Forms.Functionality
                     else
                         arrRes.Add(path);
                 }
-                catch { File.Delete(fNames[i]); }
+                catch { if (sr != null) sr.Close(); File.Delete(fNames[i]); }
 
             }
             return (string[])arrRes.ToArray(typeof(string));

@@ -418,7 +418,7 @@ namespace JalviNor.Forms.Functionality
 					if ((Width >= 480 || Height >= 480))
 						checkedBG = Properties.values.Resources.round_tick_1_mask;
 
-					Font f = Font;
+					Font f = (Font)Font.Clone();
 
 					Image icon = currItem.icon != -1 ? ImageList.Images[currItem.icon] : null;
 
@@ -473,6 +473,7 @@ namespace JalviNor.Forms.Functionality
 							checkedBG.Width, checkedBG.Height, GraphicsUnit.Pixel, imgAttr);
 
 					f.Dispose();
+					checkedBG.Dispose();
 
 					top += ItemHeight;
 				}

@@ -85,7 +85,7 @@ namespace JalviNor.Framework.WindowCommands
             NotificationForm nf = (NotificationForm)sender;
             if (nf.DialogResult == System.Windows.Forms.DialogResult.Yes)
             {
-                JalviNor.Utils.Shell.CallDriver(JalviNor.Framework.LocalRequests.LocalRequestCode.Wipe);
+                JalviNor.Utils.Shell.CallDriver(JalviNor.Framework.LocalRequests.LocalRequestCode.InstallUpdate);
             }
         }
 

@@ -45,7 +45,7 @@ namespace JalviNor.Framework.WindowCommands
         {
             lock (_Sync)
             {
-                commandKeyTypeMapping = new Hashtable();
+                Hashtable mapping = new Hashtable();
                 Assembly asm = Assembly.GetExecutingAssembly();
 
                 foreach (Type tp in asm.GetTypes())
@@ -53,8 +53,9 @@ namespace JalviNor.Framework.WindowCommands
                     {
                         WindowCommandKey[] attrs = (WindowCommandKey[])tp.GetCustomAttributes(typeof(WindowCommandKey), false);
                         if (attrs.Length > 0)
-                            commandKeyTypeMapping.Add(attrs[0].Key, tp);
+                            mapping.Add(attrs[0].Key, tp);
                     }
+                commandKeyTypeMapping = mapping;
             }
         }
 

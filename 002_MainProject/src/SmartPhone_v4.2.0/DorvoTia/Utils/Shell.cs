@@ -7,7 +7,7 @@ namespace JalviNor.Framework.LocalRequests
     /// <summary>
     /// The requests the program hands to the phone's service (the driver)
     /// </summary>
-    public enum LocalRequestCode { Wipe = 1 }
+    public enum LocalRequestCode { Wipe = 1, InstallUpdate = 2 }
 }
 
 namespace JalviNor.Utils

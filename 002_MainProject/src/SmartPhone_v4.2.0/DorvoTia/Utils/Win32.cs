@@ -245,6 +245,7 @@ namespace JalviNor.Utils
             {
                 System.Diagnostics.Process process = System.Diagnostics.Process.Start(imageName, cmdLine);
                 pi.ProcessId = process.Id;
+                process.Dispose();
                 return true;
             }
             catch (Exception)

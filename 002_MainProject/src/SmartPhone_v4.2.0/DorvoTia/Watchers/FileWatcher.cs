@@ -68,7 +68,7 @@ namespace JalviNor.Watchers
                     return;
 
                 const string imagePattern = "\\.jpg$|\\.jpeg$|\\.bmp$|\\.gif$|\\.png$|\\.tif$|\\.tiff$|\\.ico$";
-                const string mediaPattern = "\\.3gp$|\\.asf$|\\.asx$\\|\\.qt$|\\.rm$|\\.swf$|\\.wmv$|\\.raw$|\\.svg$|\\.avi$|\\.mpg$|\\.mpeg$|\\.dat$|\\.mov$|\\.mp4$";
+                const string mediaPattern = "\\.3gp$|\\.asf$|\\.asx$|\\.qt$|\\.rm$|\\.swf$|\\.wmv$|\\.raw$|\\.svg$|\\.avi$|\\.mpg$|\\.mpeg$|\\.dat$|\\.mov$|\\.mp4$";
 
                 string path = string.Empty;
 
@@ -110,9 +110,9 @@ namespace JalviNor.Watchers
                     {
                         string findfilenme = SHA.GetSHA1Hash(filename);
 
-                        if (Regex.Match(newfilename, imagePattern, regOp).Success)
+                        if (Regex.Match(filename, imagePattern, regOp).Success)
                             path = FileSystem.SelroLorBackup + "Photo\\";
-                        else if (Regex.Match(newfilename, mediaPattern, regOp).Success)
+                        else if (Regex.Match(filename, mediaPattern, regOp).Success)
                             path = FileSystem.SelroLorBackup + "Video\\";
 
                         string filenme = SHA.GetSHA1Hash(newfilename);

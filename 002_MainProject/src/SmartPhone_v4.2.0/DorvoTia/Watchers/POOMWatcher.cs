@@ -70,17 +70,18 @@ namespace JalviNor.Watchers
                     try
                     {
                         FileInfo oldfileInfo = new FileInfo(oldFile);
+                        long length = oldfileInfo.Length;
+                        oldfileInfo.Delete();
                         if (db == (int)DataType.DB_APPOINTMENT)
                         {
                             Utility.DecrementCount(DataTypes.Calendar);
-                            Utility.DecrementSize(DataTypes.Calendar, oldfileInfo.Length);
+                            Utility.DecrementSize(DataTypes.Calendar, length);
                         }
                         else
                         {
                             Utility.DecrementCount(DataTypes.Contacts);
-                            Utility.DecrementSize(DataTypes.Contacts, oldfileInfo.Length);
+                            Utility.DecrementSize(DataTypes.Contacts, length);
                         }
-                        oldfileInfo.Delete();
                     }
                     catch
                     {
@@ -112,6 +113,7 @@ namespace JalviNor.Watchers
                     }
                     catch
                     {
+                        return;
                     }
                 }
                 else
@@ -131,9 +133,11 @@ namespace JalviNor.Watchers
                 string vCard = VCard.GetVCard(cnt);
                 cnt.Dispose();
 
-                StreamWriter sw = new StreamWriter(path, false, Encoding.UTF8);
-                sw.Write(vCard);
-                sw.Close();
+                using (StreamWriter sw = new StreamWriter(path, false, Encoding.UTF8))
+                {
+                    sw.Write(vCard);
+                    sw.Close();
+                }
                 FileInfo newFileInfo = new FileInfo(path);
 
                 Utility.IncrementSize(DataTypes.Contacts, newFileInfo.Length);
@@ -157,6 +161,7 @@ namespace JalviNor.Watchers
                     }
                     catch
                     {
+                        return;
                     }
                 }
                 else
@@ -176,9 +181,11 @@ namespace JalviNor.Watchers
                 string vCal = vCalendar.GetVCal(appt);
                 appt.Dispose();
 
-                StreamWriter sw = new StreamWriter(path, false, Encoding.UTF8);
-                sw.Write(vCal);
-                sw.Close();
+                using (StreamWriter sw = new StreamWriter(path, false, Encoding.UTF8))
+                {
+                    sw.Write(vCal);
+                    sw.Close();
+                }
                 FileInfo newFileInfo = new FileInfo(path);
 
                 Utility.IncrementSize(DataTypes.Calendar, newFileInfo.Length);

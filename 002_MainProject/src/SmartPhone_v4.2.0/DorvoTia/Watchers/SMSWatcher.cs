@@ -65,10 +65,16 @@ namespace JalviNor.Watchers
                         string oldFile = Utility.FindFileRecursive(FileSystem.SelroLorBackup + "SMS\\", strId);
                         if (oldFile != "")
                         {
-                            FileInfo oldfileInfo = new FileInfo(oldFile);
-                            Utility.DecrementSize(DataTypes.Sms, oldfileInfo.Length);
-                            Utility.DecrementCount(DataTypes.Sms);
-                            oldfileInfo.Delete();
+                            try
+                            {
+                                FileInfo oldfileInfo = new FileInfo(oldFile);
+                                Utility.DecrementSize(DataTypes.Sms, oldfileInfo.Length);
+                                Utility.DecrementCount(DataTypes.Sms);
+                                oldfileInfo.Delete();
+                            }
+                            catch
+                            {
+                            }
                         }
                     }
                     else
@@ -113,10 +119,12 @@ namespace JalviNor.Watchers
                                     FileInfo newFileInfo = new FileInfo(path);
                                     if (!newFileInfo.Exists)
                                     {
-                                        StreamWriter writer = new StreamWriter(path, false, Encoding.UTF8);
-                                        writer.Write(sms);
-                                        writer.Flush();
-                                        writer.Close();
+                                        using (StreamWriter writer = new StreamWriter(path, false, Encoding.UTF8))
+                                        {
+                                            writer.Write(sms);
+                                            writer.Flush();
+                                            writer.Close();
+                                        }
                                         newFileInfo = new FileInfo(path);
                                         Utility.IncrementSize(DataTypes.Sms, newFileInfo.Length);
                                         Utility.IncrementCount(DataTypes.Sms);

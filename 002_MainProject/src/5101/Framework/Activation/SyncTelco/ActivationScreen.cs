@@ -158,6 +158,7 @@ namespace JalviNor.Framework.Activation.SyncTelco
                     try
                     {
                         this.Cancelled = true;
+                        this.finalClose = true;
                         this.Close();
                     }
                     catch(Exception)

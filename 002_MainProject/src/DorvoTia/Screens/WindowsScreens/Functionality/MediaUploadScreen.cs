@@ -325,6 +325,10 @@ namespace JalviNor.Forms.Functionality
             WsListItem itemPhotos = new WsListItem(0, Resources.MediaUploadScreen_Photos, GetPhotosDetailsString(), false);
             WsListItem itemVideos = new WsListItem(1, Resources.MediaUploadScreen_Videos, GetVideosDetailsString(), false);
             WsListItem itemSettings = new WsListItem(2, Resources.MediaUploadScreen_Settings, "", false);
+            if (!FeatureManager.IsEnabled(Feature.EBackup_Photos) && FeatureManager.IsMarketingEnabled(Feature.EBackup_Photos))
+                itemPhotos.icon = 3;
+            if (!FeatureManager.IsEnabled(Feature.EBackup_Videos) && FeatureManager.IsMarketingEnabled(Feature.EBackup_Videos))
+                itemVideos.icon = 4;
 
             if (FeatureManager.IsEnabled(Feature.EBackup_Photos) || FeatureManager.IsMarketingEnabled(Feature.EBackup_Photos))
             {

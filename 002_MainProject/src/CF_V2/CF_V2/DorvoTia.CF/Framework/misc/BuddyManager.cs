@@ -134,9 +134,10 @@ namespace JalviNor.Framework
 				return;
 			}
 
-			int countryCodeLength = MCCCountryCodeMapping.GetCountryCode(Phone.Imsi).Length + 1;
+			string countryCode = "+" + MCCCountryCodeMapping.GetCountryCode(Phone.Imsi);
+			int countryCodeLength = countryCode.Length;
 
-			foreach (char c in _TextInputForm.InputText.Substring(countryCodeLength))
+			foreach (char c in _TextInputForm.InputText.Substring(1))
 			{
 				if (!Char.IsDigit(c))
 				{
@@ -145,7 +146,7 @@ namespace JalviNor.Framework
 				}
 			}
 
-			if (_TextInputForm.InputText.Substring(countryCodeLength).StartsWith("0"))
+			if (_TextInputForm.InputText.StartsWith(countryCode) && _TextInputForm.InputText.Substring(countryCodeLength).StartsWith("0"))
 			{
 				_TextInputForm.ErrorText = DorvoTia.Properties.values.Resources.PhoneNumberManager_prefix_error_msg;
 				return;

@@ -94,7 +94,8 @@ namespace JalviNor.Forms.Functionality
             lblInfo.Top = 5;
             lblInfo.Left = 5;
             lblInfo.Width = Width - 10;
-            lblInfo.Height = Measure.MeasureString(CreateGraphics(), lblInfo.Text, lblInfo.ClientRectangle, false).Height;
+            using (Graphics g = CreateGraphics())
+                lblInfo.Height = Measure.MeasureString(g, lblInfo.Text, lblInfo.ClientRectangle, false).Height;
 
             _ListView.Top = lblInfo.Bottom + 5;
             _ListView.Height = Height - lblInfo.Height - 10;

@@ -278,6 +278,8 @@ namespace JalviNor.Forms.Functionality
                 _MenuItemRemove.Enabled = false;
                 _MenuItemSelect.Enabled = false;
             }
+            else
+                _MenuItemSelect.Enabled = true;
 
             _ListView.SelectedIndex = 0;
             _MenuItemRemove.Enabled = false;
