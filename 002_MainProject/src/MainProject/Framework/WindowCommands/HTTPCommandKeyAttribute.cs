@@ -1,9 +1,0 @@
-using System;
-
-namespace JalviNor.Framework.WindowCommands
-{
-
-    public partial class WindowCommandKey : Attribute
-    {
-    }
-}
