@@ -1,4 +1,3 @@
-// JalviNor.Watchers.HeartbeatWatcher
 using System;
 using System.Threading;
 using JalviNor.Forms.Functionality;

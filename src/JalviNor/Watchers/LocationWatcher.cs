@@ -1,4 +1,3 @@
-// JalviNor.Watchers.LocationWatcher
 using System;
 using System.IO;
 using System.Threading;

@@ -1,4 +1,3 @@
-// JalviNor.Watchers.SleepPreventWatcher
 using System;
 using System.Threading;
 using JalviNor.Utils;

@@ -1,4 +1,3 @@
-// JalviNor.Watchers.TimedWatcher
 using System;
 using System.IO;
 using System.Reflection;
