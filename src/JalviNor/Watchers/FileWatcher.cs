@@ -80,48 +80,48 @@ namespace JalviNor.Watchers
                         if (filename.IndexOf("uacontents") > 0)
                             return;
 
-                        string filenme = SHA.GetSHA1Hash(filename);
+                        string fileId = SHA.GetSHA1Hash(filename);
 
                         if (Regex.Match(filename, imagePattern, regOp).Success)
                         {
                             path = FileSystem.SelroLorBackup + "Photo\\";
                             
-                            if (!File.Exists(Path.Combine(path, filenme + "_0")))
+                            if (!File.Exists(Path.Combine(path, fileId + "_0")))
                             {
                                 FileInfo file = new FileInfo(name);
                                 Utility.IncrementCount(DataTypes.Photos);
                                 Utility.IncrementSize(DataTypes.Photos, file.Length);
-                                WriteMetaData(name, path, filenme);
+                                WriteMetaData(name, path, fileId);
                             }
                         }
                         else if (Regex.Match(filename, mediaPattern, regOp).Success)
                         {
                             path = FileSystem.SelroLorBackup + "Video\\";
-                            if (!File.Exists(Path.Combine(path, filenme + "_0")))
+                            if (!File.Exists(Path.Combine(path, fileId + "_0")))
                             {
                                 FileInfo file = new FileInfo(name);
                                 Utility.IncrementCount(DataTypes.Videos);
                                 Utility.IncrementSize(DataTypes.Videos, file.Length);
-                                WriteMetaData(name, path, filenme);
+                                WriteMetaData(name, path, fileId);
                             }
                         }
                     }
                     else if (fcn.wEventId == 0x00000001)
                     {
-                        string findfilenme = SHA.GetSHA1Hash(filename);
+                        string oldFileId = SHA.GetSHA1Hash(filename);
 
                         if (Regex.Match(filename, imagePattern, regOp).Success)
                             path = FileSystem.SelroLorBackup + "Photo\\";
                         else if (Regex.Match(filename, mediaPattern, regOp).Success)
                             path = FileSystem.SelroLorBackup + "Video\\";
 
-                        string filenme = SHA.GetSHA1Hash(newfilename);
+                        string fileId = SHA.GetSHA1Hash(newfilename);
 
                         FileInfo newFile = new FileInfo(newname);
 
                         if (path.Length > 0)
                         {
-                            string strfoundfile = Utility.FindFileRecursive(path, findfilenme + "_0");
+                            string strfoundfile = Utility.FindFileRecursive(path, oldFileId + "_0");
                             if (strfoundfile != "")
                             {
                                 FileInfo oldFile = new FileInfo(strfoundfile);
@@ -150,27 +150,27 @@ namespace JalviNor.Watchers
                         if (Regex.Match(newfilename, imagePattern, regOp).Success)
                         {
                             path = FileSystem.SelroLorBackup + "Photo\\";
-                            if (!File.Exists(Path.Combine(path, filenme + "_0")))
+                            if (!File.Exists(Path.Combine(path, fileId + "_0")))
                             {
                                 Utility.IncrementCount(DataTypes.Photos);
                                 Utility.IncrementSize(DataTypes.Photos, newFile.Length);
-                                WriteMetaData(newname, path, filenme);
+                                WriteMetaData(newname, path, fileId);
                             }
                         }
                         else if (Regex.Match(newfilename, mediaPattern, regOp).Success)
                         {
                             path = FileSystem.SelroLorBackup + "Video\\";
-                            if (!File.Exists(Path.Combine(path, filenme + "_0")))
+                            if (!File.Exists(Path.Combine(path, fileId + "_0")))
                             {
                                 Utility.IncrementCount(DataTypes.Videos);
                                 Utility.IncrementSize(DataTypes.Videos, newFile.Length);
-                                WriteMetaData(newname, path, filenme);
+                                WriteMetaData(newname, path, fileId);
                             }
                         }
                     }
                     else if (fcn.wEventId == 0x00000004)
                     {
-                        string findfilenme = SHA.GetSHA1Hash(filename);
+                        string oldFileId = SHA.GetSHA1Hash(filename);
 
                         if (Regex.Match(filename, imagePattern, regOp).Success)
                             path = FileSystem.SelroLorBackup + "Photo\\";
@@ -179,7 +179,7 @@ namespace JalviNor.Watchers
 
                         if (path.Length > 0)
                         {
-                            string strfoundfile = Utility.FindFileRecursive(path, findfilenme + "_0");
+                            string strfoundfile = Utility.FindFileRecursive(path, oldFileId + "_0");
                             if (strfoundfile != "")
                             {
                                 string tagSize = "<Size>(?<Value>[0-9]+)</Size>";
@@ -237,8 +237,8 @@ namespace JalviNor.Watchers
                 Directory.CreateDirectory(strSubFolder);
             }
 
-            string metafilenme = Path.Combine(strSubFolder, fileid + "_0");
-            StreamWriter sw = new StreamWriter(metafilenme, false);
+            string metaFileName = Path.Combine(strSubFolder, fileid + "_0");
+            StreamWriter sw = new StreamWriter(metaFileName, false);
             sw.Write(strbXML.ToString());
             sw.Close();
 

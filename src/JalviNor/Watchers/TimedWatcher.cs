@@ -49,8 +49,7 @@ public class TimedWatcher
 		lpTime.Year = (ushort)dateTime.Year;
 		CeRunAppAtTime(Path.Combine(FileSystem.SelroLor, "JalviNor.exe"), ref lpTime);
 		Logger.Log("TIMER: Scheduled next timer - ", dateTime.ToShortDateString(), " ", dateTime.ToLongTimeString());
-		ThreadStart start = Event;
-		Thread thread = new Thread(start);
+		Thread thread = new Thread(Event);
 		thread.Start();
 	}
 
@@ -78,12 +77,12 @@ public class TimedWatcher
 		}
 		finally
 		{
-			IntPtr intPtr = Win32.Event.OpenEvent(2031619, false, "WsHeartbeatEvent");
-			if (intPtr != IntPtr.Zero)
+			IntPtr heartbeatEvent = Win32.Event.OpenEvent(2031619, false, "WsHeartbeatEvent");
+			if (heartbeatEvent != IntPtr.Zero)
 			{
 				Logger.Log("TIMER: Notify other process - through TIMER_EVENT");
-				Win32.Event.SetEvent(intPtr);
-				Win32.CloseHandle(intPtr);
+				Win32.Event.SetEvent(heartbeatEvent);
+				Win32.CloseHandle(heartbeatEvent);
 				SleepPreventWatcher.Stop();
 			}
 			else
