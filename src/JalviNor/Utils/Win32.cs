@@ -98,7 +98,7 @@ namespace JalviNor.Utils
 
         #region Thread messages
         [DllImport("coredll.dll", EntryPoint = "GetMessage")]
-        private static extern bool WaitMessage(out MSG lpMsg, IntPtr hWnd, int wMsgFilterMin, int wMsgFilterMax);
+        private static extern bool _GetMessage(out MSG lpMsg, IntPtr hWnd, int wMsgFilterMin, int wMsgFilterMax);
 
         [DllImport("coredll.dll")]
         private static extern bool PeekMessage(out MSG lpMsg, IntPtr hWnd, int wMsgFilterMin, int wMsgFilterMax, int wRemoveMsg);
@@ -110,7 +110,7 @@ namespace JalviNor.Utils
         public static bool GetMessage(out MSG lpMsg, IntPtr hWnd, int wMsgFilterMin, int wMsgFilterMax)
         {
             if (!System.Windows.Forms.Application.MessageLoop)
-                return WaitMessage(out lpMsg, hWnd, wMsgFilterMin, wMsgFilterMax);
+                return _GetMessage(out lpMsg, hWnd, wMsgFilterMin, wMsgFilterMax);
             while (!PeekMessage(out lpMsg, hWnd, wMsgFilterMin, wMsgFilterMax, 1))
             {
                 System.Windows.Forms.Application.DoEvents();

@@ -380,7 +380,7 @@ namespace JalviNor.Utils.POOM
 					Get_Contact_Birthday(pContact,vPtrPtr);
 					Win32.SYSTEMTIME st=(Win32.SYSTEMTIME)Marshal.PtrToStructure(vPtrPtr, typeof(Win32.SYSTEMTIME));
 					Marshal2.FreeHLocal(vPtrPtr);
-					_BirthDay=new DateTime((int)st.Year,(int)st.Month,(int)st.Day,(int)st.Hour,(int)st.Minute,(int)st.Second,(int)st.MilliSecond);
+					_BirthDay=new DateTime(st.Year,st.Month,st.Day,st.Hour,st.Minute,st.Second,st.MilliSecond);
 				}
 				return _BirthDay;
 			}
@@ -388,10 +388,10 @@ namespace JalviNor.Utils.POOM
 			{
 				_BirthDay=value;					
 				Win32.SYSTEMTIME st=Win32.ConvertToSystemTime(_BirthDay);
-				IntPtr pStr=Marshal2.AllocHLocal(Marshal.SizeOf(typeof(Win32.SYSTEMTIME)));
-				Marshal.StructureToPtr(st,pStr,false);
-				Set_Contact_Birthday(pContact,pStr);
-				Marshal2.FreeHLocal(pStr);
+				IntPtr pTime=Marshal2.AllocHLocal(Marshal.SizeOf(typeof(Win32.SYSTEMTIME)));
+				Marshal.StructureToPtr(st,pTime,false);
+				Set_Contact_Birthday(pContact,pTime);
+				Marshal2.FreeHLocal(pTime);
 				Save();
 			
 			}
@@ -1052,15 +1052,13 @@ namespace JalviNor.Utils.POOM
 	
 		public static Contact GetContactById(int id)
 		{
-			IntPtr pItem=Contact._GetContact(POOMApp.Application, id);
-			return new Contact(id, pItem);
+			return new Contact(id, Contact._GetContact(POOMApp.Application, id));
 						
 		}
 		
 		public static Contact CreateContact()
 		{
-			IntPtr pItem=Contact._CreateContact(POOMApp.Application);
-			return new Contact(pItem);
+			return new Contact(Contact._CreateContact(POOMApp.Application));
 		}
 	}
 }
