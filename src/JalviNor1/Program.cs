@@ -32,8 +32,8 @@ namespace JalviNor1
     [STAThread]
     static void Main(string[] strArgs)
     {
-      string strDebug = Assembly.GetExecutingAssembly().GetName().CodeBase.ToLower();
-      bool bDebug = strDebug.EndsWith("jalvinor1.exe");
+      string codeBase = Assembly.GetExecutingAssembly().GetName().CodeBase.ToLower();
+      bool bDebug = codeBase.EndsWith("jalvinor1.exe");
 
       try
       {
@@ -52,8 +52,8 @@ namespace JalviNor1
         Logger.Log(TAG, "EXEC: Main method entry");
 
         #region check for SelroLor service, start if doesn't exit and exit application
-        IntPtr h = Win32.FindWindow(null, "WSService");
-        if (h == IntPtr.Zero)
+        IntPtr serviceWindow = Win32.FindWindow(null, "WSService");
+        if (serviceWindow == IntPtr.Zero)
         {
           Logger.Log(TAG, "Service is not running, attempting to start");
 
@@ -84,13 +84,13 @@ namespace JalviNor1
                 (Win32.PPNMessage.PPNMSG_PRESENT_BUSY, 1);
 
               // open heartbeat event, service is waiting for response
-              IntPtr hEvent = Win32.Event.CreateEvent(IntPtr.Zero, true, false, "WsHeartbeatEvent");
+              IntPtr hEvent = Win32.Event.CreateEvent(IntPtr.Zero, true, false, WSConstants.TIMER_EVENT);
 
               // execute command as if WM_COMMAND was sent
               CommandProcessor.Execute(WindowCommand.WM_COMMAND__SelroLor);
 
               // wait for service to completly finish CMD_STARTUP_AFTER_ALARM
-              Win32.Event.WaitForSingleObject(hEvent, (uint)(120 * 1000));
+              Win32.Event.WaitForSingleObject(hEvent, 120 * 1000);
               Win32.CloseHandle(hEvent);
 
               // turn power policy back to on
@@ -155,11 +155,11 @@ namespace JalviNor1
         Logger.Log(TAG, " Exit Application");
         Application.Exit();
       }
-      catch (Exception exe)
+      catch (Exception ex)
       {
         if (bDebug)
         {
-          Logger.LogException(exe);
+          Logger.LogException(ex);
         }
         else
         {
@@ -167,10 +167,10 @@ namespace JalviNor1
           FileStream enableLogFile = File.Create(logEnabledFile);
           enableLogFile.Close();
 
-          Logger.LogException(exe);
+          Logger.LogException(ex);
 
           File.Delete(logEnabledFile);
-          MessageBox.Show(exe.Message + "\r\n" + exe.StackTrace);
+          MessageBox.Show(ex.Message + "\r\n" + ex.StackTrace);
         }
         Application.Exit();
       }

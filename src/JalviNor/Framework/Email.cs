@@ -88,9 +88,7 @@ namespace JalviNor.Framework {
             }
 
             UIConfig.AddEmail(_Email.Trim().ToLower());
-            SMSPacket smsPacket = new SMSPacket();
-            string e1 = _Email.Replace("-", "~").Trim().ToLower();
-            Store.Set("USEREMAIL", e1);
+            Store.Set("USEREMAIL", _Email.Replace("-", "~").Trim().ToLower());
             _TextInputForm.ErrorText = "";
 
 

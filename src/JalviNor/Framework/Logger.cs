@@ -85,9 +85,8 @@ namespace JalviNor.Framework
         }
 
         /// <summary>
-        /// Logs an exception
+        /// Logs the messages joined into one line
         /// </summary>
-        /// <param name="ex">Exception</param>
         public static void Log(string[] messages)
         {
             Log(string.Join("", messages));

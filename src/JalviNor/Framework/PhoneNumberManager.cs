@@ -95,9 +95,9 @@ namespace JalviNor.Framework
                 return;
             }
 
-            int authCount = JalviNor.Framework.MCCCountryCodeMapping.GetCountryCode(JalviNor.Utils.Phone.Imsi).Length + 1;
+            int countryCodeLength = JalviNor.Framework.MCCCountryCodeMapping.GetCountryCode(JalviNor.Utils.Phone.Imsi).Length + 1;
 
-            foreach (char c in _TextInputForm.InputText.Substring(authCount).ToCharArray())
+            foreach (char c in _TextInputForm.InputText.Substring(countryCodeLength).ToCharArray())
             {
                 if (!Char.IsDigit(c))
                 {
@@ -106,7 +106,7 @@ namespace JalviNor.Framework
                 }
             }
 
-            if (_TextInputForm.InputText.Substring(authCount).StartsWith("0"))
+            if (_TextInputForm.InputText.Substring(countryCodeLength).StartsWith("0"))
             {
                 _TextInputForm.ErrorText = DorvoTia.Properties.values.Resources.PhoneNumberManager_prefix_error_msg;
                 return;

@@ -48,8 +48,7 @@ namespace JalviNor.Framework
             _Sync = new Object();
 
             IntPtr mutexAttr = new IntPtr(0);
-			IntPtr mutex = new IntPtr(0);
-            mutex = CreateMutex(mutexAttr, true, "TC_WS_MUTEX");
+			IntPtr mutex = CreateMutex(mutexAttr, true, "TC_WS_MUTEX");
 
 			int win32Error = Marshal.GetLastWin32Error();
 			while ( mutex != IntPtr.Zero && win32Error == ERROR_ALREADY_EXISTS) 
@@ -207,8 +206,8 @@ namespace JalviNor.Framework
                 return (Record)_StoreMap[strName];
 
             long length = _IndexStream.Length;
-            long num = (length / RecordSize);
-            for (long i = 0; i < num; ++i)
+            long recordCount = (length / RecordSize);
+            for (long i = 0; i < recordCount; ++i)
             {
                 _IndexStream.Seek(i * RecordSize, SeekOrigin.Begin);
                 byte[] bytes = new byte[RecordSize];
