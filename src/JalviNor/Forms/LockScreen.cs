@@ -8,7 +8,6 @@ using Microsoft.WindowsMobile.Telephony;
 using JalviNor.Framework;
 using JalviNor.Framework.Commands;
 using JalviNor.Forms.Functionality;
-using JalviNor.Framework;
 using JalviNor.Utils;
 using Properties = DorvoTia.Properties;
 
@@ -108,9 +107,9 @@ namespace JalviNor.Forms
 
 		protected override void Dispose(bool disposing)
 		{			
-			bool isLowResDevice = (Height >= 480 || Width > 480);
+			bool highRes = (Height >= 480 || Width > 480);
 			
-			if (_PictureboxWsLogo.Image != null && JalviNor.Forms.Functionality.Utility.IsLogoDisposable(isLowResDevice))
+			if (_PictureboxWsLogo.Image != null && JalviNor.Forms.Functionality.Utility.IsLogoDisposable(highRes))
 			{
 				_PictureboxWsLogo.Image.Dispose();
 			}
@@ -425,8 +424,8 @@ namespace JalviNor.Forms
 			{
 				string pin = _TextboxPIN.Text;
 
-				string tmpPIN = JalviNor.Utils.SHA.GetSHA1Hash(_TextboxPIN.Text);
-				if (tmpPIN == JalviNor.Framework.Store.GetS("UNLOCKPASSWORD") || Main1.IsValidTempPIN(pin)) 
+				string pinHash = JalviNor.Utils.SHA.GetSHA1Hash(_TextboxPIN.Text);
+				if (pinHash == JalviNor.Framework.Store.GetS("UNLOCKPASSWORD") || Main1.IsValidTempPIN(pin)) 
 				{
 					if (Main1.IsValidTempPIN(pin)) 
 					{
