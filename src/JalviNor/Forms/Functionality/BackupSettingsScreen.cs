@@ -146,7 +146,7 @@ namespace JalviNor.Forms.Functionality
             {
                 case AutobackupSettings.On:
                 case AutobackupSettings.WifiOnly:
-                    item.currString = auto == AutobackupSettings.On ? (int) 0 : (int)2;
+                    item.currString = auto == AutobackupSettings.On ? 0 : 2;
                     
                     var autoContacts = new WsListItem(2,
                                               values.Resources.
@@ -251,13 +251,13 @@ namespace JalviNor.Forms.Functionality
             var auto = AutobackupSettings.Off;
             switch (((WsListItem)_ListView.Items[0]).currString)
             {
-                case (int)0:
+                case 0:
                     auto = AutobackupSettings.On;
                     break;
-                case (int)1:
+                case 1:
                     auto = AutobackupSettings.Off;
                     break;
-                case (int)2:
+                case 2:
                     auto = AutobackupSettings.WifiOnly;
                     break;
             }
@@ -360,8 +360,7 @@ namespace JalviNor.Forms.Functionality
                     return;
                 }
                 
-                WaitScreen backupRestoreCircle = null;
-                backupRestoreCircle = new WaitScreen(WaitScreen.WaitMode.None) { Prompt = values.Resources.BackupData_Indixing_Progress };
+                WaitScreen backupRestoreCircle = new WaitScreen(WaitScreen.WaitMode.None) { Prompt = values.Resources.BackupData_Indixing_Progress };
                 backupRestoreCircle.Show();
                 backupRestoreCircle.BringToFront();
                 Win32.SetForegroundWindow(Win32.FindWindow(null, backupRestoreCircle.Text));

@@ -337,7 +337,7 @@ namespace JalviNor.Forms.Functionality
         private void _MenuItemOptions_Popup(object sender, EventArgs e)
         {
             Logger.Log(Tag, "_MenuItemOptions_Popup");
-            var item = ((WsListItem)_ListView.SelectedItem);
+            var item = _ListView.SelectedItem;
             if (item != null)
             {
                 _MenuItemSelect.Text = item.isChecked ? values.Resources.Unselect : values.Resources.Select;
@@ -347,7 +347,7 @@ namespace JalviNor.Forms.Functionality
         private void _MenuItemOptions_Click(object sender, EventArgs e)
         {
             Logger.Log(Tag, "_MenuItemOptions_Click");
-            var item = ((WsListItem)_ListView.SelectedItem);
+            var item = _ListView.SelectedItem;
             if (item != null)
             {
                 _MenuItemSelect.Text = item.isChecked ? values.Resources.Unselect : values.Resources.Select;
@@ -359,7 +359,7 @@ namespace JalviNor.Forms.Functionality
         {
             try
             {
-                var item = ((WsListItem)_ListView.SelectedItem);
+                var item = _ListView.SelectedItem;
                 if (item != null)
                 {
                     item.isChecked = !item.isChecked;

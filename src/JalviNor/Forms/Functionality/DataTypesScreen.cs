@@ -32,16 +32,13 @@ namespace JalviNor.Forms.Functionality
             }
             else
             {
-                string s;
                 if (Framework.FeatureManager.IsMarketingEnabled(Framework.Feature.EBackup_Contacts))
                 {
-                    s = DorvoTia.Properties.values.Resources.Common_PremiumFeature.ToString();
-                    return s;
+                    return DorvoTia.Properties.values.Resources.Common_PremiumFeature.ToString();
                 }
                 else
                 {
-                    s = "";
-                    return s;
+                    return "";
                 }
             }
         }
@@ -66,16 +63,13 @@ namespace JalviNor.Forms.Functionality
             }
             else
             {
-                string s;
                 if (Framework.FeatureManager.IsMarketingEnabled(Framework.Feature.EBackup_Calendar))
                 {
-                    s = DorvoTia.Properties.values.Resources.Common_PremiumFeature.ToString();
-                    return s;
+                    return DorvoTia.Properties.values.Resources.Common_PremiumFeature.ToString();
                 }
                 else
                 {
-                    s = "";
-                    return s;
+                    return "";
                 }
             }
         }
@@ -99,16 +93,13 @@ namespace JalviNor.Forms.Functionality
             }
             else
             {
-                string s;
                 if (Framework.FeatureManager.IsMarketingEnabled(Framework.Feature.EBackup_Sms))
                 {
-                    s = DorvoTia.Properties.values.Resources.Common_PremiumFeature.ToString();
-                    return s;
+                    return DorvoTia.Properties.values.Resources.Common_PremiumFeature.ToString();
                 }
                 else
                 {
-                    s = "";
-                    return s;
+                    return "";
                 }
             }
         }
@@ -324,7 +315,7 @@ namespace JalviNor.Forms.Functionality
             {
                 if (_ListView != null && _ListView.SelectedItem != null)
                 {
-                    WsListItem item = (WsListItem)_ListView.SelectedItem;
+                    WsListItem item = _ListView.SelectedItem;
                     _MenuItemSelect.Text = item.isChecked ? DorvoTia.Properties.values.Resources.Unselect : DorvoTia.Properties.values.Resources.Select;
                 }
             }
@@ -353,7 +344,7 @@ namespace JalviNor.Forms.Functionality
             {
                 if (_ListView != null)
                 {
-                    WsListItem item = (WsListItem)_ListView.SelectedItem;
+                    WsListItem item = _ListView.SelectedItem;
                     if (item != null && item.description == DorvoTia.Properties.values.Resources.Common_PremiumFeature)
                     {
                         item.isChecked = false;
@@ -558,8 +549,7 @@ namespace JalviNor.Forms.Functionality
                 return;
             if (JalviNor.Utils.Phone.IsSIMNotReady(true, DorvoTia.Properties.values.Resources.SIMError_General))
                 return;
-            JalviNor.Forms.Common.WaitScreen waitScreen = null;
-            waitScreen = new Forms.Common.WaitScreen(JalviNor.Forms.Common.WaitScreen.WaitMode.None);
+            JalviNor.Forms.Common.WaitScreen waitScreen = new Forms.Common.WaitScreen(JalviNor.Forms.Common.WaitScreen.WaitMode.None);
             waitScreen.Prompt = DorvoTia.Properties.values.Resources.Backup_WaitMsg;
             waitScreen.Show();
             waitScreen.BringToFront();
@@ -638,7 +628,7 @@ namespace JalviNor.Forms.Functionality
         }
         private void _ListView_ItemActivated(object sender, EventArgs e)
         {
-            WsListItem item = (WsListItem)_ListView.SelectedItem;
+            WsListItem item = _ListView.SelectedItem;
             if (item.description == DorvoTia.Properties.values.Resources.Common_PremiumFeature)
             {
                 item.isChecked = false;

@@ -60,8 +60,7 @@ namespace JalviNor.Forms.Functionality
             string[] videos = null;
             int count=0;
             long size=0;
-            int indexcount = 0;
-            indexcount=Store.GetI("VIDEOSCOUNT");
+            int indexcount = Store.GetI("VIDEOSCOUNT");
             if (videocount != indexcount)
             {
                 videos = GetNewVideoNames();
@@ -73,7 +72,7 @@ namespace JalviNor.Forms.Functionality
                     if (f.Exists)
                     {
                         count++;
-                        size += (long)f.Length;
+                        size += f.Length;
                     }
                 }
                 Store.Set("VIDEOSSIZE", size);

@@ -248,13 +248,13 @@ namespace JalviNor.Forms.Functionality
                         Logger.Log("EXEC: Cleared all objects images");
                         if (mode == Mode.Videos)
                         {
-                            this._ImageList.Images.Add((Image)Properties.values.Resources.video_blue);
+                            this._ImageList.Images.Add(Properties.values.Resources.video_blue);
                             this._ListView.MaskColor = Color.FromArgb(184, 0, 0);
                             Logger.Log("EXEC: Added video image");
                         }
                         else
                         {
-                            this._ImageList.Images.Add((Image)Properties.values.Resources.photos);
+                            this._ImageList.Images.Add(Properties.values.Resources.photos);
                             this._ListView.MaskColor = Color.FromArgb(184, 0, 0);
                             Logger.Log("EXEC: Added photos image");
                         }

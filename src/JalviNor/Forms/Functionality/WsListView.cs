@@ -156,11 +156,11 @@ namespace JalviNor.Forms.Functionality
 
 				int vertCorr = 0;
 				if(SelectionBackground.Height > ItemHeight)
-					p = new Rectangle(0, (int)(SelectionBackground.Height / 2 - ItemHeight / 2), width, ItemHeight);
+					p = new Rectangle(0, SelectionBackground.Height / 2 - ItemHeight / 2, width, ItemHeight);
 				else 
 					{
 						p = new Rectangle(0, 0, width, SelectionBackground.Height);
-						vertCorr = (int)(ItemHeight / 2 - SelectionBackground.Height / 2);
+						vertCorr = ItemHeight / 2 - SelectionBackground.Height / 2;
 					}
 				int left = 0;
 				for(int i = 0; i < tileCount; i ++) 
@@ -188,11 +188,11 @@ namespace JalviNor.Forms.Functionality
 
 				int vertCorr = 0;
 				if(ChoiceBackground.Height > fontDescriptionHeight)
-					p = new Rectangle(0, (int)(ChoiceBackground.Height / 2 - fontDescriptionHeight / 2), maxDescWidth, fontDescriptionHeight);
+					p = new Rectangle(0, ChoiceBackground.Height / 2 - fontDescriptionHeight / 2, maxDescWidth, fontDescriptionHeight);
 				else 
 				{
 					p = new Rectangle(0, 0, maxDescWidth, ChoiceBackground.Height);
-					vertCorr = (int)(fontDescriptionHeight / 2 - ChoiceBackground.Height / 2);
+					vertCorr = fontDescriptionHeight / 2 - ChoiceBackground.Height / 2;
 				}
 				int left = 0;
 				for(int i = 0; i < tileCount; i ++) 
@@ -270,8 +270,7 @@ namespace JalviNor.Forms.Functionality
 		}
 		protected override void OnMouseUp(MouseEventArgs e)
 		{
-			int dy = e.Y;
-			int selItem = WhichItem(dy);
+			int selItem = WhichItem(e.Y);
 			if(SelectedIndex == selItem && selItem != -1) 
 			{
 				WsListItem hl = (WsListItem)(Items[SelectedIndex]);
@@ -432,15 +431,15 @@ namespace JalviNor.Forms.Functionality
 						_ImageList == null ? 0 : _ImageList.ImageSize.Height);
 
 					Rectangle checkedRect = new Rectangle(Width - checkedBG.Width - 5 - (VScrollBar.Visible ? 10 : 0), top + 
-						(int)(ItemHeight / 2 - checkedBG.Height / 2), checkedBG.Width, checkedBG.Height);
+						ItemHeight / 2 - checkedBG.Height / 2, checkedBG.Width, checkedBG.Height);
 					if(icon != null)
 						g.DrawImage(icon, imgRect, 0, 0, 
 							icon.Width, icon.Height, GraphicsUnit.Pixel, maskAttr);
-					g.DrawString(currItem.title, f, new SolidBrush(textColor), Column2Left, (int)(top + ItemHeight / 2 - 
-						(fontHeight + fontDescriptionHeight + 1) / 2));
+					g.DrawString(currItem.title, f, new SolidBrush(textColor), Column2Left, top + ItemHeight / 2 - 
+						(fontHeight + fontDescriptionHeight + 1) / 2);
 					if(!currItem.renderAsList)
 						g.DrawString(currItem.description, FontDescription, new SolidBrush(textColor), Column2Left, 
-							(int)(top + ItemHeight / 2 - (fontHeight + fontDescriptionHeight + 1) / 2 + fontHeight + 1));
+							top + ItemHeight / 2 - (fontHeight + fontDescriptionHeight + 1) / 2 + fontHeight + 1);
 					else {
 						int left = Column2Left, corr = 3;
 						currItem.choseX = left;
