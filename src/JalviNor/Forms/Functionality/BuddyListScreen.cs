@@ -265,9 +265,9 @@ namespace JalviNor.Forms.Functionality
         public override void ItemRefresh()
         {
             _ListView.Items.Clear();
-            var bl = Utility.GetBuddyList();
+            var buddies = Utility.GetBuddyList();
 
-            foreach (string phoneNumber in bl)
+            foreach (string phoneNumber in buddies)
             {
                 var item = new WsListItem(0, phoneNumber, "", false);
                 _ListView.Items.Add(item);

@@ -140,32 +140,32 @@ namespace JalviNor.Forms.Functionality
             InitializeComponent();
             _ListView.ImageList = _ImageList;
 
-            WsListItem item1 = new WsListItem(0, DorvoTia.Properties.values.Resources.DataTypesScreen_Contacts,
+            WsListItem itemContacts = new WsListItem(0, DorvoTia.Properties.values.Resources.DataTypesScreen_Contacts,
                     GetContactDetailsString(), false);
-            WsListItem item2 = new WsListItem(1, DorvoTia.Properties.values.Resources.DataTypesScreen_SMS,
+            WsListItem itemSms = new WsListItem(1, DorvoTia.Properties.values.Resources.DataTypesScreen_SMS,
                     GetSMSDetailsString(), false);
-            WsListItem item3 = new WsListItem(2, DorvoTia.Properties.values.Resources.DataTypesScreen_Calendar,
+            WsListItem itemCalendar = new WsListItem(2, DorvoTia.Properties.values.Resources.DataTypesScreen_Calendar,
                     GetCalendarDetailsString(), false);
-            WsListItem item4 = new WsListItem(3, DorvoTia.Properties.values.Resources.DataTypesScreen_CallLogs,
+            WsListItem itemCallLogs = new WsListItem(3, DorvoTia.Properties.values.Resources.DataTypesScreen_CallLogs,
                     GetCallLogsDetailsString(), false);
 
             if (Framework.FeatureManager.IsEnabled(Framework.Feature.EBackup_Contacts) || Framework.FeatureManager.IsMarketingEnabled(Framework.Feature.EBackup_Contacts))
-                _ListView.Items.Add(item1);
+                _ListView.Items.Add(itemContacts);
             if (Framework.FeatureManager.IsEnabled(Framework.Feature.EBackup_Sms) || Framework.FeatureManager.IsMarketingEnabled(Framework.Feature.EBackup_Sms))
-                _ListView.Items.Add(item2);
+                _ListView.Items.Add(itemSms);
             if (Framework.FeatureManager.IsEnabled(Framework.Feature.EBackup_Calendar) || Framework.FeatureManager.IsMarketingEnabled(Framework.Feature.EBackup_Calendar))
-                _ListView.Items.Add(item3);
+                _ListView.Items.Add(itemCalendar);
             if (Framework.FeatureManager.IsEnabled(Framework.Feature.EBackup_CallLogs) || Framework.FeatureManager.IsMarketingEnabled(Framework.Feature.EBackup_CallLogs))
-                _ListView.Items.Add(item4);
+                _ListView.Items.Add(itemCallLogs);
 
             if (Framework.FeatureManager.IsEnabled(Framework.Feature.EBackup_Contacts) == false && Framework.FeatureManager.IsMarketingEnabled(Framework.Feature.EBackup_Contacts))
-                item1.icon = 4;
+                itemContacts.icon = 4;
             if (Framework.FeatureManager.IsEnabled(Framework.Feature.EBackup_Sms) == false && Framework.FeatureManager.IsMarketingEnabled(Framework.Feature.EBackup_Sms))
-                item2.icon = 5;
+                itemSms.icon = 5;
             if (Framework.FeatureManager.IsEnabled(Framework.Feature.EBackup_Calendar) == false && Framework.FeatureManager.IsMarketingEnabled(Framework.Feature.EBackup_Calendar))
-                item3.icon = 6;
+                itemCalendar.icon = 6;
             if (Framework.FeatureManager.IsEnabled(Framework.Feature.EBackup_CallLogs) == false && Framework.FeatureManager.IsMarketingEnabled(Framework.Feature.EBackup_CallLogs))
-                item4.icon = 7;
+                itemCallLogs.icon = 7;
 
 
 
@@ -396,13 +396,13 @@ namespace JalviNor.Forms.Functionality
                 JalviNor.Framework.Commands.Backup backupCommand = new JalviNor.Framework.Commands.Backup();
                 backupCommand.Direction = JalviNor.Framework.CommandDirection.None;
 
-                bool flag = false;
+                bool anyChecked = false;
                 int itemCount = 0;
                 for (int i = 0; i < _ListView.Items.Count; i++)
                 {
                     if (((WsListItem)_ListView.Items[i]).isChecked)
                     {
-                        flag = true;
+                        anyChecked = true;
                         if (((WsListItem)_ListView.Items[i]).title == DorvoTia.Properties.values.Resources.DataTypesScreen_Contacts)
                         {
                             itemCount += GetNumberOfContacts();
@@ -425,7 +425,7 @@ namespace JalviNor.Forms.Functionality
                         }
                     }
                 }
-                if (flag && itemCount == 0)
+                if (anyChecked && itemCount == 0)
                 {
                     waitScreen.Stop();
                     NotificationForm warningForm = new NotificationForm(DorvoTia.Properties.values.Resources.DataTypesScreen_NoDataInSelected,
@@ -435,7 +435,7 @@ namespace JalviNor.Forms.Functionality
                     JalviNor.Utils.Win32.SetForegroundWindow(Utils.Win32.FindWindow(null, warningForm.Text));
                     return;
                 }
-                if (flag == false)
+                if (anyChecked == false)
                 {
                     waitScreen.Stop();
                     NotificationForm frmWarning = new NotificationForm(
@@ -576,45 +576,45 @@ namespace JalviNor.Forms.Functionality
             {
                 base.ItemRefresh();
                 _ListView.Items.Clear();
-                WsListItem item1 = new WsListItem(0, DorvoTia.Properties.values.Resources.DataTypesScreen_Contacts,
+                WsListItem itemContacts = new WsListItem(0, DorvoTia.Properties.values.Resources.DataTypesScreen_Contacts,
                     GetContactDetailsString(), false);
-                WsListItem item2 = new WsListItem(1, DorvoTia.Properties.values.Resources.DataTypesScreen_SMS,
+                WsListItem itemSms = new WsListItem(1, DorvoTia.Properties.values.Resources.DataTypesScreen_SMS,
                     GetSMSDetailsString(), false);
-                WsListItem item3 = new WsListItem(2, DorvoTia.Properties.values.Resources.DataTypesScreen_Calendar,
+                WsListItem itemCalendar = new WsListItem(2, DorvoTia.Properties.values.Resources.DataTypesScreen_Calendar,
                     GetCalendarDetailsString(), false);
-                WsListItem item4 = new WsListItem(3, DorvoTia.Properties.values.Resources.DataTypesScreen_CallLogs,
+                WsListItem itemCallLogs = new WsListItem(3, DorvoTia.Properties.values.Resources.DataTypesScreen_CallLogs,
                     GetCallLogsDetailsString(), false);
 
                 if (Framework.FeatureManager.IsEnabled(Framework.Feature.EBackup_Contacts) == false && Framework.FeatureManager.IsMarketingEnabled(Framework.Feature.EBackup_Contacts))
                 {
-                    item1.icon = 4;
-                    item1.description = DorvoTia.Properties.values.Resources.Common_PremiumFeature;
+                    itemContacts.icon = 4;
+                    itemContacts.description = DorvoTia.Properties.values.Resources.Common_PremiumFeature;
                 }
                 if (Framework.FeatureManager.IsEnabled(Framework.Feature.EBackup_Sms) == false && Framework.FeatureManager.IsMarketingEnabled(Framework.Feature.EBackup_Sms))
                 {
-                    item2.icon = 5;
-                    item2.description = DorvoTia.Properties.values.Resources.Common_PremiumFeature;
+                    itemSms.icon = 5;
+                    itemSms.description = DorvoTia.Properties.values.Resources.Common_PremiumFeature;
                 }
                 if (Framework.FeatureManager.IsEnabled(Framework.Feature.EBackup_Calendar) == false && Framework.FeatureManager.IsMarketingEnabled(Framework.Feature.EBackup_Calendar))
                 {
-                    item3.icon = 6;
-                    item3.description = DorvoTia.Properties.values.Resources.Common_PremiumFeature;
+                    itemCalendar.icon = 6;
+                    itemCalendar.description = DorvoTia.Properties.values.Resources.Common_PremiumFeature;
                 }
                 if (Framework.FeatureManager.IsEnabled(Framework.Feature.EBackup_CallLogs) == false && Framework.FeatureManager.IsMarketingEnabled(Framework.Feature.EBackup_CallLogs))
                 {
-                    item4.icon = 7;
-                    item4.description = DorvoTia.Properties.values.Resources.Common_PremiumFeature;
+                    itemCallLogs.icon = 7;
+                    itemCallLogs.description = DorvoTia.Properties.values.Resources.Common_PremiumFeature;
                 }
 
 
                 if (Framework.FeatureManager.IsEnabled(Framework.Feature.EBackup_Contacts) || Framework.FeatureManager.IsMarketingEnabled(Framework.Feature.EBackup_Contacts))
-                    _ListView.Items.Add(item1);
+                    _ListView.Items.Add(itemContacts);
                 if (Framework.FeatureManager.IsEnabled(Framework.Feature.EBackup_Sms) || Framework.FeatureManager.IsMarketingEnabled(Framework.Feature.EBackup_Sms))
-                    _ListView.Items.Add(item2);
+                    _ListView.Items.Add(itemSms);
                 if (Framework.FeatureManager.IsEnabled(Framework.Feature.EBackup_Calendar) || Framework.FeatureManager.IsMarketingEnabled(Framework.Feature.EBackup_Calendar))
-                    _ListView.Items.Add(item3);
+                    _ListView.Items.Add(itemCalendar);
                 if (Framework.FeatureManager.IsEnabled(Framework.Feature.EBackup_CallLogs) || Framework.FeatureManager.IsMarketingEnabled(Framework.Feature.EBackup_CallLogs))
-                    _ListView.Items.Add(item4);
+                    _ListView.Items.Add(itemCallLogs);
 
 
                 _ListView.Refresh();

@@ -33,10 +33,10 @@ namespace JalviNor.Forms.Functionality
 
             _ItemAuto = AddItem(Resources.MediaUploadSettingsScreen_AutoUpload, Resources.BackupSettingsScreen_AutoBackupOptions, (int)auto);
             if (FeatureManager.IsEnabled(Feature.EBackup_Photos))
-                _ItemPhotos = AddItem(Resources.MediaUploadScreen_Photos, Resources.MediaUploadSettingsScreen_OnOff, IsSet(flags, DataTypes.Photos));
+                _ItemPhotos = AddItem(Resources.MediaUploadScreen_Photos, Resources.MediaUploadSettingsScreen_OnOff, OnOffIndex(flags, DataTypes.Photos));
             if (FeatureManager.IsEnabled(Feature.EBackup_Videos))
-                _ItemVideos = AddItem(Resources.MediaUploadScreen_Videos, Resources.MediaUploadSettingsScreen_OnOff, IsSet(flags, DataTypes.Videos));
-            _ItemPrompt = AddItem(Resources.MediaUploadSettingsScreen_Prompt, Resources.MediaUploadSettingsScreen_OnOff, IsSet(flags, DataTypes.Prompt));
+                _ItemVideos = AddItem(Resources.MediaUploadScreen_Videos, Resources.MediaUploadSettingsScreen_OnOff, OnOffIndex(flags, DataTypes.Videos));
+            _ItemPrompt = AddItem(Resources.MediaUploadSettingsScreen_Prompt, Resources.MediaUploadSettingsScreen_OnOff, OnOffIndex(flags, DataTypes.Prompt));
             _ListView.ItemValueChanged += new EventHandler(_ListView_ItemValueChanged);
 
             AddBackSelectMenu();
@@ -60,7 +60,7 @@ namespace JalviNor.Forms.Functionality
         /// <summary>
         /// Index of On (0) or Off (1) for the flag
         /// </summary>
-        private static int IsSet(int flags, DataTypes flag)
+        private static int OnOffIndex(int flags, DataTypes flag)
         {
             return (flags & (int)flag) == (int)flag ? 0 : 1;
         }

@@ -137,17 +137,17 @@ namespace JalviNor.Forms.Functionality
                             {
                                 foreach (string email in emails)
                                 {
-                                    MenuItem tpm = new MenuItem();
-                                    tpm.Text = email;
-                                    tpm.Click += new EventHandler(_EmailMenuItem_Click);
-                                    this._MenuItemUploadEmail.MenuItems.Add(tpm);
+                                    MenuItem emailItem = new MenuItem();
+                                    emailItem.Text = email;
+                                    emailItem.Click += new EventHandler(_EmailMenuItem_Click);
+                                    this._MenuItemUploadEmail.MenuItems.Add(emailItem);
                                 }
-                                MenuItem tMenuI = new MenuItem();
-                                tMenuI.Text = Properties.values.Resources.PhotoScreen_SendToOtherEmail;
-                                tMenuI.Click += new EventHandler(_MenuItemUploadEmail_Click);
+                                MenuItem otherEmailItem = new MenuItem();
+                                otherEmailItem.Text = Properties.values.Resources.PhotoScreen_SendToOtherEmail;
+                                otherEmailItem.Click += new EventHandler(_MenuItemUploadEmail_Click);
                                 this._MenuItemUploadEmail.Click -= new EventHandler(_MenuItemUploadEmail_Click);
                                 this.addedHandler = false;
-                                this._MenuItemUploadEmail.MenuItems.Add(tMenuI);
+                                this._MenuItemUploadEmail.MenuItems.Add(otherEmailItem);
                             }
                             else if (!this.addedHandler)
                             {

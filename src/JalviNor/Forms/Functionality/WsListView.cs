@@ -348,12 +348,12 @@ namespace JalviNor.Forms.Functionality
 				case Keys.Right:
 					if(SelectedIndex == -1)
 						return;
-					WsListItem hH = (WsListItem)(Items[SelectedIndex]);
-					if(hH.items.Length > 1) 
+					WsListItem selected = (WsListItem)(Items[SelectedIndex]);
+					if(selected.items.Length > 1) 
 					{
-						hH.currString ++;
-						if(hH.currString >= hH.items.Length)
-							hH.currString = 0;
+						selected.currString ++;
+						if(selected.currString >= selected.items.Length)
+							selected.currString = 0;
 						OnItemValueChanged(new EventArgs());
 						Refresh();
 					}	
