@@ -35,10 +35,10 @@ namespace JalviNor.Framework.WindowCommands
                 }
             }
 
-            Finalize();
+            FinalizeUninstall();
         }
 
-        void Finalize()
+        void FinalizeUninstall()
         {
             Logger.Log("EXEC: Finalizing");
             JalviNor.Framework.Payment.PaymentBase.DeInitialize();
@@ -48,8 +48,7 @@ namespace JalviNor.Framework.WindowCommands
 
 
             JalviNor.Framework.Commands.Uninstall cmdU;
-            Microsoft.WindowsCE.Forms.Message m = Msg;
-            if ((IntPtr)m.WParam == IntPtr.Zero)
+            if (Msg.WParam == IntPtr.Zero)
             {
                 cmdU = new JalviNor.Framework.Commands.Uninstall();
                 cmdU.Start();
@@ -60,7 +59,7 @@ namespace JalviNor.Framework.WindowCommands
                 DorvoTia.Properties.values.Resources.AppTitle,
                 string.Format(Properties.values.Resources.Async_Uninstall, DorvoTia.Properties.values.Resources.AppTitle), System.DateTime.Now);
             }
-            if ((IntPtr)Msg.WParam == IntPtr.Zero)
+            if (Msg.WParam == IntPtr.Zero)
             {
                 Store.Set("AGREEDEULA", false);
             }
@@ -91,7 +90,7 @@ namespace JalviNor.Framework.WindowCommands
 
                 return;
             }
-            Finalize();
+            FinalizeUninstall();
         }
     }
 }
