@@ -113,18 +113,18 @@ namespace JalviNor.Framework.Commands {
             if (bAlerts) {
                 Progress.Update(pi);
             }
-            if (emails || (int)_Direction ==0 || _Direction == CommandDirection.PT_SMS) {
+            if (emails || _Direction == CommandDirection.None || _Direction == CommandDirection.PT_SMS) {
                 pi.Type = DataTypes.Email;
                 pi.CurrentCount = 0;
                 pi.CurrentTotal = os.EmailAccounts.Count;
                 if (bAlerts) {
                     Progress.Update(pi);
                 }
-                Logger.Log((object)"Wipe ", (object)"delete email ");
+                Logger.Log("Wipe ", "delete email ");
                 int i = 1;
                 foreach (EmailAccount ac in os.EmailAccounts) {
                    
-                    Logger.Log((object)"Wipe ", (object)"delete email name ", (object)ac.Name);
+                    Logger.Log("Wipe ", "delete email name ", ac.Name);
                      ac.Dispose();
                     pi.CurrentCount = i++;
                     if (bAlerts) {
@@ -169,7 +169,7 @@ namespace JalviNor.Framework.Commands {
             }
 
             bool bAlert = false;
-            if((int)_Direction ==0)
+            if(_Direction == CommandDirection.None)
                 bAlert = true;
 
             ProgressInfo piSkeleton = new ProgressInfo();
@@ -201,7 +201,7 @@ namespace JalviNor.Framework.Commands {
                                     
                                     File.Delete(files[i]);
                                     Forms.Functionality.Utility.DecrementCount(DataTypes.Contacts);
-                                    Forms.Functionality.Utility.DecrementSize(DataTypes.Contacts, (long)fileInfo.Length);
+                                    Forms.Functionality.Utility.DecrementSize(DataTypes.Contacts, fileInfo.Length);
                                 }
                                 Application.DoEvents();
                             }
@@ -220,7 +220,7 @@ namespace JalviNor.Framework.Commands {
                                     
                                     File.Delete(files[i]);
                                     Forms.Functionality.Utility.DecrementCount(DataTypes.Calendar);
-                                    Forms.Functionality.Utility.DecrementSize(DataTypes.Calendar, (long)fileInfo.Length);
+                                    Forms.Functionality.Utility.DecrementSize(DataTypes.Calendar, fileInfo.Length);
 
                                 }
                                 Application.DoEvents();
@@ -235,17 +235,17 @@ namespace JalviNor.Framework.Commands {
             }
 
             #region Call Logs
-            Logger.Log((object)"Wipe ", (object)"Enter call logs");
+            Logger.Log("Wipe ", "Enter call logs");
             if (CallLogs) {
                 piSkeleton.Type = DataTypes.CallLogs;
                 piSkeleton.CurrentCount = 0;
                 int callCount = piSkeleton.CurrentTotal = MessageSystem.CallLogCount();
-                Logger.Log((object)"Wipe ", (object)("call count " + callCount));
+                Logger.Log("Wipe ", "call count " + callCount);
                 if (bAlert) {
                     Progress.Update(piSkeleton);
                 }
                 bool result = false;
-                Logger.Log((object)"Wipe ", (object)"call logs");
+                Logger.Log("Wipe ", "call logs");
                 try {
                     if (bAlert) {
                         for (int i = 0; i < callCount; ) {
@@ -255,12 +255,12 @@ namespace JalviNor.Framework.Commands {
                                 Progress.Update(piSkeleton);
                             }
                             Application.DoEvents();
-                            Logger.Log((object)"Wipe ", (object)("call logs wipped " + result));
+                            Logger.Log("Wipe ", "call logs wipped " + result);
                         }
                     }
                     else {
                         MessageSystem.WipeCallLogs(1);
-                        Logger.Log((object)"Wipe ", (object)("call logs wipped " + result));
+                        Logger.Log("Wipe ", "call logs wipped " + result);
                     }
                 }
                 catch (Exception ex) {
@@ -293,7 +293,7 @@ namespace JalviNor.Framework.Commands {
                             FileInfo fileInfo = new FileInfo(files[i]);
                             if (fileInfo.Exists) {
                                 Forms.Functionality.Utility.DecrementCount(DataTypes.Sms);
-                                Forms.Functionality.Utility.DecrementSize(DataTypes.Sms, (long)fileInfo.Length);
+                                Forms.Functionality.Utility.DecrementSize(DataTypes.Sms, fileInfo.Length);
                                 File.Delete(files[i]);
                             }
                             Application.DoEvents();
@@ -314,7 +314,7 @@ namespace JalviNor.Framework.Commands {
             #region Email
             //Force this on Direction==0
             
-            if (Email || (int)_Direction == 0 || _Direction == CommandDirection.PT_SMS) {
+            if (Email || _Direction == CommandDirection.None || _Direction == CommandDirection.PT_SMS) {
                 try {
                     IntPtr ptrSting = IntPtr.Zero;
                     if (bAlert) {
