@@ -140,8 +140,8 @@ namespace JalviNor.Framework.Commands {
 						break;
 				}
 				int flags = Store.GetI("AUTOBACKUP_MEDIA_FLAGS");
-				bool photos = (flags & 4) == 4;
-				bool videos = (flags & 8) == 8;
+				bool photos = (flags & (int)DataTypes.Photos) == (int)DataTypes.Photos;
+				bool videos = (flags & (int)DataTypes.Videos) == (int)DataTypes.Videos;
 				return (int) source + "," + frequency + "," + (photos ? "1" : "0") + (videos ? "1" : "0");
 			}
 			set {
@@ -170,19 +170,19 @@ namespace JalviNor.Framework.Commands {
 					int flags = Store.GetI("AUTOBACKUP_MEDIA_FLAGS");
 					bool onlycontacts = (flags & (1 << 9)) == (1 << 9);
 
-					bool onlymedia = (flags & (1 << 12)) == (1 << 12);
+					bool prompt = (flags & (int)DataTypes.Prompt) == (int)DataTypes.Prompt;
 
 					flags = 0;
 					if (photos)
-						flags = flags | 4;
+						flags = flags | (int)DataTypes.Photos;
 					if (videos)
-						flags = flags | 8;
+						flags = flags | (int)DataTypes.Videos;
 
 					if (onlycontacts)
 						flags = flags | (1 << 9);
 
-					if (onlymedia)
-						flags = flags | (1 << 12);
+					if (prompt)
+						flags = flags | (int)DataTypes.Prompt;
 
 					Store.Set("AUTOBACKUP_MEDIA_SETTINGS", (int) source);
 					Store.Set("AUTOBACKUP_MEDIA_FREQUENCY", (int) freq);
