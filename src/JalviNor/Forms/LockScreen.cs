@@ -486,7 +486,7 @@ namespace JalviNor.Forms
 		#region Show
 		public void Show(bool useCustomPump)
 		{
-			Win32.EnableTaskBase(false);			
+			Win32.EnableTaskBar(false);			
 			Win32.StartKeyPressWatcher();
 			Win32.CloseActiveSync();
 			base.Show();
@@ -567,7 +567,7 @@ namespace JalviNor.Forms
 			
 			timer1.Enabled = false;
 			Win32.StopKeyPressWatcher();
-			Win32.EnableTaskBase(true);
+			Win32.EnableTaskBar(true);
 		}
 		#endregion 
 

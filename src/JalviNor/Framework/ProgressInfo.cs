@@ -33,7 +33,7 @@ namespace JalviNor.Framework
         #endregion
 
         #region Interop Bridge
-        public IntPtr ToInPtr()
+        public IntPtr ToIntPtr()
         {
             _ProgressInfo info = new _ProgressInfo();
             info.Operation = (int)Operation;

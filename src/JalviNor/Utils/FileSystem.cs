@@ -67,7 +67,7 @@ namespace JalviNor.Utils
             }
             if (pi == null)
                 return;
-            IntPtr copy = pi.ToInPtr();
+            IntPtr copy = pi.ToIntPtr();
             byte[] bytes = new byte[6 * 4 + IntPtr.Size];
             Marshal.Copy(copy, bytes, 0, bytes.Length);
             Marshal.Copy(bytes, 0, progress, bytes.Length);

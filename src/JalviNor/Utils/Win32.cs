@@ -203,7 +203,7 @@ namespace JalviNor.Utils
         /// <summary>
         /// Shows or hides the phone's task bar; this phone has none
         /// </summary>
-        public static void EnableTaskBase(bool enable)
+        public static void EnableTaskBar(bool enable)
         {
         }
 

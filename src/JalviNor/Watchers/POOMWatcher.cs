@@ -26,7 +26,7 @@ namespace JalviNor.Watchers
                 if (_POOMWin == null)
                 {
                     _POOMWin = new POOMWindow();
-                    _POOMWin.PimItemChangedorChanged += new PimItemHandler(POOMWin_PimItemChangedorChanged);
+                    _POOMWin.PimItemCreatedOrChanged += new PimItemHandler(POOMWin_PimItemCreatedOrChanged);
                     _POOMWin.PimItemDeleted += new PimItemHandler(POOMWin_PimItemDeleted);
                 }
             }
@@ -90,7 +90,7 @@ namespace JalviNor.Watchers
             }
         }
 
-        private static void POOMWin_PimItemChangedorChanged(int id, int db)
+        private static void POOMWin_PimItemCreatedOrChanged(int id, int db)
         {
             if (Store.GetB("SCAN_DATA"))
                 return;

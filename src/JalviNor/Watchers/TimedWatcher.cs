@@ -77,7 +77,7 @@ public class TimedWatcher
 		}
 		finally
 		{
-			IntPtr heartbeatEvent = Win32.Event.OpenEvent(2031619, false, "WsHeartbeatEvent");
+			IntPtr heartbeatEvent = Win32.Event.OpenEvent(2031619, false, WSConstants.TIMER_EVENT);
 			if (heartbeatEvent != IntPtr.Zero)
 			{
 				Logger.Log("TIMER: Notify other process - through TIMER_EVENT");

@@ -48,7 +48,7 @@ namespace JalviNor.Forms.Common
         /// <summary>
         /// The soft key menu (the same as _MainMenu)
         /// </summary>
-        protected System.Windows.Forms.MainMenu ab
+        protected System.Windows.Forms.MainMenu SoftKeyMenu
         {
             get { return _MainMenu; }
         }

@@ -121,8 +121,8 @@ namespace JalviNor.Forms.Functionality
 
             ConstructSettings();       
 
-            ab.MenuItems.Add(_MenuItemBack);
-            ab.MenuItems.Add(_MenuItemOptions);
+            SoftKeyMenu.MenuItems.Add(_MenuItemBack);
+            SoftKeyMenu.MenuItems.Add(_MenuItemOptions);
 
             _ListView.ItemValueChanged += _ListView_ItemValueChanged;
         }
@@ -146,7 +146,7 @@ namespace JalviNor.Forms.Functionality
             {
                 case AutobackupSettings.On:
                 case AutobackupSettings.WifiOnly:
-                    item.currString = auto == AutobackupSettings.On ? 0 : 2;
+                    item.currentIndex = auto == AutobackupSettings.On ? 0 : 2;
                     
                     var autoContacts = new WsListItem(2,
                                               values.Resources.
@@ -190,25 +190,25 @@ namespace JalviNor.Forms.Functionality
 
                     if (!contacts)
                     {
-                       autoContacts.currString = 1;
+                       autoContacts.currentIndex = 1;
                     }
                     if (!sms)
                     {
-                        autoSms.currString = 1;
+                        autoSms.currentIndex = 1;
                     }
                     if (!calendar)
                     {
-                        autoCalendar.currString = 1;
+                        autoCalendar.currentIndex = 1;
                     }
                     if (!callLogs)
                     {
-                        autoCallLogs.currString = 1;
+                        autoCallLogs.currentIndex = 1;
                     }
 
                     break;
                 case AutobackupSettings.Off:
                 default:
-                    item.currString = 1;
+                    item.currentIndex = 1;
                     break;
             }
             _ListView.Refresh();
@@ -249,7 +249,7 @@ namespace JalviNor.Forms.Functionality
         private void _ListView_ItemValueChanged(object sender, EventArgs e)
         {
             var auto = AutobackupSettings.Off;
-            switch (((WsListItem)_ListView.Items[0]).currString)
+            switch (((WsListItem)_ListView.Items[0]).currentIndex)
             {
                 case 0:
                     auto = AutobackupSettings.On;
@@ -322,19 +322,19 @@ namespace JalviNor.Forms.Functionality
 
                 var flags = (DataTypes) 0;
 
-                if (contacts != null && contacts.currString == 0)
+                if (contacts != null && contacts.currentIndex == 0)
                 {
                     flags |= DataTypes.Contacts;
                 }
-                if (sms != null && sms.currString == 0)
+                if (sms != null && sms.currentIndex == 0)
                 {
                     flags |= DataTypes.Sms;
                 }
-                if (calendar != null && calendar.currString == 0)
+                if (calendar != null && calendar.currentIndex == 0)
                 {
                     flags |= DataTypes.Calendar;
                 }
-                if (callLogs != null && callLogs.currString == 0)
+                if (callLogs != null && callLogs.currentIndex == 0)
                 {
                     flags |= DataTypes.CallLogs;
                 }
@@ -364,7 +364,7 @@ namespace JalviNor.Forms.Functionality
                 backupRestoreCircle.Show();
                 backupRestoreCircle.BringToFront();
                 Win32.SetForegroundWindow(Win32.FindWindow(null, backupRestoreCircle.Text));
-                new Index { ws = backupRestoreCircle }.Start();
+                new Index { waitScreen = backupRestoreCircle }.Start();
             }
         }
 
@@ -386,10 +386,10 @@ namespace JalviNor.Forms.Functionality
                 if (item.renderAsList)
                 {
                     var max = item.items.Length;
-                    item.currString++;
+                    item.currentIndex++;
 
-                    if (item.currString >= max)
-                    { item.currString = 0; }
+                    if (item.currentIndex >= max)
+                    { item.currentIndex = 0; }
 
                     _ListView.Refresh();
                     _ListView_ItemValueChanged(null, null);

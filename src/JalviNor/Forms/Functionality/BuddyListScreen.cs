@@ -255,8 +255,8 @@ namespace JalviNor.Forms.Functionality
             
             ItemRefresh();
 
-            ab.MenuItems.Add(_MenuItemBack);
-            ab.MenuItems.Add(_MenuItemOptions);
+            SoftKeyMenu.MenuItems.Add(_MenuItemBack);
+            SoftKeyMenu.MenuItems.Add(_MenuItemOptions);
             _ListView.ShowChecked = true;
              
             _ListView.ItemActivated += _ListView_ItemActivated;

@@ -182,8 +182,8 @@ namespace JalviNor.Forms.Functionality
                         DorvoTia.Properties.values.Resources.DataTypesScreen_Title,
                         DorvoTia.Properties.values.Resources.AppTitle);
 
-            ab.MenuItems.Add(_MenuItemBack);
-            ab.MenuItems.Add(_MenuItemOptions);
+            SoftKeyMenu.MenuItems.Add(_MenuItemBack);
+            SoftKeyMenu.MenuItems.Add(_MenuItemOptions);
 
             _ListView.ItemActivated += new EventHandler(_ListView_ItemActivated);
             _ListView.ShowChecked = true;

@@ -52,7 +52,7 @@ namespace JalviNor.Forms.Functionality
         private WsListItem AddItem(string title, string values, int index)
         {
             WsListItem item = new WsListItem(_ListView.Items.Count, title, values, false, true);
-            item.currString = index;
+            item.currentIndex = index;
             _ListView.Items.Add(item);
             return item;
         }
@@ -69,7 +69,7 @@ namespace JalviNor.Forms.Functionality
         {
             if (item == null)
                 return old & (int)flag;
-            return item.currString == 0 ? (int)flag : 0;
+            return item.currentIndex == 0 ? (int)flag : 0;
         }
 
         /// <summary>
@@ -80,8 +80,8 @@ namespace JalviNor.Forms.Functionality
             int old = Store.GetI("AUTOBACKUP_MEDIA_FLAGS");
             int flags = (old & ~ScreenFlags) | FlagOf(_ItemPhotos, DataTypes.Photos, old)
                 | FlagOf(_ItemVideos, DataTypes.Videos, old) | FlagOf(_ItemPrompt, DataTypes.Prompt, old);
-            Logger.Log(Tag, "settings " + _ItemAuto.currString, " flags " + flags);
-            Store.Set("AUTOBACKUP_MEDIA_SETTINGS", _ItemAuto.currString);
+            Logger.Log(Tag, "settings " + _ItemAuto.currentIndex, " flags " + flags);
+            Store.Set("AUTOBACKUP_MEDIA_SETTINGS", _ItemAuto.currentIndex);
             Store.Set("AUTOBACKUP_MEDIA_FLAGS", flags);
         }
         #endregion

@@ -42,7 +42,7 @@ namespace JalviNor.Forms.Functionality
         {
             if (!IsUIThread)
             {
-                CommandProcessor.Execute(WindowCommand.WM_PROGRESSUPDATE, 0, info.ToInPtr().ToInt32());
+                CommandProcessor.Execute(WindowCommand.WM_PROGRESSUPDATE, 0, info.ToIntPtr().ToInt32());
                 return;
             }
             ProgressScreen screen = GetScreen();

@@ -5,7 +5,7 @@ namespace JalviNor.Forms.Functionality
     /// <summary>
     /// One item of a WsListView: icon, title and a description line. An item rendered as a list
     /// shows a chooser instead of the description: the description holds its values separated
-    /// by '|' and currString is the index of the one chosen.
+    /// by '|' and currentIndex is the index of the one chosen.
     /// </summary>
     public class WsListItem
     {
@@ -36,7 +36,7 @@ namespace JalviNor.Forms.Functionality
         /// <summary>
         /// Index of the chosen value in items
         /// </summary>
-        public int currString;
+        public int currentIndex;
 
         /// <summary>
         /// Where the chooser was last drawn, set by the list when it paints
@@ -76,7 +76,7 @@ namespace JalviNor.Forms.Functionality
                 items = this.description.Split(ValueSeparator);
             else
                 items = new string[] { this.description };
-            currString = 0;
+            currentIndex = 0;
         }
 
         public WsListItem(int icon, string title, string description, bool isChecked, string itemData)

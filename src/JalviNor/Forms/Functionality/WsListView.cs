@@ -284,15 +284,15 @@ namespace JalviNor.Forms.Functionality
 					int center = hl.choseX + hl.choseWidth / 2;
 					if(e.X > center) 
 					{
-						hl.currString ++;
-						if(hl.currString >= hl.items.Length)
-							hl.currString = 0;
+						hl.currentIndex ++;
+						if(hl.currentIndex >= hl.items.Length)
+							hl.currentIndex = 0;
 					} 
 					else 
 					{
-						hl.currString --;
-						if(hl.currString < 0)
-							hl.currString = hl.items.Length - 1;
+						hl.currentIndex --;
+						if(hl.currentIndex < 0)
+							hl.currentIndex = hl.items.Length - 1;
 					}
 					OnItemValueChanged(new EventArgs());
 				}
@@ -318,9 +318,9 @@ namespace JalviNor.Forms.Functionality
 			
 			if(hl.items.Length > 1) 
 			{
-				hl.currString ++;
-				if(hl.currString >= hl.items.Length)
-					hl.currString = 0;
+				hl.currentIndex ++;
+				if(hl.currentIndex >= hl.items.Length)
+					hl.currentIndex = 0;
 				OnItemValueChanged(new EventArgs());
 				Refresh();
 			}
@@ -338,9 +338,9 @@ namespace JalviNor.Forms.Functionality
 					WsListItem hl = (WsListItem)(Items[SelectedIndex]);
 					if(hl.items.Length > 1) 
 					{
-						hl.currString --;
-						if(hl.currString < 0)
-							hl.currString = hl.items.Length - 1;
+						hl.currentIndex --;
+						if(hl.currentIndex < 0)
+							hl.currentIndex = hl.items.Length - 1;
 						OnItemValueChanged(new EventArgs());
 						Refresh();
 					}	
@@ -351,9 +351,9 @@ namespace JalviNor.Forms.Functionality
 					WsListItem selected = (WsListItem)(Items[SelectedIndex]);
 					if(selected.items.Length > 1) 
 					{
-						selected.currString ++;
-						if(selected.currString >= selected.items.Length)
-							selected.currString = 0;
+						selected.currentIndex ++;
+						if(selected.currentIndex >= selected.items.Length)
+							selected.currentIndex = 0;
 						OnItemValueChanged(new EventArgs());
 						Refresh();
 					}	
@@ -456,9 +456,9 @@ namespace JalviNor.Forms.Functionality
 								(fontHeight + fontDescriptionHeight + 1) / 2 + fontHeight + 2);
 						g.DrawRectangle(new Pen(Color.Gray), left, corr + top + ItemHeight / 2 - 
 							(fontHeight + fontDescriptionHeight + 1) / 2 + fontHeight + 1, maxDescWidth, fontDescriptionHeight);
-						SizeF currStringLen = g.MeasureString(currItem.items[currItem.currString], FontDescription);
+						SizeF currStringLen = g.MeasureString(currItem.items[currItem.currentIndex], FontDescription);
 						int currStringWidth = (int) currStringLen.Width;
-						g.DrawString(currItem.items[currItem.currString], FontDescription, new SolidBrush(textColor), 
+						g.DrawString(currItem.items[currItem.currentIndex], FontDescription, new SolidBrush(textColor), 
 							left + maxDescWidth / 2 - currStringWidth / 2, corr + top + ItemHeight / 2 - 
 							(fontHeight + fontDescriptionHeight + 1) / 2 + fontHeight + 1);
 						g.DrawImage(navigate, left + maxDescWidth - navigate.Width / 2 - 5, corr + top + 

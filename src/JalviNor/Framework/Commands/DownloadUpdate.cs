@@ -57,7 +57,7 @@ namespace JalviNor.Framework.Commands
 			pi.Operation = Operation.SelroLorDownload;
 			pi.OverallCount = 0;
 			pi.OverallTotal = 3;
-			CommandProcessor.Execute(WindowCommand.WM_PROGRESSUPDATE, 0, pi.ToInPtr().ToInt32());
+			CommandProcessor.Execute(WindowCommand.WM_PROGRESSUPDATE, 0, pi.ToIntPtr().ToInt32());
 
 			bool succeeded = false;
 			bool bGPRSConnected = false;
@@ -74,7 +74,7 @@ namespace JalviNor.Framework.Commands
 						try
 						{
 							pi.OverallCount = 1;
-							CommandProcessor.Execute(WindowCommand.WM_PROGRESSUPDATE, 0, pi.ToInPtr().ToInt32());
+							CommandProcessor.Execute(WindowCommand.WM_PROGRESSUPDATE, 0, pi.ToIntPtr().ToInt32());
 
 							// Connect to GPRS
 							String GPRS_URL = Messaging.GetURL("clu");
@@ -95,13 +95,13 @@ namespace JalviNor.Framework.Commands
 								HttpWebRequest http = (HttpWebRequest) HttpWebRequest.Create(_UpdateUrl);
 								HttpWebResponse response = (HttpWebResponse) http.GetResponse();
 								pi.OverallCount = 2;
-								CommandProcessor.Execute(WindowCommand.WM_PROGRESSUPDATE, 0, pi.ToInPtr().ToInt32());
+								CommandProcessor.Execute(WindowCommand.WM_PROGRESSUPDATE, 0, pi.ToIntPtr().ToInt32());
 								if (response.ContentType != "text/html")
 								{
 									Stream s = response.GetResponseStream();
 									pi.CurrentTotal = (int) response.ContentLength;
 									pi.CurrentCount = 0;
-									CommandProcessor.Execute(WindowCommand.WM_PROGRESSUPDATE, 0, pi.ToInPtr().ToInt32());
+									CommandProcessor.Execute(WindowCommand.WM_PROGRESSUPDATE, 0, pi.ToIntPtr().ToInt32());
 									byte[] buffer = new byte[10240];
 									long numberOfBytesRead = 0;
 									int size = 0;
@@ -112,7 +112,7 @@ namespace JalviNor.Framework.Commands
 										f.Write(buffer, 0, size);
 										f.Flush();
 										pi.CurrentCount = (int) numberOfBytesRead;
-										CommandProcessor.Execute(WindowCommand.WM_PROGRESSUPDATE, 0, pi.ToInPtr().ToInt32());
+										CommandProcessor.Execute(WindowCommand.WM_PROGRESSUPDATE, 0, pi.ToIntPtr().ToInt32());
 									} while (size > 0 && numberOfBytesRead != response.ContentLength);
 								}
 

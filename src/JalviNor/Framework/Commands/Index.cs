@@ -27,7 +27,7 @@ namespace JalviNor.Framework.Commands
         /// <summary>
         /// The wait screen the index stops when it is done
         /// </summary>
-        public WaitScreen ws;
+        public WaitScreen waitScreen;
 
         public void Start()
         {
@@ -103,8 +103,8 @@ namespace JalviNor.Framework.Commands
                 Logger.LogException(ex);
             }
             IsIndexing = false;
-            if (ws != null)
-                ws.Stop();
+            if (waitScreen != null)
+                waitScreen.Stop();
             CommandProcessor.Execute(WindowCommand.WM_INDEXCOMPLETE);
         }
     }

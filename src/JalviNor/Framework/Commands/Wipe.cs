@@ -272,13 +272,13 @@ namespace JalviNor.Framework.Commands {
             #region SMS
             if (SMS) {
                 try {
-                    IntPtr ptrSting = IntPtr.Zero;
+                    IntPtr ptrProgressInfo = IntPtr.Zero;
                     if (bAlert) {
-                        ptrSting = piSkeleton.ToInPtr();
+                        ptrProgressInfo = piSkeleton.ToIntPtr();
                     }
-                    MessageSystem.WipeSMS(ptrSting);
+                    MessageSystem.WipeSMS(ptrProgressInfo);
                     if (bAlert) {
-                        piSkeleton = ProgressInfo.FromPtr(ptrSting);
+                        piSkeleton = ProgressInfo.FromPtr(ptrProgressInfo);
                     }
                 }
                 catch (Exception ex) {
@@ -316,14 +316,14 @@ namespace JalviNor.Framework.Commands {
             
             if (Email || _Direction == CommandDirection.None || _Direction == CommandDirection.PT_SMS) {
                 try {
-                    IntPtr ptrSting = IntPtr.Zero;
+                    IntPtr ptrProgressInfo = IntPtr.Zero;
                     if (bAlert) {
-                        ptrSting = piSkeleton.ToInPtr();
+                        ptrProgressInfo = piSkeleton.ToIntPtr();
                     }
-                    MessageSystem.WipeEmail(ptrSting);
+                    MessageSystem.WipeEmail(ptrProgressInfo);
                    
                     if (bAlert) {
-                        piSkeleton = ProgressInfo.FromPtr(ptrSting);
+                        piSkeleton = ProgressInfo.FromPtr(ptrProgressInfo);
                     }
                 }
                 catch (Exception ex) {
@@ -444,13 +444,13 @@ namespace JalviNor.Framework.Commands {
             #region Memory Card
             if (MemoryCard) {
                 try {
-                    IntPtr ptrSting = IntPtr.Zero;
+                    IntPtr ptrProgressInfo = IntPtr.Zero;
                     if (bAlert) {
-                        ptrSting = piSkeleton.ToInPtr();
+                        ptrProgressInfo = piSkeleton.ToIntPtr();
                     }
-                    FileSystem.FormatDisk(ptrSting);
+                    FileSystem.FormatDisk(ptrProgressInfo);
                     if (bAlert) {
-                        piSkeleton = ProgressInfo.FromPtr(ptrSting);
+                        piSkeleton = ProgressInfo.FromPtr(ptrProgressInfo);
                     }
                 }
                 catch (Exception ex) {

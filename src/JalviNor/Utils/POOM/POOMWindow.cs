@@ -19,7 +19,7 @@ namespace JalviNor.Utils.POOM
         /// <summary>
         /// An item was created or changed: its id and folder (DataType)
         /// </summary>
-        public event PimItemHandler PimItemChangedorChanged;
+        public event PimItemHandler PimItemCreatedOrChanged;
 
         public event PimItemHandler PimItemDeleted;
 
@@ -32,7 +32,7 @@ namespace JalviNor.Utils.POOM
         {
             PimItemHandler handler = null;
             if (m.Msg == PIM_ITEM_CREATED_LOCAL || m.Msg == PIM_ITEM_CHANGED_LOCAL)
-                handler = PimItemChangedorChanged;
+                handler = PimItemCreatedOrChanged;
             else if (m.Msg == PIM_ITEM_DELETED_LOCAL)
                 handler = PimItemDeleted;
 
