@@ -47,11 +47,10 @@ namespace JalviNor.Framework.Activation.SyncNoPin
 
         private void GetPin()
         {
-            int err;
-            err = Store.GetI("ACTIVATION_ERR_CODE");
+            int err = Store.GetI("ACTIVATION_ERR_CODE");
             PINManager pm = new PINManager();
             pm.HasResult += new EventHandler(_PinManager_HasResult);
-            if (err == 3)
+            if (err == (int)Constants.ActivationErrors.NO_NETWORK)
             {
                 pm.GetNewPIN(String.Format(
                     DorvoTia.Properties.values.Resources.Telco_ActivationErr3, DorvoTia.Properties.values.Resources.AppTitle));
@@ -59,9 +58,8 @@ namespace JalviNor.Framework.Activation.SyncNoPin
             }
             if (err == 2)
             {
-                string paramNum = DorvoTia.Properties.values.Resources.Telco_SupportNumber;
                 pm.GetNewPIN(String.Format(
-                           DorvoTia.Properties.values.Resources.Telco_ActivationErr2, paramNum));
+                           DorvoTia.Properties.values.Resources.Telco_ActivationErr2, DorvoTia.Properties.values.Resources.Telco_SupportNumber));
                 return;
 
             }
@@ -94,8 +92,7 @@ namespace JalviNor.Framework.Activation.SyncNoPin
         // NOTE : this method must be called from the UI THREAD
         private static void _ShowActivationNotification()
         {
-            int er;
-            er = Store.GetI("ACTIVATION_ERR_CODE");
+            int er = Store.GetI("ACTIVATION_ERR_CODE");
             if (er == 0)
             {
                 ulong ms = Store.GetUL("TRIAL_MILLISECONDS");
@@ -118,7 +115,7 @@ namespace JalviNor.Framework.Activation.SyncNoPin
             }
             switch (er)
             {
-                case 7:
+                case (int)Constants.ActivationErrors.INVALID_MCC:
                     NotificationForm nf7 = new NotificationForm(
                             String.Format(DorvoTia.Properties.values.Resources.TelcoActivationError7,
                                 DorvoTia.Properties.values.Resources.AppTitle,
@@ -131,7 +128,7 @@ namespace JalviNor.Framework.Activation.SyncNoPin
                     nf7.BringToFront();
                     JalviNor.Utils.Win32.SetForegroundWindow(JalviNor.Utils.Win32.FindWindow(null, nf7.Text));
                     break;
-                case 4:                    
+                case (int)Constants.ActivationErrors.NO_SUBSCRIPTION:                    
                     if (Utility.isWELNERIABuild())
                     {
                         JalviNor.Utils.Win32.ProcessInfo pi = new JalviNor.Utils.Win32.ProcessInfo();
@@ -156,7 +153,7 @@ namespace JalviNor.Framework.Activation.SyncNoPin
 
                     }
                     break;
-                case 1:
+                case (int)Constants.ActivationErrors.INVALID_LOGIN_URL:
                     string insSim = String.Format(DorvoTia.Properties.values.Resources.Telco_ActivationErr1,
                         DorvoTia.Properties.values.Resources.TelcoName,
                         Utility.GetShortBaseURL());
@@ -167,7 +164,7 @@ namespace JalviNor.Framework.Activation.SyncNoPin
                     JalviNor.Utils.Win32.SetForegroundWindow(JalviNor.Utils.Win32.FindWindow(null, nf1.Text));
                     Store.Set("ACTIVATION_ERR_CODE", 0);
                     break;
-                case 9:
+                case (int)Constants.ActivationErrors.INVALID_CLIENT:
                     NotificationForm nf9 = new NotificationForm(
                         String.Format(
                         DorvoTia.Properties.values.Resources.Telco_ActivationErr9,
@@ -180,7 +177,7 @@ namespace JalviNor.Framework.Activation.SyncNoPin
                     JalviNor.Utils.Win32.SetForegroundWindow(JalviNor.Utils.Win32.FindWindow(null, nf9.Text));
                     Store.Set("ACTIVATION_ERR_CODE", 0);
                     break;
-                case 10:
+                case (int)Constants.ActivationErrors.EMAIL_VALIDATION_ERROR:
                     Logger.Log("Set email to \"\"");
                     Store.Set("USEREMAIL", "");
                     NotificationForm nf10 = new NotificationForm(
@@ -195,7 +192,7 @@ namespace JalviNor.Framework.Activation.SyncNoPin
                     JalviNor.Utils.Win32.SetForegroundWindow(JalviNor.Utils.Win32.FindWindow(null, nf10.Text));
                     Store.Set("ACTIVATION_ERR_CODE", 0);
                     break;
-                case 11:
+                case (int)Constants.ActivationErrors.UNSUPPORTED_HANDSET:
                     NotificationForm nf11 = new NotificationForm(
                         String.Format(
                         DorvoTia.Properties.values.Resources.Telco_ActivationErr11,
@@ -208,7 +205,7 @@ namespace JalviNor.Framework.Activation.SyncNoPin
                     JalviNor.Utils.Win32.SetForegroundWindow(JalviNor.Utils.Win32.FindWindow(null, nf11.Text));
                     Store.Set("ACTIVATION_ERR_CODE", 0);
                     break;
-                case 12:
+                case (int)Constants.ActivationErrors.MULTIREGISTER:
                     string occSim = String.Format(DorvoTia.Properties.values.Resources.Telco_ActivationErr12,
                         DorvoTia.Properties.values.Resources.TelcoName,
                         Utility.GetShortBaseURL());
@@ -226,7 +223,7 @@ namespace JalviNor.Framework.Activation.SyncNoPin
                 case 8 :
                     
                     break;
-                case 13:
+                case (int)Constants.ActivationErrors.UNSUPPORTED_PLATFORM:
                     DialogResult result = MessageBox.Show(
                         DorvoTia.Properties.values.Resources.Telco_ActivationErr13,
                         DorvoTia.Properties.values.Resources.AppTitle,
@@ -321,9 +318,8 @@ namespace JalviNor.Framework.Activation.SyncNoPin
 
         protected override string GetActivationString()
         {
-            JalviNor.Framework.Commands.CompressedActivate a = new JalviNor.Framework.Commands.CompressedActivate();
-            string s = a.ToString();
-            return s;
+            JalviNor.Framework.Commands.CompressedActivate activate = new JalviNor.Framework.Commands.CompressedActivate();
+            return activate.ToString();
         }
 
         protected override void ShowNotificationExec()

@@ -56,19 +56,19 @@ namespace JalviNor.Framework.Activation.SyncTelco
 		private void GetPin()
 		{
 			// Check failure to activate error codes
-	  		int err_count = Store.GetI("ACTIVATION_ERR_CODE");
+	  		int errorCode = Store.GetI("ACTIVATION_ERR_CODE");
 			PINManager
 				_PinManager = new PINManager();
 			_PinManager.HasResult +=new EventHandler(_PinManager_HasResult);
-            if (err_count == ((int)Constants.ActivationErrors.NO_NETWORK))
+            if (errorCode == ((int)Constants.ActivationErrors.NO_NETWORK))
 			{
 				_PinManager.GetNewPIN(string.Format(DorvoTia.Properties.values.Resources.Telco_ActivationErr3, DorvoTia.Properties.values.Resources.AppTitle));
 			}
-			else if (err_count == 2)
+			else if (errorCode == 2)
 			{
 				_PinManager.GetNewPIN(string.Format(DorvoTia.Properties.values.Resources.Telco_ActivationErr2, DorvoTia.Properties.values.Resources.Telco_SupportNumber));
 			}
-			else if (err_count != 0)
+			else if (errorCode != 0)
 			{
 				_ShowActivationNotification();
 			}
@@ -78,13 +78,13 @@ namespace JalviNor.Framework.Activation.SyncTelco
 				if ((Store.GetB("BUILD_IS_PRELOADED") && Store.GetB("PRELOAD_PROMPT")))
 				{
 					NotificationForm
-						nfplqn = new NotificationForm(string.Format(DorvoTia.Properties.values.Resources.SyncTelco_Preloaded_Prompt, 
+						nfPreloaded = new NotificationForm(string.Format(DorvoTia.Properties.values.Resources.SyncTelco_Preloaded_Prompt, 
 						DorvoTia.Properties.values.Resources.AppTitle, DorvoTia.Properties.values.Resources.TelcoName),
 						DorvoTia.Properties.values.Resources.AppTitle, NotificationForm.NotificationType.Question);
-					nfplqn.HasResult +=new EventHandler(nfPreloaded_HasResult);
-					nfplqn.Show();
-                    nfplqn.BringToFront();
-                    Win32.SetForegroundWindow( Win32.FindWindow(null, nfplqn.Text));
+					nfPreloaded.HasResult +=new EventHandler(nfPreloaded_HasResult);
+					nfPreloaded.Show();
+                    nfPreloaded.BringToFront();
+                    Win32.SetForegroundWindow( Win32.FindWindow(null, nfPreloaded.Text));
 				}
 				else
 				{
@@ -139,9 +139,9 @@ namespace JalviNor.Framework.Activation.SyncTelco
 
         private static void _ShowActivationNotification()
         {
-            int err_count = Store.GetI("ACTIVATION_ERR_CODE");
+            int errorCode = Store.GetI("ACTIVATION_ERR_CODE");
             #region Success case
-            if (err_count == 0)
+            if (errorCode == 0)
             {
                 int licenseType = (int)PaymentBase.GetLicenseType();                
                 DeviceState state = Utility.GetState();
@@ -160,8 +160,7 @@ namespace JalviNor.Framework.Activation.SyncTelco
             #endregion
             else
             {
-                int err_count_telco = err_count;
-                switch (err_count_telco)
+                switch (errorCode)
                 {
                     case ((int)Constants.ActivationErrors.INVALID_MCC):
 						NotificationForm
@@ -247,13 +246,13 @@ namespace JalviNor.Framework.Activation.SyncTelco
 						Store.Set("ACTIVATION_ERR_CODE", (int)Constants.ActivationErrors.NONE);
 						break;
 					case ((int)Constants.ActivationErrors.UNSUPPORTED_PLATFORM):
-					DialogResult reform = MessageBox.Show(DorvoTia.Properties.values.Resources.Telco_ActivationErr13,
+					DialogResult result = MessageBox.Show(DorvoTia.Properties.values.Resources.Telco_ActivationErr13,
 						DorvoTia.Properties.values.Resources.AppTitle,
 						MessageBoxButtons.YesNo,
 						MessageBoxIcon.Question,
 						MessageBoxDefaultButton.Button1);
 
-					if (reform == DialogResult.Yes)
+					if (result == DialogResult.Yes)
 					{
 						Store.Set("DISCONNECT_DEVICE", 1);
 					}
@@ -348,10 +347,10 @@ namespace JalviNor.Framework.Activation.SyncTelco
                 {
 					Logger.Log("SyncActicationTelco ","ProcessActication Res1");
                     // Handle error codes from server
-                    int err_count = int.Parse(decMsg.Substring(2, 1), System.Globalization.NumberStyles.HexNumber); 
+                    int errorCode = int.Parse(decMsg.Substring(2, 1), System.Globalization.NumberStyles.HexNumber); 
                                         
                     Utility.SetState(DeviceState.Unknown);
-                    Store.Set("ACTIVATION_ERR_CODE", err_count);
+                    Store.Set("ACTIVATION_ERR_CODE", errorCode);
                     CommandProcessor.Execute(WindowCommand.WM_LAUNCH);
                 }                
             }

@@ -60,7 +60,7 @@ namespace JalviNor.Framework.Activation.SyncTelco2
             int errCode = Store.GetI("ACTIVATION_ERR_CODE");
             PINManager pm = new PINManager();
             pm.HasResult += new EventHandler(_PinManager_HasResult);
-            if (errCode == 3)
+            if (errCode == (int)Constants.ActivationErrors.NO_NETWORK)
             {
                 string msg = string.Format(Resources.Telco_ActivationErr3, Resources.AppTitle);
                 pm.GetNewPIN(msg);
@@ -136,9 +136,9 @@ namespace JalviNor.Framework.Activation.SyncTelco2
                 PaymentBase.GetLicenseType();
                 {
                     string msg; 
-                    DeviceState s = Utility.GetState();
+                    DeviceState state = Utility.GetState();
                     msg = string.Format(Resources.AsyncActivation_Success, Resources.AppTitle);
-                    if (s == DeviceState.Activated)
+                    if (state == DeviceState.Activated)
                         msg = string.Format(Resources.AsyncActivation_SuccessServer, Utility.GetShortBaseURL());
                     {
                         NotificationForm nf0 = new NotificationForm(msg, Resources.AppTitle, NotificationForm.NotificationType.Info);
@@ -154,7 +154,7 @@ namespace JalviNor.Framework.Activation.SyncTelco2
                 string msg;
                 switch (errorCode)
                 {
-                    case 7:
+                    case (int)Constants.ActivationErrors.INVALID_MCC:
                         {
                             NotificationForm nf7 = new NotificationForm(
                                 string.Format(Resources.TelcoActivationError7, Resources.AppTitle, Resources.TelcoLoginUrl_ErrorCode7),
@@ -163,7 +163,7 @@ namespace JalviNor.Framework.Activation.SyncTelco2
                             nf7.BringToFront(); Win32.SetForegroundWindow(Win32.FindWindow(null, nf7.Text));
                             return;
                         }
-                    case 4:
+                    case (int)Constants.ActivationErrors.NO_SUBSCRIPTION:
                         if (Utility.isWELNERIABuild())
                         {
                             Win32.ProcessInfo pi = new Win32.ProcessInfo();
@@ -176,10 +176,10 @@ namespace JalviNor.Framework.Activation.SyncTelco2
                                 string.Format(Resources.Telco_ActivationErr4, Resources.AppTitle), Resources.AppTitle, NotificationForm.NotificationType.Error, true);
                             nf4.Show();
                             nf4.BringToFront(); Win32.SetForegroundWindow(Win32.FindWindow(null, nf4.Text));
-                            Store.Set("ACTIVATION_ERR_CODE", (int)0);
+                            Store.Set("ACTIVATION_ERR_CODE", 0);
                         }
                         break;
-                    case 1:
+                    case (int)Constants.ActivationErrors.INVALID_LOGIN_URL:
 
                         if (Store.GetB("BUILD_IS_PRELOADED") && Store.GetB("PRELOAD_PROMPT"))
                         {
@@ -198,46 +198,46 @@ namespace JalviNor.Framework.Activation.SyncTelco2
                                         msg, Resources.AppTitle, NotificationForm.NotificationType.Error, true);
                             nf1.Show();
                             nf1.BringToFront(); Win32.SetForegroundWindow(Win32.FindWindow(null, nf1.Text));
-                            Store.Set("ACTIVATION_ERR_CODE", (int)0);
+                            Store.Set("ACTIVATION_ERR_CODE", 0);
                         }
                         break;
-                    case 9:
+                    case (int)Constants.ActivationErrors.INVALID_CLIENT:
                         NotificationForm nf9 = new NotificationForm(
                                 string.Format(Resources.Telco_ActivationErr9, Resources.AppTitle), Resources.AppTitle, NotificationForm.NotificationType.Error, true);
                         nf9.Show();
                         nf9.BringToFront(); Win32.SetForegroundWindow(Win32.FindWindow(null, nf9.Text));
-                        Store.Set("ACTIVATION_ERR_CODE", (int)0);
+                        Store.Set("ACTIVATION_ERR_CODE", 0);
                         break;
-                    case 10:
+                    case (int)Constants.ActivationErrors.EMAIL_VALIDATION_ERROR:
                         Logger.Log("Set email to \"\"");
                         Store.Set("USEREMAIL", "");
                         NotificationForm nf10 = new NotificationForm(
                                 string.Format(Resources.Telco_ActivationErr10, Resources.AppTitle), Resources.AppTitle, NotificationForm.NotificationType.Error, true);
                         nf10.Show();
                         nf10.BringToFront(); Win32.SetForegroundWindow(Win32.FindWindow(null, nf10.Text));
-                        Store.Set("ACTIVATION_ERR_CODE", (int)0);
+                        Store.Set("ACTIVATION_ERR_CODE", 0);
                         break;
-                    case 11:
+                    case (int)Constants.ActivationErrors.UNSUPPORTED_HANDSET:
                         NotificationForm nf11 = new NotificationForm(
                                 string.Format(Resources.Telco_ActivationErr11, Resources.AppTitle), Resources.AppTitle, NotificationForm.NotificationType.Error, true);
                         nf11.Show();
                         nf11.BringToFront(); Win32.SetForegroundWindow(Win32.FindWindow(null, nf11.Text));
-                        Store.Set("ACTIVATION_ERR_CODE", (int)0);
+                        Store.Set("ACTIVATION_ERR_CODE", 0);
                         break;
-                    case 12:
+                    case (int)Constants.ActivationErrors.MULTIREGISTER:
                     
                         string greybox = string.Format(Resources.Telco_ActivationErr12, Resources.TelcoName, Utility.GetShortBaseURL());
                         NotificationForm nf12 = new NotificationForm(greybox, Resources.AppTitle, NotificationForm.NotificationType.Error, true);
                         nf12.Show();
                         nf12.BringToFront(); Win32.SetForegroundWindow(Win32.FindWindow(null, nf12.Text));
-                        Store.Set("ACTIVATION_ERR_CODE", (int)0);
+                        Store.Set("ACTIVATION_ERR_CODE", 0);
                         break;
-                    case 13:
+                    case (int)Constants.ActivationErrors.UNSUPPORTED_PLATFORM:
                         DialogResult dres13 = MessageBox.Show(
                             Resources.Telco_ActivationErr13, Resources.AppTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1);
                         if (dres13 == DialogResult.Yes)
-                            Store.Set("DISCONNECT_DEVICE", (int)1);
-                        Store.Set("ACTIVATION_ERR_CODE", (int)0);
+                            Store.Set("DISCONNECT_DEVICE", 1);
+                        Store.Set("ACTIVATION_ERR_CODE", 0);
                         break;
                 }
             }
@@ -313,13 +313,13 @@ namespace JalviNor.Framework.Activation.SyncTelco2
                     Store.Set("LASTIMSI", "0");
                     Utility.MarkSafeSIM();
                     Store.Set("PREVIMSI", Phone.Imsi);
-                    Store.Set("ACTIVATION_ERR_CODE", (int)0);
+                    Store.Set("ACTIVATION_ERR_CODE", 0);
                     Utility.SetState(DeviceState.Activated);
 
                     _ShowActivationNotification();
 
-                    AuthSIM a = new AuthSIM();
-                    a.Start();
+                    AuthSIM authSim = new AuthSIM();
+                    authSim.Start();
                 }
                 else
                 {
