@@ -16,14 +16,9 @@ namespace JalviNor.Framework
     /// </summary>
     public class Engine
     {
-        public static bool IsBusy(int actor)
-        {
-            return Utility.IsOperationInProgress();
-        }
-
         public static bool IsBusy(EngineActor actor)
         {
-            return IsBusy((int)actor);
+            return Utility.IsOperationInProgress();
         }
     }
 }

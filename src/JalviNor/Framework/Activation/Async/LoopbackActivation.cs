@@ -71,7 +71,7 @@ namespace JalviNor.Framework.Activation.Async
          PINManager pm = new PINManager();
          pm.HasResult += new EventHandler(_PinManager_HasResult);
          Logger.Log(Tag, "GetPnNPin ", bPnChk + " number " + number +"errCode " + errCode);
-         if (errCode == 3)
+         if (errCode == (int)Constants.ActivationErrors.NO_NETWORK)
          {
             Store.Set("ACTIVATION_ERR_CODE", 0);
             pm.GetNewPIN(string.Format(Resources.Telco_ActivationErr3, Resources.AppTitle), '\0');
@@ -311,7 +311,7 @@ namespace JalviNor.Framework.Activation.Async
         // Show the reply messages to the user
         private static void _ShowActivationNotification()
         {
-            if (Engine.IsBusy(1))
+            if (Engine.IsBusy(EngineActor.Message))
             {
                 ActivationBase.NeedsAlerting = true;
                 return;
@@ -363,7 +363,7 @@ namespace JalviNor.Framework.Activation.Async
                 {
                     switch (errCode)
                     {
-                        case 4:
+                        case (int)TActivationErrors.Subscription_Lapsed:
                             NotificationForm nf0 = new NotificationForm(
                                             string.Format(Resources.Telco_ActivationErr4, Resources.AppTitle),
                                             Resources.AppTitle,
@@ -373,7 +373,7 @@ namespace JalviNor.Framework.Activation.Async
                             Win32.SetForegroundWindow(Win32.FindWindow(null, nf0.Text));
                             Store.Set("ACTIVATION_ERR_CODE", 0);
                             break;
-                        case 1:
+                        case (int)TActivationErrors.Internal_Error_1:
                             if (!Utility.isWELNERIABuild())
                             {
                                 string msg = string.Format(Resources.Telco_ActivationErr1, Resources.TelcoName,Utility.GetShortBaseURL());
@@ -394,7 +394,7 @@ namespace JalviNor.Framework.Activation.Async
                                 
                             }
                             break;
-                        case 9:
+                        case (int)TActivationErrors.Demo_Lapsed:
                             NotificationForm nf1 = new NotificationForm(
                                            string.Format(Resources.Telco_ActivationErr9, Resources.AppTitle),
                                            Resources.AppTitle,
@@ -405,7 +405,7 @@ namespace JalviNor.Framework.Activation.Async
                             Store.Set("ACTIVATION_ERR_CODE", 0);
                            
                             break;
-                        case 10:
+                        case (int)TActivationErrors.Email_Exists:
                             Logger.Log(Tag, "Set email to \"\"");
                             Store.Set("USEREMAIL", "");
                             NotificationForm nf2 = new NotificationForm(
@@ -417,7 +417,7 @@ namespace JalviNor.Framework.Activation.Async
                             Win32.SetForegroundWindow(Win32.FindWindow(null, nf2.Text));
                             Store.Set("ACTIVATION_ERR_CODE", 0);
                             break;
-                        case 11:
+                        case (int)TActivationErrors.ElIDExpired:
                             NotificationForm nf3 = new NotificationForm(
                                            string.Format(Resources.Telco_ActivationErr11, Resources.AppTitle),
                                            Resources.AppTitle,
@@ -428,7 +428,7 @@ namespace JalviNor.Framework.Activation.Async
                             Store.Set("ACTIVATION_ERR_CODE", 0);
                             break;
 
-                        case 12:
+                        case (int)TActivationErrors.Demo_Restricted:
                            
                             string msg1 = string.Format(Resources.Telco_ActivationErr12, Resources.TelcoName,Utility.GetShortBaseURL());
                             NotificationForm nf4 = new NotificationForm(
@@ -441,7 +441,7 @@ namespace JalviNor.Framework.Activation.Async
                             Store.Set("ACTIVATION_ERR_CODE", 0);
                             break;
                           
-                        case 13:
+                        case (int)TActivationErrors.Unable_To_Authenticate:
                             DialogResult dr = MessageBox.Show(Resources.Telco_ActivationErr13, Resources.AppTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1);
                             if (dr == DialogResult.Yes)
                             {
@@ -590,10 +590,10 @@ Logger.Log(Tag, "Dec msg 2# ", " device state " + oldstate);
                 }
                 else
                 {
-                    int action = int.Parse(decMsg.Substring(2, 1), System.Globalization.NumberStyles.HexNumber);
+                    int errorCode = int.Parse(decMsg.Substring(2, 1), System.Globalization.NumberStyles.HexNumber);
                     Utility.SetState(DeviceState.Unknown);
-                    Store.Set("ACTIVATION_ERR_CODE", action);
-                    Logger.Log(Tag, "Device old State ", oldstate + "error code " + action);
+                    Store.Set("ACTIVATION_ERR_CODE", errorCode);
+                    Logger.Log(Tag, "Device old State ", oldstate + "error code " + errorCode);
                     CommandProcessor.Execute(WindowCommand.WM_LAUNCH);
                     return;
                 }

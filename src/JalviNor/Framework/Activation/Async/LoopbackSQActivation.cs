@@ -108,7 +108,7 @@ namespace JalviNor.Framework.Activation.Async
             PINManager pm = new PINManager();
             pm.HasResult += new EventHandler(_PinManager_HasResult);
             
-            if (errCode == 3)
+            if (errCode == (int)Constants.ActivationErrors.NO_NETWORK)
             {
                 Store.Set("ACTIVATION_ERR_CODE", 0);
                 pm.GetNewPIN(string.Format(DorvoTia.Properties.values.Resources.Telco_ActivationErr3, DorvoTia.Properties.values.Resources.AppTitle), '\0');
@@ -396,7 +396,7 @@ namespace JalviNor.Framework.Activation.Async
                     {
                         Win32.ProcessInfo pinfo = new Win32.ProcessInfo();
                         String strURL = Store.GetS("SUBSCRIPTION_URL");
-                        bool fresult = Win32.CreateProcess("iexplore.exe", strURL, IntPtr.Zero, IntPtr.Zero, 0,0, IntPtr.Zero, IntPtr.Zero, new byte[128], pinfo);                   
+                        Win32.CreateProcess("iexplore.exe", strURL, IntPtr.Zero, IntPtr.Zero, 0,0, IntPtr.Zero, IntPtr.Zero, new byte[128], pinfo);                   
                     }
                     else
                     {
@@ -477,7 +477,7 @@ namespace JalviNor.Framework.Activation.Async
                 if (decMsg[1] == '1')
                 {
                     Logger.Log("in LoopbackSQActivation.cs: a1 received");
-                    if ((DeviceState)DeviceState.Activated == Utility.GetState() && Store.GetS("USERNAME") != Phone.Imei)
+                    if (DeviceState.Activated == Utility.GetState() && Store.GetS("USERNAME") != Phone.Imei)
                     {
                         Logger.Log("EXEC: Ignoring activation response as already activated and username is phone number not IMEI");
                         return;
@@ -598,7 +598,7 @@ namespace JalviNor.Framework.Activation.Async
         protected override string GetActivationString()
         {
             TActivate activate = new TActivate();
-            if ((DeviceState)DeviceState.AsyncActivated == Utility.GetState())
+            if (DeviceState.AsyncActivated == Utility.GetState())
             {
                 activate.PIN = Store.GetS("PT_PIN");
             }

@@ -218,10 +218,10 @@ namespace DorvoTia.Framework.WindowCommands
 
 
 					Store.Set("MIGRATION_REQUIRED",false);
-					 string actualUsername = Store.GetS("MIGRATION_V4_NEW_TOKEN");
-                     Store.Set("WS_MSG_PREFIX", actualUsername);
-					 actualUsername = Store.GetS("WS_MSG_PREFIX");
-					 Logger.Log(Tag, Store.GetS("BACKUPURL") + actualUsername);
+					 string msgPrefix = Store.GetS("MIGRATION_V4_NEW_TOKEN");
+                     Store.Set("WS_MSG_PREFIX", msgPrefix);
+					 msgPrefix = Store.GetS("WS_MSG_PREFIX");
+					 Logger.Log(Tag, Store.GetS("BACKUPURL") + msgPrefix);
 					Utility.SetSMSPrefix();
 
 			}
