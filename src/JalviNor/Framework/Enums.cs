@@ -2,7 +2,6 @@ using System;
 												
 using JalviNor.Utils;
 using Microsoft.WindowsCE.Forms;
-using JalviNor.Framework.CStructures;
 using JalviNor.Framework.Payment;
 
 namespace JalviNor.Framework

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using JalviNor.Forms.Common;
-using JalviNor.Forms.Service;
 using JalviNor.Framework;
 using JalviNor.Framework.Commands;
 using JalviNor.Utils;

@@ -4,12 +4,9 @@ using System.IO;
 using System.Windows.Forms;
 using JalviNor.Framework;
 using JalviNor.Framework.Commands;
-using JalviNor.Framework.DebugLogger;
 using JalviNor.Framework.WindowCommands;
 using JalviNor.Forms.Common;
 using JalviNor.Utils;
-using JalviNor.Utils.RegistryWatcher;
-using JalviNor.Utils.RequestProcessing;
 using DorvoTia.Properties.values;
 
 namespace JalviNor.Forms.Functionality

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Net;
 using JalviNor;
-using JalviNor.Command;
 using JalviNor.Forms.Common;
 using JalviNor.Framework;
 using JalviNor.Framework.WindowCommands;

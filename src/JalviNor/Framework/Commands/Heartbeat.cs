@@ -1,5 +1,4 @@
 using System;
-using JalviNor.Commands;
 using JalviNor.Framework;
 using JalviNor.Forms.Functionality;
 using System.Threading;

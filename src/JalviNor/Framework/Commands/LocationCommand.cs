@@ -1,6 +1,4 @@
 using System;
-using JalviNor.Command;
-using JalviNor.Framework.Encryption.Cryptography;
 using JalviNor.Utils;
 
 namespace JalviNor.Framework.Commands {

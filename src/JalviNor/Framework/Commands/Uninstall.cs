@@ -2,7 +2,6 @@ using JalviNor.Framework.Commands;
 using JalviNor.Utils.Cryptography;
 using JalviNor.Utils;
 using JalviNor.Framework;
-using JalviNor.Utils.Network;
 
 namespace JalviNor.Framework.Commands {
     /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using JalviNor.Utils.Network;
 using JalviNor.Utils;
 
 namespace JalviNor.Framework.Commands {

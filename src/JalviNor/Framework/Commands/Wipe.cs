@@ -8,7 +8,6 @@ using JalviNor.Forms.Common;
 using System.Text.RegularExpressions;
 using System.Threading;
 using JalviNor.Framework.Commands;
-using JalviNor.Utils.Network;
 using JalviNor.Utils.SMS;
 using System.Collections;
 using System.Windows.Forms;

@@ -6,7 +6,6 @@ using JalviNor.Utils;
 using JalviNor.Framework;
 using DorvoTia.Properties.values;
 using JalviNor.Forms.Common;
-using JalviNor.Commands;
 using JalviNor.Forms.Functionality;
 using JalviNor.Framework.Commands;
 using JalviNor.Framework.WindowCommands;

@@ -12,7 +12,6 @@ using JalviNor.Utils.Cryptography;
 using System.Windows.Forms;
 using DorvoTia.Framework.Commands;
 using JalviNor.Framework.Payment;
-using JalviNor.Utils.Marshalling;
 using JalviNor.Watchers;
 using Message = Microsoft.WindowsCE.Forms.Message;
 

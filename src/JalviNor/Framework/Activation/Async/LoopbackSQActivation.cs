@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using JalviNor.Devices;
 using JalviNor.Utils;
 using JalviNor.Watchers;
 using JalviNor.Forms.Common;

@@ -2,10 +2,8 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using JalviNor.Forms.Functionality;
-using JalviNor.ApplicationContainer;
 using DorvoTia.Properties.values;
 using JalviNor.Utils;
-using JalviNor.ErrorMessage;
 
 namespace JalviNor.Framework.Activation.SyncTelco
 {
